@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Actions : MonoBehaviour
+{
+    [SerializeField]
+    public ChickenAction[] myActions;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+
+public class InfoPanelObject : InfoPanelInterface
+{
+    public GameController gameController;
+}
