@@ -1,0 +1,16 @@
+// Plain stand-in for DOTween (DG.Tweening) and Pool Manager (PathologicalGames), so the game's scripts can
+// run without them: the scripts import these namespaces but call nothing in them. A namespace exists for
+// another assembly only through a type in it, hence the empty marker types.
+namespace DG.Tweening
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace PathologicalGames
+{
+    internal static class NamespaceMarker
+    {
+    }
+}

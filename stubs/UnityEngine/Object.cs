@@ -1,0 +1,94 @@
+// Plain stand-in for the Unity engine (UnityEngine.Object: names, Instantiate, Destroy, Find, "destroyed equals null")
+// so the game's scripts can run without it.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextId;
+        internal readonly int instanceId = ++nextId;
+        // Set once the object is really destroyed: from then on it compares equal to null.
+        internal bool destroyed;
+        string m_Name = "";
+
+        public virtual string name { get => m_Name; set => m_Name = value ?? ""; }
+
+        static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
+
+        public static implicit operator bool(Object exists) => !IsNull(exists);
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = IsNull(a), bn = IsNull(b);
+            if (an || bn)
+                return an && bn;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) => !(a == b);
+
+        public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
+        public override int GetHashCode() => instanceId;
+        public override string ToString() => IsNull(this) ? "null" : $"{name} ({GetType().FullName})";
+
+        #region Instantiate
+
+        public static T Instantiate<T>(T original) where T : Object =>
+            (T)Cloner.Clone(original, null, false, default, default);
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
+            (T)Cloner.Clone(original, parent, false, default, default);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            (T)Cloner.Clone(original, null, true, position, rotation);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
+            (T)Cloner.Clone(original, parent, true, position, rotation);
+
+        #endregion
+
+        #region Destroy
+
+        // Destroyed at the end of the frame (or the first frame end after t seconds).
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj))
+                return;
+            World.QueueDestroy(obj, Time.time + Math.Max(0f, t));
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsNull(obj))
+                return;
+            World.DestroyNow(obj);
+        }
+
+        #endregion
+
+        #region Find
+
+        // Objects of active GameObjects in the loaded scenes.
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            foreach (Object o in World.FindAll(typeof(T)))
+                return (T)o;
+            return null;
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            foreach (Object o in World.FindAll(type))
+                return o;
+            return null;
+        }
+
+        public static Object[] FindObjectsOfType(Type type) => World.FindAll(type).ToArray();
+
+        #endregion
+    }
+}
