@@ -3,7 +3,7 @@ using UnityEngine;
 public class FindHelper
 {
     // Helps with finding an object in the ObjectArray depending on tag and type of Object
-    public static Object FindComponentOfTypeAndTag<T>(string tag) where T : Behaviour
+    public static T FindComponentOfTypeAndTag<T>(string tag) where T : Behaviour
     {
         Object[] foundParents = Object.FindObjectsOfType(typeof(T));
 

@@ -447,7 +447,7 @@ public class GameController : MonoBehaviour
             return;
         }
 
-        if (uiHandler.ShopPanelOpen && constructionHandler.IsConstructing == false && uiHandler.ShopPanelVariables.CurrentShopPanel.type == ShopPanel.ShopPanelType.Buy)
+        if (uiHandler.ShopPanelOpen && constructionHandler.IsConstructing == false && uiHandler.ShopPanelVariables.CurrentShopPanel.type == ShopPanelVars.ShopPanelType.Item)
         {
             canPan = false;
             isPanning = false;

@@ -277,8 +277,9 @@ public class MissionsHandler : MonoBehaviour
                                 {
                                     TempCurrentProgress = 0;
 
-                                    foreach (MissionRequirements.BuildingIDMutlis BuildingsRequired in TempSelectedMission.Requirements.BuildingIDs)
+                                    for (int b = 0; b < TempSelectedMission.Requirements.BuildingIDs.Length; b++)
                                     {
+                                        ref MissionRequirements.BuildingIDMutlis BuildingsRequired = ref TempSelectedMission.Requirements.BuildingIDs[b];
 
                                         BuildingsRequired.CurrentAmount = gameController.BaseBuildings[BuildingsRequired.BuildingID].Amount;
 

@@ -8,7 +8,7 @@ using UnityEngine.Events;
 [Serializable]
 public class TutorialStep
 {
-    public enum WaitForType { TutorialPanelPress, UnityEvent, InputFieldEvent, ButtonPress, PlayerInput, ShopButtonPress, ConstructionButtonPress, BuildingSelection, EggShopButtonPress, EggHatch, ShopTitlePress};
+    public enum WaitForType { None, TutorialPanelPress, UnityEvent, InputFieldEvent, ButtonPress, PlayerInput, ShopButtonPress, ConstructionButtonPress, BuildingSelection, EggShopButtonPress, EggHatch, ShopTitlePress};
     public enum PlayerInputType { Pan, Zoom, Rotate };
 
     [TextArea()]

@@ -23,7 +23,7 @@ public class ShopPanelTitleButton : MonoBehaviour, IPointerDownHandler
         }
         else
         {
-            if (uiHandler.ShopPanelVariables.CurrentShopPanel.type != UIHandler.ShopPanelVariables.ShopPanelType.OptionsAndInfo)
+            if (uiHandler.ShopPanelVariables.CurrentShopPanel.type != ShopPanelVars.ShopPanelType.Default)
             {
                 uiHandler.SwitchShopPanel(uiHandler.ShopPanelVariables.defaultPanel);
             }

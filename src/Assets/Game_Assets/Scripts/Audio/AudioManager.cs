@@ -30,6 +30,8 @@ public class AudioManager : MonoBehaviour
     public float UISoundVolume;
     public AudioClass[] UISounds;
     public AudioClass[] SpecificUISounds; // Referienced by numbers
+    public enum UISound { Confirm } // Index into UISounds
+    public enum UIEffects { ButtonClick } // Index into UISounds
 
     #endregion
     #region 3D Sounds
@@ -262,6 +264,10 @@ public class AudioManager : MonoBehaviour
         UIAudioSource.volume = UISoundVolume * UISounds[soundID].VolumeAffector;
         UIAudioSource.pitch = Random.Range(UISounds[soundID].PitchRange.x, UISounds[soundID].PitchRange.y);
         UIAudioSource.Play();
+    }
+    public void PlayUISound(UISound sound)
+    {
+        PlayUISound((int)sound);
     }
     public void PlayUISoundRandom()
     {

@@ -1,0 +1,7 @@
+//A chicken's personality
+[System.Serializable]
+public class ChickenBio
+{
+    //The activity this chicken loves, raises the chance of that action and it gets excited when one is built
+    public AIInteractionEnum favType;
+}

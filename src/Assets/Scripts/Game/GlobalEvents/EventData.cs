@@ -1,0 +1,7 @@
+//What a global event passes on when it starts
+[System.Serializable]
+public class EventData
+{
+    //How long the event lasts, in seconds
+    public float eventTime;
+}

@@ -1,0 +1,11 @@
+//What a global event passes on when it ends
+[System.Serializable]
+public class EventResults
+{
+    public int score;
+
+    public EventResults(int score)
+    {
+        this.score = score;
+    }
+}
