@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// What the movement needs from the AI it moves
+/// </summary>
+public interface IAI
+{
+    Transform myTransform { get; }
+
+    ChickenAnimatorController MyAnim { get; }
+
+    AIMovementBase Movement { get; }
+
+    /// <summary>
+    /// The pathfinding could not find a way to the target
+    /// </summary>
+    void CantGetPath();
+}

@@ -1,0 +1,88 @@
+using UnityEngine;
+
+/// <summary>
+/// nameID: "GroupLeaveFarm"
+/// 
+/// A group of chickens leaves the farm together: the group's leader heads for its point of the farm's gate,
+/// the others follow in a line behind (<see cref="ChickenAI.UpdateFollowPosition()"/>), and each is gone
+/// (<see cref="ChickenAI.LeftFarm"/>) when it reaches the gate. Like <see cref="LeaveFarm"/> there is no coming back.
+/// </summary>
+public class GroupLeaveFarm : IState
+{
+    #region Variables
+    public static GroupLeaveFarm instance = new GroupLeaveFarm();
+
+    public string NameID { get; } = "GroupLeaveFarm";
+
+    /// <summary>
+    /// Followers this close to the gate stop following and walk out
+    /// </summary>
+    private const float gateDistance = 2f;
+    #endregion
+    #region Methods
+
+    public void EndState(ChickenAI ai)
+    {
+        ai.StopTargeting();
+        ai.Movement.ActivateSteeringBehaviour("Cohesion", false);
+        ai.Movement.ActivateSteeringBehaviour("Allignment", false);
+    }
+
+    public void OnTrigger(ChickenAI ai, Collider other, bool enter)
+    {
+
+    }
+
+    public void StartState(ChickenAI ai)
+    {
+        ai.canChangeState = false;
+        ai.BeginAction(null);
+        ai.changeState = false;
+        ai.StopTargeting();
+
+        ai.Movement.ActivateSteeringBehaviour("Cohesion", true);
+        ai.Movement.ActivateSteeringBehaviour("Allignment", true);
+
+        ai.StartLeavingFarm();
+        ai.ResumeMovement();
+    }
+
+    public void TickState(ChickenAI ai)
+    {
+        if (ai.currentPoint == null && !ai.StartLeavingFarm())
+        {
+            return;
+        }
+
+        // The one ahead of us is gone already
+        if (ai.buddyChicken != null && !ai.buddyChicken.gameObject.activeInHierarchy)
+        {
+            ai.SetBuddy(null);
+        }
+
+        Vector3 gate = ai.GetPointPosition();
+        bool follow = ai.MyGroup.ThisAIsGroup() != null && !ai.MyGroup.isLeader && Vector3.Distance(ai.myTransform.position, gate) > gateDistance;
+
+        if (follow)
+        {
+            ai.UpdateFollowPosition();
+        }
+        else
+        {
+            ai.Movement.MoveWanderTargetToLocation(gate, false);
+
+            if (ai.AtWantedLocation())
+            {
+                ai.LeftFarm();
+                return;
+            }
+        }
+
+        if (!ai.Movement.HasPath())
+        {
+            ai.RequestPath();
+        }
+        ai.ResumeMovement();
+    }
+    #endregion
+}

@@ -1,0 +1,70 @@
+using UnityEngine;
+
+/// <summary>
+/// nameID: "LeaveFarm"
+/// 
+/// An unhappy chicken leaves for good (<see cref="ChickenAI.BeginLeaveFarm"/>, which locks it in this state):
+/// it takes a point of the farm's gate (<see cref="ChickenAI.StartLeavingFarm"/>), walks out to it
+/// and is gone (<see cref="ChickenAI.LeftFarm"/>).
+/// </summary>
+public class LeaveFarm : IState
+{
+    #region Variables
+    public static LeaveFarm instance = new LeaveFarm();
+
+    public string NameID { get; } = "LeaveFarm";
+    #endregion
+    #region Methods
+
+    public void EndState(ChickenAI ai)
+    {
+        ai.StopTargeting();
+    }
+
+    public void OnTrigger(ChickenAI ai, Collider other, bool enter)
+    {
+
+    }
+
+    public void StartState(ChickenAI ai)
+    {
+        ai.BeginAction(null);
+        ai.changeState = false;
+        ai.LeaveGroup();
+        ai.SetBuddy(null);
+        ai.StopTargeting();
+
+        ai.PlayEmote(EmoteType.Annoyed, 0f);
+
+        if (ai.StartLeavingFarm())
+        {
+            ai.Movement.MoveWanderTargetToLocation(ai.GetPointPosition(), false);
+        }
+        ai.ResumeMovement();
+        ai.RequestPath();
+    }
+
+    public void TickState(ChickenAI ai)
+    {
+        // The gate's points may all be taken, keep asking
+        if (ai.currentPoint == null && !ai.StartLeavingFarm())
+        {
+            return;
+        }
+
+        ai.Movement.MoveWanderTargetToLocation(ai.GetPointPosition(), false);
+
+        if (ai.AtWantedLocation())
+        {
+            ai.LeftFarm();
+            return;
+        }
+
+        if (!ai.Movement.HasPath())
+        {
+            ai.RequestPath();
+        }
+        ai.ResumeMovement();
+    }
+    #endregion
+}

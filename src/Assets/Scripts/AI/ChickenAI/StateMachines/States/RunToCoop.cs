@@ -1,0 +1,98 @@
+using UnityEngine;
+
+/// <summary>
+/// nameID: "RunToCoop"
+/// 
+/// The fox is about and the player tapped this chicken (FoxAttack.ChickenSelected): it panics and runs, flapping,
+/// to its coop and hides inside until AIManager lets it out by day. With no coop to run to it just runs about for a while.
+/// </summary>
+public class RunToCoop : IState
+{
+    #region Variables
+    public static RunToCoop runToCoop = new RunToCoop();
+
+    public string NameID { get; } = "RunToCoop";
+
+    private const float doorDistance = 1f;
+    #endregion
+    #region Methods
+
+    public void EndState(ChickenAI ai)
+    {
+        ai.Movement.Stats.currentSpeed = 1f;
+        ai.Movement.Stats.maxForce = 4f;
+        ai.Movement.Stats.timeToReachTargetSpeed = 1.25f;
+        ai.DisableAnimation("IsFlapping");
+    }
+
+    public void OnTrigger(ChickenAI ai, Collider other, bool enter)
+    {
+
+    }
+
+    public void StartState(ChickenAI ai)
+    {
+        ai.BeginAction(null);
+        ai.changeState = false;
+
+        ai.PlayEmote(EmoteType.Exclaim, 0f);
+        ai.EnableAnimation("IsFlapping");
+        ai.Movement.Stats.currentSpeed = 2.5f;
+        ai.Movement.Stats.maxForce = 6f;
+        ai.Movement.Stats.timeToReachTargetSpeed = 0.5f;
+
+        BuildingInScene coop = ai.GetCoop();
+        ai.SetTeamBuilding(coop);
+
+        if (coop == null)
+        {
+            ai.Movement.MoveWanderTargetToRandomLocation();
+            ai.ReachActionTarget();
+            ai._timeToWait = 6f;
+        }
+        else
+        {
+            Physics.IgnoreCollision(ai.GetComponent<Collider>(), coop.GetComponent<Collider>(), true);
+            ai.Movement.MoveWanderTargetToLocation(Sleep.DoorPosition(coop), true);
+        }
+
+        ai.ResumeMovement();
+        ai.RequestPath();
+    }
+
+    public void TickState(ChickenAI ai)
+    {
+        if (ai.toGoTo == null)
+        {
+            // Nowhere to hide, run about until we calm down
+            if (ai.WaitedLongEnough())
+            {
+                ai.ChangeState(Wander.instance);
+                return;
+            }
+            if (ai.AtWantedLocation())
+            {
+                ai.Movement.MoveWanderTargetToRandomLocation();
+                ai.RequestPath();
+            }
+            return;
+        }
+
+        Vector3 door = Sleep.DoorPosition(ai.toGoTo);
+        door.y = ai.myTransform.position.y;
+
+        // (Distances worked out here: we may have been sent here since the movement last updated)
+        if (Vector3.Distance(ai.myTransform.position, door) < doorDistance || Vector3.Distance(ai.myTransform.position, ai.Movement.PathTarget().position) < doorDistance * 0.5f)
+        {
+            ai.EnterCoop();
+            return;
+        }
+
+        if (!ai.Movement.HasPath())
+        {
+            ai.RequestPath();
+        }
+        ai.ResumeMovement();
+    }
+    #endregion
+}
