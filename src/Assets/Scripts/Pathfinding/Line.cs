@@ -1,0 +1,60 @@
+using UnityEngine;
+
+namespace AStar
+{
+    /// <summary>
+    /// A turn boundary of a path on the x,z plane (Vector2 x = world x, y = world z):
+    /// the line through a point, square to the way the path crosses it.
+    /// </summary>
+    public struct Line
+    {
+        // A point on the line
+        float pointX;
+        float pointY;
+
+        // Unit direction the path crosses the line in, zero when the path doesn't move here
+        float dirX;
+        float dirY;
+
+        public Line(Vector2 pointOnLine, Vector2 crossingDirection)
+        {
+            pointX = pointOnLine.x;
+            pointY = pointOnLine.y;
+
+            float length = (float)System.Math.Sqrt(crossingDirection.x * crossingDirection.x + crossingDirection.y * crossingDirection.y);
+
+            if (length > 0)
+            {
+                dirX = crossingDirection.x / length;
+                dirY = crossingDirection.y / length;
+            }
+            else
+            {
+                dirX = 0;
+                dirY = 0;
+            }
+        }
+
+        /// <summary>
+        /// Is the point past the line (on the side the path goes on to)
+        /// </summary>
+        public bool hasCrossed(Vector2 point)
+        {
+            return SideDistance(point) > 0;
+        }
+
+        /// <summary>
+        /// How far the point is from the line
+        /// </summary>
+        public float DstFromPoint(Vector2 point)
+        {
+            return System.Math.Abs(SideDistance(point));
+        }
+
+        // Distance from the line along the crossing direction, positive once crossed
+        float SideDistance(Vector2 point)
+        {
+            return (point.x - pointX) * dirX + (point.y - pointY) * dirY;
+        }
+    }
+}

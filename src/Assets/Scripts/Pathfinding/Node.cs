@@ -1,0 +1,35 @@
+/// <summary>
+/// One cell of the A* grid. Plain data, so the pathfinding threads can read it.
+/// </summary>
+public class Node
+{
+    // Can a chicken stand here (baked from the buildings, pumpkins switch it off)
+    public bool walkable;
+
+    // World centre of the node
+    public float PosX;
+    public float PosZ;
+
+    // Where it sits in the grid
+    public int gridX;
+    public int gridZ;
+
+    // A* costs of the last search that reached this node
+    public int gCost;
+    public int hCost;
+    public Node parent;
+
+    public Node(bool _walkable, float _posX, float _posZ, int _gridX, int _gridZ)
+    {
+        walkable = _walkable;
+        PosX = _posX;
+        PosZ = _posZ;
+        gridX = _gridX;
+        gridZ = _gridZ;
+    }
+
+    public int fCost
+    {
+        get { return gCost + hCost; }
+    }
+}
