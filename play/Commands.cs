@@ -122,6 +122,8 @@ namespace Play
                     value = list[index];
                     continue;
                 }
+                if (value == null && (i > 1 || !isStatic))
+                    throw new ArgumentException($"{string.Join(".", parts, 0, i)} is null");
                 System.Type t = value?.GetType() ?? type;
                 FieldInfo f = FindField(t, parts[i]);
                 if (f != null)
@@ -175,11 +177,20 @@ namespace Play
             GameObject go = Find(name);
             PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
             foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>())
-                Dispatch(() => h.OnPointerDown(data));
+            {
+                if (Enabled(h))
+                    Dispatch(() => h.OnPointerDown(data));
+            }
             foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>())
-                Dispatch(() => h.OnPointerClick(data));
+            {
+                if (Enabled(h))
+                    Dispatch(() => h.OnPointerClick(data));
+            }
             Engine.Frame();
         }
+
+        // Events reach only enabled scripts.
+        static bool Enabled(object handler) => !(handler is Behaviour b) || b.enabled;
 
         static void Dispatch(Action a)
         {

@@ -9,13 +9,17 @@ namespace Play
 
         public static void RegisterScenes()
         {
+            // The project's layer collision matrix: a flying chicken (ChickenAI puts it on layer 15) passes over buildings
+            Physics.IgnoreLayerCollision(15, FarmWorld.BuildingsLayer);
             if (registered)
                 return;
             registered = true;
-            // 0 MainMenu (MainMenuController): Engine.RegisterScene(0, "MainMenu", MainMenuScene.Build);
+            Engine.RegisterScene(0, "MainMenu", MainMenuScene.Build);
             Engine.RegisterScene(1, "Numbers", NumbersScene.Build);
-            // 2 Farm (the game; MainMenuController loads index 2): Engine.RegisterScene(2, "Farm", FarmScene.Build);
-            // AI (the Farm's SceneLoader loads it additively by its AISceneName): Engine.RegisterScene(3, "AI", AIScene.Build);
+            // The game; MainMenuController loads index 2
+            Engine.RegisterScene(2, "Farm", FarmScene.Build);
+            // The Farm's SceneLoader loads it additively by its AISceneName
+            Engine.RegisterScene(3, "AI", AIScene.Build);
         }
 
         // The scene the player starts with: the lowest build index registered.

@@ -63,6 +63,7 @@ namespace UnityEngine
 
         // Pairs of collider ids told to ignore each other
         static readonly HashSet<long> s_Ignored = new HashSet<long>();
+        static readonly bool[,] s_IgnoredLayers = new bool[32, 32];
         // Pairs touching (solid) and overlapping (trigger) at the last step
         static Dictionary<long, Collider[]> s_Touching = new Dictionary<long, Collider[]>();
         static Dictionary<long, Collider[]> s_Overlapping = new Dictionary<long, Collider[]>();
@@ -207,6 +208,15 @@ namespace UnityEngine
             }
         }
 
+        // The project's layer collision matrix: colliders on these layers neither collide with nor trigger each other
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            s_IgnoredLayers[layer1, layer2] = ignore;
+            s_IgnoredLayers[layer2, layer1] = ignore;
+        }
+
+        static bool Ignored(long key, Collider a, Collider b) => s_Ignored.Contains(key) || s_IgnoredLayers[a.gameObject.layer, b.gameObject.layer];
+
         // A destroyed collider's ignored pairs go; its contacts end (with their exit) at the next step
         internal static void Forget(Collider c)
         {
@@ -315,7 +325,7 @@ namespace UnityEngine
                     long key = Key(s_Cols[i], s_Cols[j]);
                     Vector3 normal;
                     float depth;
-                    if (s_Ignored.Contains(key) || !Penetration(ref s_Shapes[i], ref s_Shapes[j], out normal, out depth))
+                    if (Ignored(key, s_Cols[i], s_Cols[j]) || !Penetration(ref s_Shapes[i], ref s_Shapes[j], out normal, out depth))
                     {
                         continue;
                     }
@@ -364,7 +374,7 @@ namespace UnityEngine
                     long key = Key(s_Cols[i], s_Cols[j]);
                     Vector3 normal;
                     float depth;
-                    if (!s_Ignored.Contains(key) && Penetration(ref s_Shapes[i], ref s_Shapes[j], out normal, out depth))
+                    if (!Ignored(key, s_Cols[i], s_Cols[j]) && Penetration(ref s_Shapes[i], ref s_Shapes[j], out normal, out depth))
                     {
                         overlapping[key] = new Collider[] { s_Cols[i], s_Cols[j] };
                     }

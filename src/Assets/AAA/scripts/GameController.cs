@@ -280,6 +280,8 @@ public class GameController : MonoBehaviour
 
         TickTime = 0;
 
+        //Show the starting cash (a load sets it again)
+        SetLerpedCashToCash();
         //Initial update 
         TickUpdate();
 

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // After a save is loaded, runs the construction's interaction point checker over the points of every building on the farm
-// (and the gate), one helper at a time, so each helper only offers the points that other buildings don't block
+// (and the gate), one helper at a time, so each helper only offers the points that other buildings don't block.
+// A building placed later gets its points checked the same way (its perch seats only open once checked)
 public class InteractionPointManager : MonoBehaviour
 {
     public static InteractionPointManager instance;
@@ -13,17 +14,64 @@ public class InteractionPointManager : MonoBehaviour
 
     public bool CheckingPoints;
 
+    // Helpers waiting for their check
+    List<IInteractionHelper> helpers = new List<IInteractionHelper>();
+
     void Awake()
     {
         instance = this;
     }
 
+    void Start()
+    {
+        if (ConstructionHandler.instance != null)
+            ConstructionHandler.instance.OnConstruct += OnConstruct;
+    }
+
+    void OnDestroy()
+    {
+        if (ConstructionHandler.instance != null)
+            ConstructionHandler.instance.OnConstruct -= OnConstruct;
+    }
+
     public void BeginCheckingPoints()
     {
-        if (CheckingPoints)
+        List<BuildingInScene> buildings = GameController.instance.inScene;
+
+        for (int i = 0; i < buildings.Count; i++)
+        {
+            Queue(buildings[i]);
+        }
+
+        if (GameController.instance.GateHelper != null && !helpers.Contains(GameController.instance.GateHelper))
+        {
+            helpers.Add(GameController.instance.GateHelper);
+        }
+
+        if (!CheckingPoints)
+            StartCoroutine(CheckPoints());
+    }
+
+    // The building just placed is the last one on the farm
+    void OnConstruct(int baseBuildingID)
+    {
+        List<BuildingInScene> buildings = GameController.instance.inScene;
+        if (buildings.Count == 0)
             return;
 
-        StartCoroutine(CheckPoints());
+        Queue(buildings[buildings.Count - 1]);
+
+        if (!CheckingPoints)
+            StartCoroutine(CheckPoints());
+    }
+
+    void Queue(BuildingInScene building)
+    {
+        for (int h = 0; h < building.myHelpers.Length; h++)
+        {
+            if (!helpers.Contains(building.myHelpers[h]))
+                helpers.Add(building.myHelpers[h]);
+        }
     }
 
     IEnumerator CheckPoints()
@@ -35,23 +83,7 @@ public class InteractionPointManager : MonoBehaviour
 
         InteractionPointColChecker checker = ConstructionHandler.instance.interactionColChecker;
 
-        List<IInteractionHelper> helpers = new List<IInteractionHelper>();
-        List<BuildingInScene> buildings = GameController.instance.inScene;
-
-        for (int i = 0; i < buildings.Count; i++)
-        {
-            for (int h = 0; h < buildings[i].myHelpers.Length; h++)
-            {
-                helpers.Add(buildings[i].myHelpers[h]);
-            }
-        }
-
-        if (GameController.instance.GateHelper != null)
-        {
-            helpers.Add(GameController.instance.GateHelper);
-        }
-
-        for (int i = 0; i < helpers.Count; i++)
+        while (helpers.Count > 0)
         {
             //The checker is shared with construction, wait until the player is done placing
             while (ConstructionHandler.instance.IsConstructing)
@@ -59,19 +91,32 @@ public class InteractionPointManager : MonoBehaviour
                 yield return null;
             }
 
+            IInteractionHelper helper = helpers[0];
+
             //Deleted while we waited, or nothing to check
-            if (helpers[i] == null || helpers[i].thisTransform == null || helpers[i].Points == null)
-                continue;
-
-            int calls = (helpers[i].Points.Length + 1) * CallsPerPoint;
-
-            for (int c = 0; c < calls; c++)
+            if ((helper as Object) == null || helper.Points == null)
             {
-                helpers[i].UpdateNextPoint(checker);
+                helpers.RemoveAt(0);
+                continue;
+            }
+
+            int calls = (helper.Points.Length + 1) * CallsPerPoint;
+            int c = 0;
+
+            for (; c < calls && (helper as Object) != null && !ConstructionHandler.instance.IsConstructing; c++)
+            {
+                helper.UpdateNextPoint(checker);
                 yield return null;
             }
 
-            helpers[i].UpdatePointPoisitions();
+            //The player began placing a building, go on with this one once they're done
+            if (c < calls && (helper as Object) != null)
+                continue;
+
+            helpers.RemoveAt(0);
+
+            if ((helper as Object) != null)
+                helper.UpdatePointPoisitions();
         }
 
         checker.ResetCollisionChecker();

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+using Play;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    // The game started as its players start it: the main menu, New Game, the farm with its AI scene, the tutorial.
+    public class GameStartTests
+    {
+        [Fact]
+        public void NewGameFromTheMainMenuRunsTenMinutesOfTheFarm()
+        {
+            Game.RegisterScenes();
+            TestGame.Boot(Game.FirstScene());
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+
+            string screen = TestGame.Run("call MainMenuController.PressedNewGame", "wait 600", "screen");
+
+            Assert.Empty(Engine.Exceptions);
+            Assert.True(SceneManager.GetSceneByName("Farm").isLoaded);
+            Assert.True(SceneManager.GetSceneByName("AI").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("MainMenu").isLoaded);
+            Assert.InRange(Time.time, 600f, 602f);
+
+            // The tutorial's first section has begun, waiting on its first step
+            Assert.True(TestGame.Get<bool>("TutorialHandler.InTutorial"));
+            Assert.Equal(0, TestGame.Get<int>("TutorialHandler.CurrentSection.SectionID"));
+
+            // The HUD: a new farm's cash, and nothing built yet
+            Dictionary<string, string> hud = screen.Split('\n').Where(l => l.Contains(": "))
+                .Select(l => l.Split(new[] { ": " }, 2, System.StringSplitOptions.None))
+                .GroupBy(p => p[0]).ToDictionary(g => g.Key, g => g.First()[1].Trim());
+            Assert.Equal(300L, TestGame.Get<long>("GameController.CurrentCash"));
+            Assert.Equal("$300", hud["Cash"]);
+            Assert.Equal("0", hud["Space"]);
+            Assert.Equal("0", hud["Food"]);
+            Assert.Equal("0", hud["Water"]);
+            int happiness = TestGame.Get<int>("GameController.CurrentOverallHappiness");
+            Assert.Equal(happiness, int.Parse(hud["Happiness"]));
+            // Ten minutes in, night has fallen (Weather.xml: morning 180 s, afternoon 240 s, evening 120 s)
+            Assert.Equal(3, TestGame.Get<int>("WeatherHandler.CurrentWeather"));
+        }
+    }
+}
