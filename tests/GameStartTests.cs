@@ -43,5 +43,18 @@ namespace Tests
             // Ten minutes in, night has fallen (Weather.xml: morning 180 s, afternoon 240 s, evening 120 s)
             Assert.Equal(3, TestGame.Get<int>("WeatherHandler.CurrentWeather"));
         }
+
+        [Fact]
+        public void TheTutorialPlaysThroughToAFarmThatIsFreeToUse()
+        {
+            TestGame.NewGame();
+
+            Assert.Empty(Engine.Exceptions);
+            Assert.Equal(4, TestGame.Get<int>("GameController.inScene.Count"));
+            Assert.Equal(1, TestGame.Get<int>("ChickenHandler.ChickenAmountTotal"));
+            Assert.True(TestGame.Get<bool>("GameController.panningUnlocked"));
+            // the buttons the tutorial held back come back
+            Assert.All(TestGame.Get<UnityEngine.UI.Button[]>("TutorialHandler.AllButtons"), b => Assert.True(b.interactable));
+        }
     }
 }
