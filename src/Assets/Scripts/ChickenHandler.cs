@@ -194,6 +194,11 @@ public class ChickenHandler : MonoBehaviour
         }
 
         ChickenAmountTotalWithEggs = ChickenAmountTotal + currentIncubatingEggs;
+
+        //What the egg shop shows for the next egg of each rarity
+        BaseEggNormal.CalculateCurrentCost(ChickenAmountNormal + currentIncubatingNormalEggs, ChickenAmountTotalWithEggs);
+        BaseEggRare.CalculateCurrentCost(ChickenAmountRare + currentIncubatingRareEggs, ChickenAmountTotalWithEggs);
+        BaseEggGolden.CalculateCurrentCost(ChickenAmountGolden + currentIncubatingGoldenEggs, ChickenAmountTotalWithEggs);
     }
 
     int ChickenAmountOf(Chicken.ChickenRarity rarity)
@@ -338,8 +343,7 @@ public class ChickenHandler : MonoBehaviour
         CountChickens();
         gameController.CalcAllResources();
 
-        //The next egg costs more
-        baseEgg.CalculateCurrentCost(ChickenAmountOf(baseEgg.EggRarity) + IncubatingAmountOf(baseEgg.EggRarity), ChickenAmountTotalWithEggs);
+        //The next egg costs more (CountChickens worked it out)
         uiHandler.UpdateEggCost();
 
         if (uiHandler.EggShopOpen && uiHandler.selectedEgg != null)

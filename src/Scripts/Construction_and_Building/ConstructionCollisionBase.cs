@@ -75,10 +75,9 @@ public abstract class ConstructionCollisionBase<T> : MonoBehaviour where T : Col
 
     public virtual void ResetCollisionChecker()
     {
-        // The trigger goes off, so all it touched is left
+        // The trigger goes off, so all it touched is left (canPlace is kept: StopBuildingEdit reads it after the reset)
         touching.Clear();
         intersectingColliders = 0;
-        canPlace = false;
         prev = null;
         owner = null;
         triggerCollider.enabled = false;

@@ -402,7 +402,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            if (uiHandler.UnhappinessBar.fillAmount != UnhappinessBarWantedFill)
+            if (uiHandler.UnhappinessBar.fillAmount != UnhappinessBarWantedFill || uiHandler.HappinessBar.fillAmount != 0)
             {
                 HappinessBarLerpTime += Time.deltaTime;
                 UnhappinessLerpValue = Mathf.Lerp(UnhappinessBarPrevFill, UnhappinessBarWantedFill, HappinessBarLerpTime);
@@ -1863,11 +1863,11 @@ public class GameController : MonoBehaviour
 
             InfoRing.SelectedBuildingInScene.AssignModelToLevel(toUpgrade.CurrLevel - 1);
             CalcAllResources();
-        }
 
-        if (toUpgrade.AtMaxLevel)
-        {
-            TotalMaxUpgrades += 1;
+            if (toUpgrade.AtMaxLevel)
+            {
+                TotalMaxUpgrades += 1;
+            }
         }
     }
 

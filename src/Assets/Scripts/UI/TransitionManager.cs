@@ -387,6 +387,8 @@ public class TransitionManager : MonoBehaviour
     //queing into PREV LERPS
     public void AddItemToPrevLerps(Transform item)
     {
+        if (PrevLerpTransforms == null)
+            PrevLerpTransforms = new Transform[0];
         Transform[] newItems = new Transform[PrevLerpTransforms.Length+1];
 
         for (int i = 0; i < newItems.Length; i++)

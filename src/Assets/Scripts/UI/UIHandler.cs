@@ -927,7 +927,7 @@ public class UIHandler : MonoBehaviour {
 		ForceMissionsMenuToState(false);
 		AnyPanelOpen = FarmInfoPanelOpen;
 		if (FarmInfoPanelOpen) {
-			BoundsCostUI.text = GameController.FormatNumber(GameController.farmBoundsHandler.CurrentLevelCost);
+			UpdateFarmInfoStats();
 			FarmInfoObject.SetActive(true);
 			transitionManager.BeginTransition(FarmInfoObject.transform, TransitionManager.TransType.Parallel, TransitionManager.InOut.In, true, true, transitionManager.LerpSpeed);
 		} else {
@@ -971,8 +971,13 @@ public class UIHandler : MonoBehaviour {
 		if (EggShopOpen) {
 			if (selectedEgg.BaseCost == 0) {
 				SwitchEggPanel(Chicken.ChickenRarity.Normal, NormalEggButton.ButtonColor);
+			} else {
+				UpdateEggShopValues(selectedEgg);
 			}
 			UpdateEggCost();
+			if (infoRing.SelectedBuildingInScene != null) {
+				UpdateIncubatorPanel(infoRing.SelectedBuildingInScene);
+			}
 			if (GameController.farmBoundsHandler.CurrentFarmLevel < 1) {
 				RareEggLockedTransform.localPosition = Vector3.zero;
 				RareEggButton.Unlocked = false;

@@ -452,6 +452,7 @@ public class InfoRingHandler : MonoBehaviour
 		if (!uIHandler.ShopPanelOpen)
 		{
 			BeginEditBuildings();
+			AssignQuickInfo();
 			InfoRingViewportPosition = MainCamera.WorldToViewportPoint(CurrentTarget.position);
 			InfoRingProportionalPosition.x = InfoRingViewportPosition.x * CanvasRect.sizeDelta.x;
 			InfoRingProportionalPosition.y = InfoRingViewportPosition.y * CanvasRect.sizeDelta.y;

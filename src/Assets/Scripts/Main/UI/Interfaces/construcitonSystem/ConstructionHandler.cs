@@ -269,6 +269,10 @@ public class ConstructionHandler : MonoBehaviour
         if (InConstructionMode)
             return;
 
+        // turn off egg shop (first: closing it exits construction mode)
+        if (uiHandler.EggShopOpen)
+            uiHandler.ToggleEggShop();
+
         infoRingHandler.ButtonHolder.gameObject.SetActive(false);
         infoRingHandler.QuickInfoHolder.gameObject.SetActive(false);
         infoRingHandler.EditHolder.gameObject.SetActive(true);
@@ -284,10 +288,6 @@ public class ConstructionHandler : MonoBehaviour
         ConstructionModeTitle.SetActive(true); // toggle UI
         if(infoRingHandler.UpgradeInterface.isOpen)
             infoRingHandler.UpgradeInterface.HidePanel();
-
-        // turn off egg shop
-        if (uiHandler.EggShopOpen)
-            uiHandler.ToggleEggShop();
     }
 
     public void ExitConstructionMode()
@@ -436,7 +436,7 @@ public class ConstructionHandler : MonoBehaviour
         BuildingToPos = toPos; // move building
 
         // calc if current pos is on farm
-        if (boundsHandler.CurrentFarmBounds.Contains(CurrentBuildingObj.transform.position))
+        if (boundsHandler.CurrentFarmBounds.Contains(toPos))
             IsOnFarm = true;
         else
             IsOnFarm = false;
