@@ -10,7 +10,10 @@ namespace Play
         public static void RegisterScenes()
         {
             // The project's layer collision matrix: a flying chicken (ChickenAI puts it on layer 15) passes over buildings
+            // and over the other chickens
             Physics.IgnoreLayerCollision(15, FarmWorld.BuildingsLayer);
+            Physics.IgnoreLayerCollision(15, ChickenPrefab.ChickenLayer);
+            Physics.IgnoreLayerCollision(15, 15);
             if (registered)
                 return;
             registered = true;

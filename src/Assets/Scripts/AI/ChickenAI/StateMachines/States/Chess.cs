@@ -70,7 +70,15 @@ public class Chess : IState
 
     public void TickState(ChickenAI ai)
     {
-        ai.Movement.MoveWanderTargetToLocation(ai.GetPointPosition(), false);
+        //A seated chicken stays put; a late one asks again for the path it lost
+        if (ai.isPerching)
+            ai.StopMovement();
+        else
+        {
+            ai.Movement.MoveWanderTargetToLocation(ai.GetPointPosition(), false);
+            if (!ai.Movement.HasPath())
+                ai.RequestPath();
+        }
 
         if (ai.buddyChicken?.currentState != NameID)
         {

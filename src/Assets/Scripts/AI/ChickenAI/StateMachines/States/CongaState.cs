@@ -22,6 +22,7 @@ public class CongaState : IState
         CongaEvent.instance.UnRegisterAI(ai);
 
         ai.LeaveGroup();
+        ai.SetBuddy(null);
 
         ai.Movement.ActivateSteeringBehaviour("Sepperation", true);
         ai.Movement.ActivateSteeringBehaviour("Allignment", true);
