@@ -50,7 +50,7 @@ public class AlertManager : MonoBehaviour {
 	public AlertSave[] AlertSaves;
 
 	EventData pumpkinEData;
-	EventResults pumpkinEResults;
+	EventResults pumpkinEResults = new EventResults(0);
 
 	string chickenLeavingName;
 	string chickenLeftName;

@@ -217,7 +217,15 @@ public class SaveLoadHandler : MonoBehaviour {
 		MemoryStream memoryStream = new MemoryStream(StringToUTF8ByteArray(pXmlizedString));
 		XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, Encoding.UTF8);
 		XmlReaderSettings readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
-		return xs.Deserialize(XmlReader.Create(memoryStream, readerSettings));
+		try
+		{
+			return xs.Deserialize(XmlReader.Create(memoryStream, readerSettings));
+		}
+		catch (InvalidOperationException)
+		{
+			//A cut off or garbled file is a broken save (IsBrokenSave), the other one gets loaded
+			return null;
+		}
 	}
 		
 	//Creates the saving file

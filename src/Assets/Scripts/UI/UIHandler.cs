@@ -311,11 +311,11 @@ public class UIHandler : MonoBehaviour {
 #region Stat Gauge
 	public string FromTimeSpan(TimeSpan span) {
 		string formattedString = null;
-		if (span.Minutes < 1) {
+		if (span.TotalMinutes < 1) {
 			formattedString = (String.Format("{0}s", span.Seconds));
-		} else if(span.Minutes >= 1) {
-			if (span.Hours >= 1) {
-				formattedString = (String.Format("{0}h {1}m {2}s", span.Hours, span.Minutes, span.Seconds));
+		} else if(span.TotalMinutes >= 1) {
+			if (span.TotalHours >= 1) {
+				formattedString = (String.Format("{0}h {1}m {2}s", (int)span.TotalHours, span.Minutes, span.Seconds));
 			} else {
 				formattedString = (String.Format("{0}m {1}s", span.Minutes, span.Seconds));
 			}

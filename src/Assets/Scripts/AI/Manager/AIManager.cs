@@ -26,6 +26,12 @@ public class AIManager : MonoBehaviour
     private void Awake()
     {
         t = transform;
+
+        //A farm loaded again in the same run: the last one's chickens are gone
+        allAIInScene.Clear();
+        activeOnFarm.Clear();
+        inCoops.Clear();
+        activeLegendary.Clear();
     }
 
     public static int AddChickenToFarm(ChickenAI chicken)

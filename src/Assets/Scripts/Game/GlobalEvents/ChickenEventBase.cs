@@ -60,10 +60,14 @@ public abstract class ChickenEventBase
         isActive = true;
         timeBegun = TimeOfDay.TotalTimeInSeconds;
 
-        if (EventStarted != null)
-            EventStarted(data);
-
         return true;
+    }
+
+    //The event is put to the player, who may begin it (EventStarted: the pumpkin attack's alert with its Start button)
+    public void OfferEvent(EventData eventData)
+    {
+        if (EventStarted != null)
+            EventStarted(eventData);
     }
 
     //A chicken asks to take part

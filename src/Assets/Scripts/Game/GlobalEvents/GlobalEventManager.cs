@@ -95,7 +95,7 @@ public class GlobalEventManager : MonoBehaviour
         theEvent.BeginEvent(DataFor(theEvent));
     }
 
-    //Shows what the event is about on the event panel, its button begins it
+    //Shows what the event is about on the event panel, its button begins it; offers it by its alert too
     public void DisplayEventInfo(ChickenEventBase theEvent)
     {
         pendingEvent = theEvent;
@@ -106,6 +106,8 @@ public class GlobalEventManager : MonoBehaviour
         gameController.eventDescription.text = info != null ? info.Description : string.Empty;
         gameController.buttonText.text = "Start!";
         gameController.eventUIParent.SetActive(true);
+
+        theEvent.OfferEvent(DataFor(theEvent));
     }
 
     public void TutorialFinished()

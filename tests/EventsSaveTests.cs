@@ -1,0 +1,393 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // Issue 10, jobs 1-6: day, night and rain; the pumpkin attack; the fox at night; saving; Continue (offline time, a
+    // broken save); the main menu. Played through play's scenes and commands, with the rules they rest on.
+    public class EventsSaveTests
+    {
+        static GameController GC => GameController.instance;
+        static AlertManager Alerts => AlertManager.instance;
+        static GlobalEventManager Events => GlobalEventManager.instance;
+        static PumpkinAttackEvent Pumpkins => PumpkinAttackEvent.instance;
+        static List<GameObject> PumpkinsOut => TestGame.Field<List<GameObject>>(Pumpkins, "currentPumpkinsOnScreen");
+        static int Score => TestGame.Field<int>(Pumpkins, "score");
+        static MainMenuController Menu => UnityEngine.Object.FindObjectOfType<MainMenuController>();
+
+        static BuildingInScene Placed(string name) => GC.inScene.First(b => b.thisBuilding.Name == name);
+
+        // Where a world point shows on the screen; a tap there
+        static string At(Vector3 world)
+        {
+            Vector3 v = Camera.main.WorldToViewportPoint(world);
+            return string.Format(CultureInfo.InvariantCulture, "{0:F0} {1:F0}", v.x * Screen.width, v.y * Screen.height);
+        }
+
+        static string Tap(Vector3 world) => "tap " + At(world);
+
+        static string TapTop(BuildingInScene b) => Tap(b.transform.position + Vector3.up * b.GetComponent<BoxCollider>().size.y * 0.9f);
+
+        // The save slots beside the save folder, as SaveLoadHandler names them (folder + "\" + file)
+        static string Slot(int slot) =>
+            Application.persistentDataPath + "\\" + (slot == 1 ? "" : "Second") + "SaveData" + Environment.UserName + ".xml";
+
+        static string LastSlot => Slot(PlayerPrefs.GetInt("LastSave"));
+
+        static void Continue() => TestGame.Run("click ContinueButton", "wait 2");
+
+        #region Job 1: day, night and rain
+
+        [Fact]
+        public void DayNightAndRainComeRoundWithTheirAlertsAndHappiness()
+        {
+            TestGame.NewGame();
+            WeatherHandler weather = WeatherHandler.instance;
+            // Weather.xml gives the afternoon a 25% chance of rain and the morning 10%: made certain here, one way and the other
+            weather.AllWeather[1].RainChance = 1f;
+            weather.AllWeather[0].RainChance = 0f;
+            Assert.Equal((0, WeatherProperties.Forecast.Clear, 2), (weather.CurrentWeather, weather.CurrentForecast, GC.CurrentGlobalHappinessBuff));
+
+            // the afternoon (from 180 s) rains: its +3 less 5, on the farm info panel and in the happiness; a tip says so
+            TestGame.Run("wait 155", "click FarmInfoButton");
+            Assert.Equal((1, WeatherProperties.Forecast.Raining, -2), (weather.CurrentWeather, weather.CurrentForecast, GC.CurrentGlobalHappinessBuff));
+            Assert.Equal("-2", GC.uiHandler.FarmWeatherHappUI.text);
+            Assert.Equal(GC.BaseHappiness + GC.CurrentHappinessAdditive - GC.CurrentUnhappiness - 2, GC.CurrentOverallHappiness);
+            Assert.Contains(Alerts.TipsAlerts, a => a.AlertName == "Rainy Day");
+            Assert.True(Alerts.TipsAlertSideUI.activeSelf);
+
+            // the evening (from 420 s) is night: the manager knows, a tip says so
+            TestGame.Run("click FarmInfoCloseButton", "wait 240");
+            Assert.Equal(2, weather.CurrentWeather);
+            Assert.True(Events.isNight);
+            Assert.Contains(Alerts.TipsAlerts, a => a.AlertName == "Night Time");
+
+            // after the night (to 720 s) a new day's morning
+            TestGame.Run("wait 300");
+            Assert.Equal((0, 1, false), (weather.CurrentWeather, GC.TotalDays, Events.isNight));
+            Assert.Equal(2, GC.CurrentGlobalHappinessBuff);
+        }
+
+        #endregion
+
+        #region Job 2: the pumpkin attack
+
+        [Fact]
+        public void PumpkinAttackOfferedByItsAlertIsPlayedAndEndsWithTheReward()
+        {
+            TestGame.NewGame();
+            // The manager offers it TimeBetweenEvents (600 s) after the tutorial: shortened so the test needn't wait
+            Events.TimeBetweenEvents = 5f;
+            TestGame.Run("wait 6");
+            Assert.True(GC.eventUIParent.activeSelf);
+            Assert.Equal("Pumpkin Attack!", GC.eventTitle.text);
+            Assert.Equal("Pumpkin Attack!", Alerts.AlertNameUI.text);
+            Assert.False(Pumpkins.IsActive());
+
+            TestGame.Run("click AlertStartEventButton");
+            Assert.True(Pumpkins.IsActive());
+            Assert.False(GC.eventUIParent.activeSelf);
+            Assert.False(Alerts.AlertPopup.gameObject.activeSelf);
+            Assert.False(GC.uiHandler.FarmNameInputField.interactable);
+            Assert.All(AIManager.activeOnFarm, c => Assert.Equal("PumpkinEvent", c.currentState));
+
+            // pumpkins come up, each on a free node that it takes
+            TestGame.Run("wait 4");
+            Assert.InRange(PumpkinsOut.Count, 3, 15);
+            List<Node> taken = PumpkinsOut.Select(p => Grid.instance.NodeFromWorldPoint(p.transform.position)).ToList();
+            Assert.All(taken, n => Assert.False(n.walkable));
+
+            // a tap smashes one (the one farthest from the chickens, so it is the tap that does it)
+            GameObject pumpkin = PumpkinsOut.OrderByDescending(p => AIManager.activeOnFarm.Min(c => Vector3.Distance(c.transform.position, p.transform.position))).First();
+            int score = Score;
+            TestGame.Run(Tap(pumpkin.transform.position));
+            Assert.DoesNotContain(pumpkin, PumpkinsOut);
+            Assert.False(pumpkin.GetComponent<MeshRenderer>().enabled);
+            Assert.True(Score > score);
+
+            // it ends after its 60 s: every pumpkin gone, the nodes free again, the result and its reward
+            TestGame.Run("wait 57");
+            Assert.False(Pumpkins.IsActive());
+            Assert.Empty(PumpkinsOut);
+            Assert.All(taken, n => Assert.True(n.walkable));
+            Assert.True(GC.uiHandler.FarmNameInputField.interactable);
+            Assert.Equal("Pumpkins Smashed!", Alerts.AlertNameUI.text);
+            Assert.StartsWith($"You got {Score} score!", Alerts.AlertContentsUI.text);
+            long cash = GC.CurrentCash;
+            TestGame.Run("click AlertAcceptButton");
+            Assert.Equal(cash + Score * 50, GC.CurrentCash);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void PumpkinAttackStartsFromTheEventPanelAndKeepsToItsCap()
+        {
+            TestGame.NewGame();
+            // offered by the alert manager's editor button (the manager's own offer), its alert put off
+            TestGame.Run("call AlertManager.TEMPStartPumpkin", "click AlertDismissEventButton");
+            Assert.True(GC.eventUIParent.activeSelf);
+            TestGame.Run("click EventButton");
+            Assert.True(Pumpkins.IsActive());
+            Assert.False(GC.eventUIParent.activeSelf);
+
+            for (int i = 0; i < 40; i++)
+                Pumpkins.SpawnPumpkin();
+            Assert.Equal(15, PumpkinsOut.Count);
+        }
+
+        [Fact]
+        public void ThePumpkinAttackIsRefusedDuringTheTutorial()
+        {
+            TestGame.NewGame(false);
+            TestGame.Run("call GameController.BeginEvent", "wait 2");
+            Assert.False(Pumpkins.IsActive());
+            Assert.Empty(PumpkinsOut);
+        }
+
+        #endregion
+
+        #region Job 3: the fox at night
+
+        [Fact]
+        public void FoxWalksInAtNightChickensRunToTheCoopAndATapSendsItAway()
+        {
+            TestGame.NewGame();
+            GameObject fox = Events.foxInScene;
+            Vector3 den = fox.transform.position;
+            Vector3 gate = GC.GateHelper.transform.position;
+            TestGame.Run("wait " + (419.5f - Time.time).ToString(CultureInfo.InvariantCulture));
+            Assert.False(fox.activeSelf);
+
+            // night falls at 420 s: the fox sets off from its den for the gate
+            TestGame.Run("wait 1");
+            Assert.True(FoxAttack.instance.IsActive());
+            Assert.True(fox.activeSelf);
+            Assert.InRange(fox.transform.position.z, den.z + 0.1f, gate.z);
+
+            // a tapped chicken runs for its coop
+            ChickenAI chicken = AIManager.activeOnFarm.First();
+            TestGame.Run(Tap(chicken.transform.position + Vector3.up * 0.3f));
+            Assert.Equal("RunToCoop", chicken.currentState);
+
+            TestGame.Run("wait 2.5");
+            Assert.True(Vector3.Distance(fox.transform.position, new Vector3(gate.x, den.y, gate.z)) < 2f);
+            TestGame.Run(Tap(fox.transform.position + Vector3.up * 0.5f), "wait 8");
+
+            // back home it goes, and with no fox left the event is over
+            Assert.False(fox.activeSelf);
+            Assert.True(Vector3.Distance(den, fox.transform.position) < 0.2f);
+            Assert.False(FoxAttack.instance.IsActive());
+            Assert.Contains(chicken, AIManager.inCoops);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void NoFoxComesDuringTheTutorial()
+        {
+            TestGame.NewGame(false);
+            TestGame.Run(TestGame.Tutorial.Take(28).ToArray());
+            Assert.Single(AIManager.activeOnFarm);
+            TestGame.Run("wait 400");
+            Assert.True(TutorialHandler.instance.InTutorial);
+            Assert.True(Events.isNight);
+            Assert.False(FoxAttack.instance.IsActive());
+            Assert.False(Events.foxInScene.activeSelf);
+        }
+
+        #endregion
+
+        #region Job 4: saving
+
+        [Fact]
+        public void TheTutorialsEndAutosaveAndExitSaveInTurnToTheTwoSlots()
+        {
+            TestGame.NewGame();
+            Assert.True(File.Exists(Slot(1)));
+            Assert.False(File.Exists(Slot(2)));
+            Assert.Equal((1, 2), (PlayerPrefs.GetInt("LastSave"), PlayerPrefs.GetInt("CurrentSave")));
+
+            TestGame.Run("wait 61");
+            Assert.True(File.Exists(Slot(2)));
+            Assert.Equal((2, 1), (PlayerPrefs.GetInt("LastSave"), PlayerPrefs.GetInt("CurrentSave")));
+
+            GC.CurrentCash = 1234;   // a sum to find in the save
+            TestGame.Run("click OptionsButton", "click SaveAndExitButton");
+            Assert.True(Engine.QuitRequested);
+            Assert.Equal((1, 2), (PlayerPrefs.GetInt("LastSave"), PlayerPrefs.GetInt("CurrentSave")));
+            XElement user = XDocument.Load(Slot(1)).Root.Element("iUser");
+            Assert.Equal("1234", user.Element("currentCashData").Value);
+            Assert.Equal(4, user.Element("buildingsData").Elements().Count(b => b.Element("ID").Value != "-1"));
+            Assert.Equal("Cluckingham", user.Element("farmName").Value);
+        }
+
+        #endregion
+
+        #region Job 5: Continue
+
+        [Fact]
+        public void ContinueLoadsTheFarmBackAsItWasLeft()
+        {
+            TestGame.NewGame();
+            GC.CurrentCash = 5000;   // to afford what follows
+            TestGame.Run(TapTop(Placed("Coop")), "click UpgradeButton", "click UpgradeBuildingButton", "click UpgradePanelCloseButton", "click RingCloseButton",
+                "click MissionsButton", "click Mission 0: Hatch your first chicken/CompleteButton", "click RewardOkButton", "click MissionsCloseButton",
+                "click FarmInfoButton", "click UpgradeFarmButton", "click FarmInfoCloseButton", "wait 160",
+                TapTop(Placed("Incubator")), "click EggShopButton", "click EggBuyButton", "click EggShopCloseButton");
+            var before = Snapshot();
+            Assert.Equal(2, before.coop);
+            Assert.Equal(1, before.level);
+            Assert.Equal(1, before.missions);
+            Assert.Equal(1, before.weather);
+            Assert.True(before.egg);
+            Assert.InRange(before.feeder, 1, 3);
+
+            TestGame.Run("click OptionsButton", "click SaveAndExitButton");
+            TestGame.Restart();
+            Assert.True(Menu.ContinueButton.gameObject.activeSelf);
+            Continue();
+
+            Assert.Empty(Engine.Exceptions);
+            Assert.Equal(before, Snapshot());
+            Assert.False(TutorialHandler.instance.InTutorial);
+            Assert.Equal(Chicken.ChickenRarity.Normal, ChickenHandler.instance.IncubatingEggs[Placed("Incubator").thisBuilding.ID].EggRarity);
+            Assert.Single(AIManager.allAIInScene);
+            Assert.Equal("Offline Earnings!", Alerts.AlertNameUI.text);
+        }
+
+        (long cash, int buildings, int coop, int feeder, bool egg, int chickens, string name, int level, int missions, int weather, string alerts) Snapshot()
+        {
+            Building incubator = Placed("Incubator").thisBuilding;
+            return (GC.CurrentCash, GC.inScene.Count, Placed("Coop").thisBuilding.CurrLevel, Placed("Feeder").thisBuilding.DrainingClass().UsedAmount,
+                incubator.IncEggID == incubator.ID && ChickenHandler.instance.IncubatingEggs[incubator.ID].IsActive,
+                ChickenHandler.instance.ChickenAmountTotal, ChickenHandler.instance.Chickens.First(c => c.isAssigned).Name,
+                FarmBoundsHandler.instance.CurrentFarmLevel, UnityEngine.Object.FindObjectOfType<MissionsHandler>().CompletedMissionAmount,
+                WeatherHandler.instance.CurrentWeather, string.Join(",", Alerts.CurrentAlerts.Select(a => a.AlertID).OrderBy(i => i)));
+        }
+
+        [Fact]
+        public void OfflineTimeFillsTheCoopUpToItsStorageAndDrainsTheFeeders()
+        {
+            TestGame.NewGame();
+            int eggs = Placed("Coop").thisBuilding.GrabGiveClass(Building.GiveType.EggStorage).UsedAmount;
+            TestGame.Restart();
+            // As if the game had been closed two hours ago: offline time is measured from the save's time stamp
+            XDocument save = XDocument.Load(LastSlot);
+            save.Root.Element("iUser").Element("timeOfSave").Value = DateTime.Now.AddHours(-2).ToBinary().ToString(CultureInfo.InvariantCulture);
+            save.Save(LastSlot);
+            Continue();
+
+            // one chicken lays 720 eggs in 2 h (one each 10 s): the coop holds 20; food and water drain to their last unit
+            Building coop = Placed("Coop").thisBuilding;
+            Assert.Equal(20, coop.GrabGiveClass(Building.GiveType.EggStorage).UsedAmount);
+            Assert.Equal(1, Placed("Feeder").thisBuilding.DrainingClass().UsedAmount);
+            Assert.Equal(1, Placed("Water Trough").thisBuilding.DrainingClass().UsedAmount);
+            Assert.Equal("Offline Earnings!", Alerts.AlertNameUI.text);
+            Assert.Matches($@"^You were offline for 2h 0m \d+s, offline generation is capped at 3 hours\. Your chickens layed {20 - eggs} eggs",
+                Alerts.AlertContentsUI.text);
+        }
+
+        [Theory]
+        [InlineData(true)]    // cut off while written
+        [InlineData(false)]   // whole, but with no buildings (SaveLoadHandler.IsBrokenSave)
+        public void ABrokenSaveFallsBackToTheOtherSlot(bool cutOff)
+        {
+            TestGame.NewGame();   // slot 1 at the tutorial's end, with $25
+            GC.CurrentCash = 777;
+            TestGame.Run("wait 2");
+            TestGame.Restart();   // closing saves slot 2, with $777
+            Assert.Equal(2, PlayerPrefs.GetInt("LastSave"));
+            string xml = File.ReadAllText(Slot(2));
+            File.WriteAllText(Slot(2), cutOff ? xml.Substring(0, xml.Length / 2)
+                : Regex.Replace(xml, "<buildingsData>.*</buildingsData>", "<buildingsData />", RegexOptions.Singleline));
+            Continue();
+
+            Assert.True(GC.finishedLoading);
+            Assert.Equal(25, GC.CurrentCash);
+            Assert.Equal(4, GC.inScene.Count);
+            Assert.Equal(1, UnityEngine.Object.FindObjectOfType<SaveLoadHandler>().LastSuccessfulSave);
+        }
+
+        [Fact]
+        public void APendingPumpkinResultComesBackWithTheSave()
+        {
+            TestGame.NewGame();
+            TestGame.Run("call GameController.BeginEvent", "wait 62");
+            Assert.Equal("Pumpkins Smashed!", Alerts.AlertNameUI.text);
+            TestGame.Restart();
+            Continue();
+
+            Assert.Empty(Engine.Exceptions);
+            Assert.Contains(Alerts.CurrentAlerts, a => a.AlertName == "Pumpkins Smashed!");
+        }
+
+        [Fact]
+        public void ContinueAfterPlayingInTheSameRunHasOnlyTheSavedChickens()
+        {
+            TestGame.NewGame();
+            TestGame.Run("scene MainMenu");
+            Continue();
+            Assert.Equal(1, ChickenHandler.instance.ChickenAmountTotal);
+            Assert.Single(AIManager.allAIInScene);
+            Assert.Single(AIManager.activeOnFarm.Concat(AIManager.inCoops));
+        }
+
+        #endregion
+
+        #region Job 6: the main menu
+
+        [Fact]
+        public void MainMenuKeepsOptionsAsksBeforeExitAndWarnsBeforeANewGameOverASave()
+        {
+            TestGame.NewGame();
+            TestGame.Restart();
+            // a save: Continue, and no New Game but through the warning
+            Assert.True(Menu.ContinueButton.gameObject.activeSelf);
+            Assert.False(Menu.NewGameButton.gameObject.activeSelf);
+
+            // options are kept from run to run (no command drags a slider: its value set as a drag would)
+            TestGame.Run("click OptionsButton", "click ShadowToggle");
+            Menu.MusicSlider.value = 0.25f;
+            TestGame.Run("click CloseOptionsButton", "click ExitButton", "click ExitNoButton");
+            Assert.False(Menu.ExitWarningPanel.activeSelf);
+            Assert.False(Engine.QuitRequested);
+            TestGame.Run("click ExitButton", "click ExitYesButton");
+            Assert.True(Engine.QuitRequested);
+            TestGame.Restart();
+            Assert.False(Menu.ShadowToggle.isOn);
+            Assert.Equal(0.25f, Menu.MusicSlider.value);
+            Assert.Equal(0.25f, Menu.MusicAudioSource.volume);
+
+            TestGame.Run("click OptionsButton", "click ResetSaveButton");
+            Assert.True(Menu.NewGameWarningPanel.activeSelf);
+            TestGame.Run("click CancelNewGameButton");
+            Assert.False(Menu.NewGameWarningPanel.activeSelf);
+            TestGame.Run("click ResetSaveButton", "click AcceptResetButton");
+            Assert.True(Menu.NewGameButton.gameObject.activeSelf);
+            Assert.False(Menu.ContinueButton.gameObject.activeSelf);
+            Assert.False(Menu.OptionsPanelObject.activeSelf);
+            TestGame.Run("click NewGameButton", "wait 1");
+            Assert.True(TutorialHandler.instance.InTutorial);
+            Assert.Equal(300, GC.CurrentCash);
+        }
+
+        [Fact]
+        public void NewGameOverASaveFromTheWarningStartsAFreshFarm()
+        {
+            TestGame.NewGame();
+            TestGame.Restart();
+            TestGame.Run("click OptionsButton", "click ResetSaveButton", "click OverrideSaveButton", "wait 1");
+            Assert.True(TutorialHandler.instance.InTutorial);
+            Assert.Equal(300, GC.CurrentCash);
+            Assert.Empty(GC.inScene);
+        }
+
+        #endregion
+    }
+}
