@@ -12,24 +12,14 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        readonly int m_TagHash;
-        readonly float m_NormalizedTime;
-
         internal AnimatorStateInfo(int tagHash, float normalizedTime)
         {
-            m_TagHash = tagHash;
-            m_NormalizedTime = normalizedTime;
+            this.tagHash = tagHash;
+            this.normalizedTime = normalizedTime;
         }
 
-        public int tagHash
-        {
-            get { return m_TagHash; }
-        }
-
-        public float normalizedTime
-        {
-            get { return m_NormalizedTime; }
-        }
+        public int tagHash { get; }
+        public float normalizedTime { get; }
     }
 
     public class Animator : Behaviour

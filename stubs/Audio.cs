@@ -5,24 +5,19 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        float m_Length;
-
         AudioClip()
         {
         }
 
         // Seconds
-        public float length
-        {
-            get { return m_Length; }
-        }
+        public float length { get; private set; }
 
         // A blank clip lengthSamples / frequency seconds long (the scene builders' way to make clips)
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             AudioClip clip = new AudioClip();
             clip.name = name;
-            clip.m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
+            clip.length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
             return clip;
         }
     }
@@ -33,52 +28,23 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        [SerializeField] internal AudioClip m_Clip;
-        [SerializeField] internal float m_Volume = 1f;
-        [SerializeField] internal float m_Pitch = 1f;
-        [SerializeField] internal bool m_Loop;
-        [SerializeField] internal float m_MinDistance = 1f;
-        [SerializeField] internal float m_MaxDistance = 500f;
+        float m_Volume = 1f;
 
         // Run-time state, not copied by Instantiate
         [System.NonSerialized] bool m_Playing;
         [System.NonSerialized] float m_PlayEnd;
         [System.NonSerialized] float m_OneShotEnd = float.NegativeInfinity;
 
-        public AudioClip clip
-        {
-            get { return m_Clip; }
-            set { m_Clip = value; }
-        }
+        public AudioClip clip { get; set; }
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public float minDistance { get; set; } = 1f;
+        public float maxDistance { get; set; } = 500f;
 
         public float volume
         {
             get { return m_Volume; }
             set { m_Volume = System.Math.Clamp(value, 0f, 1f); }
-        }
-
-        public float pitch
-        {
-            get { return m_Pitch; }
-            set { m_Pitch = value; }
-        }
-
-        public bool loop
-        {
-            get { return m_Loop; }
-            set { m_Loop = value; }
-        }
-
-        public float minDistance
-        {
-            get { return m_MinDistance; }
-            set { m_MinDistance = value; }
-        }
-
-        public float maxDistance
-        {
-            get { return m_MaxDistance; }
-            set { m_MaxDistance = value; }
         }
 
         // Playing its clip (until the end, or on while looping) or a one-shot, while enabled on an active object
@@ -91,17 +57,17 @@ namespace UnityEngine
                     return false;
                 }
                 float now = Time.time;
-                return (m_Playing && (m_Loop || now < m_PlayEnd)) || now < m_OneShotEnd;
+                return (m_Playing && (loop || now < m_PlayEnd)) || now < m_OneShotEnd;
             }
         }
 
         // Plays the clip from its start (nothing without a clip)
         public void Play()
         {
-            m_Playing = m_Clip != null;
+            m_Playing = clip != null;
             if (m_Playing)
             {
-                m_PlayEnd = Time.time + Duration(m_Clip);
+                m_PlayEnd = Time.time + Duration(clip);
             }
         }
 
@@ -122,7 +88,7 @@ namespace UnityEngine
 
         float Duration(AudioClip c)
         {
-            float speed = System.Math.Abs(m_Pitch);
+            float speed = System.Math.Abs(pitch);
             return speed > 0f ? c.length / speed : float.PositiveInfinity;
         }
     }

@@ -7,35 +7,20 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        static readonly List<Camera> s_All = new List<Camera>();
+        // Every camera added to an object, in that order
+        internal static readonly List<Camera> All = new List<Camera>();
 
-        [SerializeField] internal float m_OrthographicSize = 5f;
+        public float orthographicSize { get; set; } = 5f;
 
         // The first enabled camera on an active object tagged "MainCamera"
         public static Camera main
         {
-            get
-            {
-                foreach (Camera c in s_All)
-                {
-                    if (c != null && c.enabled && Physics.InScene(c.gameObject) && c.CompareTag("MainCamera"))
-                    {
-                        return c;
-                    }
-                }
-                return null;
-            }
-        }
-
-        public float orthographicSize
-        {
-            get { return m_OrthographicSize; }
-            set { m_OrthographicSize = value; }
+            get { return All.Find(c => c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera")); }
         }
 
         static float Aspect
         {
-            get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; }
+            get { return (float)Screen.width / Screen.height; }
         }
 
         // The ray from that screen point on the camera's plane, along the camera's forward
@@ -43,7 +28,7 @@ namespace UnityEngine
         {
             Vector3 v = ScreenToViewportPoint(pos);
             Transform t = transform;
-            Vector3 onPlane = new Vector3((v.x * 2f - 1f) * m_OrthographicSize * Aspect, (v.y * 2f - 1f) * m_OrthographicSize, 0f);
+            Vector3 onPlane = new Vector3((v.x * 2f - 1f) * orthographicSize * Aspect, (v.y * 2f - 1f) * orthographicSize, 0f);
             return new Ray(t.position + t.rotation * onPlane, t.forward);
         }
 
@@ -52,7 +37,7 @@ namespace UnityEngine
         {
             Transform t = transform;
             Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
-            return new Vector3(local.x / (2f * m_OrthographicSize * Aspect) + 0.5f, local.y / (2f * m_OrthographicSize) + 0.5f, local.z);
+            return new Vector3(local.x / (2f * orthographicSize * Aspect) + 0.5f, local.y / (2f * orthographicSize) + 0.5f, local.z);
         }
 
         public Vector3 ScreenToViewportPoint(Vector3 position)
@@ -60,21 +45,7 @@ namespace UnityEngine
             return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
         }
 
-        internal static void Reset()
-        {
-            s_All.Clear();
-        }
-
-        internal override void OnAdded()
-        {
-            base.OnAdded();
-            s_All.Add(this);
-        }
-
-        internal override void OnRemoved()
-        {
-            s_All.Remove(this);
-            base.OnRemoved();
-        }
+        internal override void OnAdded() => All.Add(this);
+        internal override void OnRemoved() => All.Remove(this);
     }
 }

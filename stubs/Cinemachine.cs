@@ -14,7 +14,8 @@ namespace Cinemachine
 
     public abstract class CinemachineVirtualCameraBase : MonoBehaviour
     {
-        static readonly List<CinemachineVirtualCameraBase> s_All = new List<CinemachineVirtualCameraBase>();
+        // Every virtual camera added to an object, in that order
+        internal static readonly List<CinemachineVirtualCameraBase> All = new List<CinemachineVirtualCameraBase>();
 
         public int m_Priority = 10;
 
@@ -24,9 +25,9 @@ namespace Cinemachine
             get
             {
                 CinemachineVirtualCameraBase live = null;
-                foreach (CinemachineVirtualCameraBase v in s_All)
+                foreach (CinemachineVirtualCameraBase v in All)
                 {
-                    if (v != null && v.enabled && Physics.InScene(v.gameObject) && (live == null || v.m_Priority > live.m_Priority))
+                    if (v.enabled && v.gameObject.activeInHierarchy && (live == null || v.m_Priority > live.m_Priority))
                     {
                         live = v;
                     }
@@ -35,22 +36,8 @@ namespace Cinemachine
             }
         }
 
-        internal static void Reset()
-        {
-            s_All.Clear();
-        }
-
-        internal override void OnAdded()
-        {
-            base.OnAdded();
-            s_All.Add(this);
-        }
-
-        internal override void OnRemoved()
-        {
-            s_All.Remove(this);
-            base.OnRemoved();
-        }
+        internal override void OnAdded() => All.Add(this);
+        internal override void OnRemoved() => All.Remove(this);
     }
 
     public class CinemachineVirtualCamera : CinemachineVirtualCameraBase

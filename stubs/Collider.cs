@@ -14,25 +14,13 @@ namespace UnityEngine
         // Identity for pairs (ignored pairs, contacts), unique per instance
         internal readonly int id = ++s_LastId;
 
-        [SerializeField] internal bool m_Enabled = true;
-        [SerializeField] internal bool m_IsTrigger;
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
 
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
-
-        public bool isTrigger
-        {
-            get { return m_IsTrigger; }
-            set { m_IsTrigger = value; }
-        }
-
-        // Takes part in physics: not destroyed, enabled, on an active object
+        // Takes part in physics: enabled, on an active object
         internal bool Live
         {
-            get { return this != null && m_Enabled && Physics.InScene(gameObject); }
+            get { return enabled && gameObject.activeInHierarchy; }
         }
 
         // The rigidbody this collider moves with (on its object or a parent), as Unity's attachedRigidbody
@@ -43,48 +31,31 @@ namespace UnityEngine
 
         internal abstract Shape WorldShape();
 
-        internal override void OnAdded()
-        {
-            base.OnAdded();
-            All.Add(this);
-        }
+        internal override void OnAdded() => All.Add(this);
 
         internal override void OnRemoved()
         {
             All.Remove(this);
             Physics.Forget(this);
-            base.OnRemoved();
         }
     }
 
     public class BoxCollider : Collider
     {
-        [SerializeField] internal Vector3 m_Center;
-        [SerializeField] internal Vector3 m_Size = new Vector3(1f, 1f, 1f);
-
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
-
-        public Vector3 size
-        {
-            get { return m_Size; }
-            set { m_Size = value; }
-        }
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = new Vector3(1f, 1f, 1f);
 
         internal override Shape WorldShape()
         {
             Transform t = transform;
             Quaternion r = t.rotation;
-            Vector3 scale = Shape.LossyScale(t);
+            Vector3 scale = t.lossyScale;
             Shape s = new Shape();
-            s.Center = t.position + r * Shape.Mul(scale, m_Center);
+            s.Center = t.position + r * Vector3.Scale(scale, center);
             s.AxisX = r * new Vector3(1f, 0f, 0f);
             s.AxisY = r * new Vector3(0f, 1f, 0f);
             s.AxisZ = r * new Vector3(0f, 0f, 1f);
-            s.Half = Shape.Abs(Shape.Mul(scale, m_Size)) * 0.5f;
+            s.Half = Shape.Abs(Vector3.Scale(scale, size)) * 0.5f;
             s.SetBounds();
             return s;
         }
@@ -92,30 +63,18 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        [SerializeField] internal Vector3 m_Center;
-        [SerializeField] internal float m_Radius = 0.5f;
-
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
-
-        public float radius
-        {
-            get { return m_Radius; }
-            set { m_Radius = value; }
-        }
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
 
         internal override Shape WorldShape()
         {
             Transform t = transform;
-            Vector3 scale = Shape.Abs(Shape.LossyScale(t));
+            Vector3 scale = Shape.Abs(t.lossyScale);
             Shape s = new Shape();
             s.IsSphere = true;
-            s.Center = t.position + t.rotation * Shape.Mul(scale, m_Center);
+            s.Center = t.position + t.rotation * Vector3.Scale(scale, center);
             // a sphere scales by its largest axis, as Unity does
-            s.Radius = System.Math.Abs(m_Radius) * System.Math.Max(scale.x, System.Math.Max(scale.y, scale.z));
+            s.Radius = System.Math.Abs(radius) * System.Math.Max(scale.x, System.Math.Max(scale.y, scale.z));
             s.SetBounds();
             return s;
         }
@@ -182,35 +141,9 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++)
             {
                 float h = HalfOf(i);
-                q += Axis(i) * System.Math.Clamp(Dot(d, Axis(i)), -h, h);
+                q += Axis(i) * System.Math.Clamp(Vector3.Dot(d, Axis(i)), -h, h);
             }
             return q;
-        }
-
-        // Scale of t in world space: the local scales of it and its parents multiplied
-        public static Vector3 LossyScale(Transform t)
-        {
-            Vector3 s = t.localScale;
-            for (Transform p = t.parent; p != null; p = p.parent)
-            {
-                s = Mul(s, p.localScale);
-            }
-            return s;
-        }
-
-        public static float Dot(Vector3 a, Vector3 b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z;
-        }
-
-        public static Vector3 Cross(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        }
-
-        public static Vector3 Mul(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
 
         public static Vector3 Abs(Vector3 a)

@@ -5,10 +5,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public static partial class Engine
+    public static class Engine
     {
         // Seconds of game time one Frame() takes.
-        public static float FrameTime = 0.05f;
+        const float FrameTime = 0.05f;
 
         // Set by Application.Quit.
         public static bool QuitRequested;
@@ -48,12 +48,11 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             QuitRequested = false;
             Exceptions.Clear();
-            FrameTime = 0.05f;
-            ResetOthers();
+            Physics.Reset();
+            Camera.All.Clear();
+            Cinemachine.CinemachineVirtualCameraBase.All.Clear();
+            EventSystems.EventSystem.All.Clear();
         }
-
-        // The other stand-ins' static state (their files implement it).
-        static partial void ResetOthers();
 
         // A prefab asset: a template for Instantiate that gets no messages and is not found by Find.
         // Build its children under it (SetParent) before adding their components.
@@ -74,9 +73,6 @@ namespace UnityEngine
             }
         }
 
-        public static void SendApplicationPause(bool paused) => World.Broadcast("OnApplicationPause", paused);
-        public static void SendApplicationFocus(bool focus) => World.Broadcast("OnApplicationFocus", focus);
-
         #region Input
 
         public static void SetMousePosition(Vector3 position) => Input.mouse = position;
@@ -95,8 +91,6 @@ namespace UnityEngine
 
         // GetButtonDown is true for the next frame.
         public static void PressButton(string button) => Input.pressed.Add(button);
-
-        public static void SetTouches(Touch[] touches) => Input.touches = touches ?? new Touch[0];
 
         #endregion
     }

@@ -19,57 +19,32 @@ namespace UnityEngine.EventSystems
     {
     }
 
+    // A pointer event's data (its event system is not kept: nothing here reads it)
     public class PointerEventData
     {
-        readonly EventSystem m_EventSystem;
-
         public PointerEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
         }
 
         // Screen position of the pointer
         public Vector2 position { get; set; }
 
-        // The pointer moved while held (a drag, not a click)
-        public bool dragging { get; set; }
+        // The pointer moved while held (a drag, not a click): the start program's clicks never drag
+        public bool dragging { get; }
     }
 
     public class EventSystem : MonoBehaviour
     {
-        static readonly List<EventSystem> s_All = new List<EventSystem>();
-        static EventSystem s_Current;
+        // Every event system added to an object, in that order
+        internal static readonly List<EventSystem> All = new List<EventSystem>();
 
-        // The event system of the scene: the one set, else the first enabled one on an active object
+        // The event system of the scene: the first enabled one on an active object
         public static EventSystem current
         {
-            get
-            {
-                if (s_Current == null)
-                {
-                    s_Current = s_All.Find(e => e != null && e.enabled && Physics.InScene(e.gameObject));
-                }
-                return s_Current;
-            }
-            set { s_Current = value; }
+            get { return All.Find(e => e.enabled && e.gameObject.activeInHierarchy); }
         }
 
-        internal static void Reset()
-        {
-            s_All.Clear();
-            s_Current = null;
-        }
-
-        internal override void OnAdded()
-        {
-            base.OnAdded();
-            s_All.Add(this);
-        }
-
-        internal override void OnRemoved()
-        {
-            s_All.Remove(this);
-            base.OnRemoved();
-        }
+        internal override void OnAdded() => All.Add(this);
+        internal override void OnRemoved() => All.Remove(this);
     }
 }

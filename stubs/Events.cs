@@ -13,21 +13,12 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        [NonSerialized] List<Delegate> m_Calls;
-
-        internal List<Delegate> Calls
-        {
-            get { return m_Calls ?? (m_Calls = new List<Delegate>()); }
-        }
+        // Readonly: not serialized
+        internal readonly List<Delegate> Calls = new List<Delegate>();
 
         public void RemoveAllListeners()
         {
             Calls.Clear();
-        }
-
-        internal void Add(Delegate call)
-        {
-            Calls.Add(call);
         }
 
         // Every listener equal to call (same method on the same target)
@@ -42,7 +33,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call)
         {
-            Add(call);
+            Calls.Add(call);
         }
 
         public void RemoveListener(UnityAction call)
@@ -64,7 +55,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call)
         {
-            Add(call);
+            Calls.Add(call);
         }
 
         public void RemoveListener(UnityAction<T0> call)

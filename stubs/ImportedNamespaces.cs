@@ -1,6 +1,7 @@
-// Plain stand-in for DOTween (DG.Tweening) and Pool Manager (PathologicalGames), so the game's scripts can
-// run without them: the scripts import these namespaces but call nothing in them. A namespace exists for
-// another assembly only through a type in it, hence the empty marker types.
+// Plain stand-in for DOTween (DG.Tweening), Pool Manager (PathologicalGames) and the Unity engine's
+// UnityEngine.Serialization, so the game's scripts can run without them: the scripts import these namespaces
+// but use nothing in them. A namespace exists for another assembly only through a type in it, hence the
+// empty marker types.
 namespace DG.Tweening
 {
     internal static class NamespaceMarker
@@ -9,6 +10,13 @@ namespace DG.Tweening
 }
 
 namespace PathologicalGames
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace UnityEngine.Serialization
 {
     internal static class NamespaceMarker
     {

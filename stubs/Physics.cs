@@ -20,40 +20,31 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        internal Collider m_Collider;
-        internal float m_Distance;
+        internal float distance;
 
-        public Collider collider
-        {
-            get { return m_Collider; }
-        }
+        public Collider collider { get; internal set; }
 
         // The hit rigidbody's transform, else the collider's, as Unity gives it
         public Transform transform
         {
-            get { return Physics.OwnerTransform(m_Collider); }
+            get { return Physics.OwnerTransform(collider); }
         }
 
-        public Vector3 point { get; set; }
+        public Vector3 point { get; internal set; }
     }
 
     public class Collision
     {
-        readonly Collider m_Collider;
-
         internal Collision(Collider other)
         {
-            m_Collider = other;
+            collider = other;
         }
 
-        public Collider collider
-        {
-            get { return m_Collider; }
-        }
+        public Collider collider { get; }
 
         public Transform transform
         {
-            get { return Physics.OwnerTransform(m_Collider); }
+            get { return Physics.OwnerTransform(collider); }
         }
     }
 
@@ -75,12 +66,8 @@ namespace UnityEngine
 
         #region Queries
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            return Cast(ray, 0f, out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask,
+            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return Cast(ray, 0f, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
         }
@@ -97,7 +84,7 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit();
             Vector3 origin = ray.origin;
-            Vector3 dir = ray.direction.normalized;
+            Vector3 dir = ray.direction;
             bool found = false;
             for (int i = 0; i < Collider.All.Count; i++)
             {
@@ -108,16 +95,13 @@ namespace UnityEngine
                 }
                 Shape s = c.WorldShape();
                 float t;
-                if (!CastShape(ref s, origin, dir, radius, out t) || t > maxDistance || (found && t >= hitInfo.m_Distance))
+                if (!CastShape(ref s, origin, dir, radius, out t) || t > maxDistance || (found && t >= hitInfo.distance))
                 {
                     continue;
                 }
                 found = true;
                 Vector3 at = origin + dir * t;
-                hitInfo = new RaycastHit();
-                hitInfo.m_Collider = c;
-                hitInfo.m_Distance = t;
-                hitInfo.point = radius > 0f ? s.ClosestPoint(at) : at;
+                hitInfo = new RaycastHit { collider = c, distance = t, point = radius > 0f ? s.ClosestPoint(at) : at };
             }
             return found;
         }
@@ -129,8 +113,8 @@ namespace UnityEngine
             {
                 float r = s.Radius + radius;
                 Vector3 m = o - s.Center;
-                float b = Shape.Dot(m, d);
-                float c = Shape.Dot(m, m) - r * r;
+                float b = Vector3.Dot(m, d);
+                float c = Vector3.Dot(m, m) - r * r;
                 float disc = b * b - c;
                 if (c <= 0f || b > 0f || disc < 0f)
                 {
@@ -145,8 +129,8 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++)
             {
                 float h = s.HalfOf(i) + radius;
-                float p = Shape.Dot(rel, s.Axis(i));
-                float v = Shape.Dot(d, s.Axis(i));
+                float p = Vector3.Dot(rel, s.Axis(i));
+                float v = Vector3.Dot(d, s.Axis(i));
                 if (System.Math.Abs(v) < 1e-8f)
                 {
                     if (p < -h || p > h)
@@ -173,25 +157,21 @@ namespace UnityEngine
 
         #endregion
 
-        // Engine.Reset: no colliders, bodies, pairs or contacts are left
+        // Engine.Reset: no colliders, bodies, ignored pairs or layers, or contacts are left
         internal static void Reset()
         {
             Collider.All.Clear();
             Rigidbody.All.Clear();
             s_Ignored.Clear();
+            System.Array.Clear(s_IgnoredLayers);
             s_Touching.Clear();
             s_Overlapping.Clear();
         }
 
         #region Ignored pairs
 
-        public static void IgnoreCollision(Collider collider1, Collider collider2)
-        {
-            IgnoreCollision(collider1, collider2, true);
-        }
-
         // Neither collides with nor triggers the other until told otherwise (a missing collider has nothing to ignore)
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
         {
             if (collider1 == null || collider2 == null)
             {
@@ -240,13 +220,10 @@ namespace UnityEngine
         // destroyed collider stops overlapping).
         internal static void Step(float dt)
         {
-            Collider.All.RemoveAll(c => c == null);
-            Rigidbody.All.RemoveAll(r => r == null);
-
             for (int i = 0; i < Rigidbody.All.Count; i++)
             {
                 Rigidbody rb = Rigidbody.All[i];
-                if (InScene(rb.gameObject))
+                if (rb.gameObject.activeInHierarchy)
                 {
                     rb.Integrate(dt, Gravity);
                 }
@@ -278,28 +255,20 @@ namespace UnityEngine
             s_Touching = touching;
             s_Overlapping = overlapping;
 
-            foreach (KeyValuePair<long, Collider[]> p in touching)
+            NotifyNew(touching, touchedBefore, "OnCollisionEnter");
+            NotifyNew(overlappedBefore, overlapping, "OnTriggerExit");
+            NotifyNew(overlapping, overlappedBefore, "OnTriggerEnter");
+        }
+
+        // Each pair in now and not in before: the message to both colliders about the other
+        static void NotifyNew(Dictionary<long, Collider[]> now, Dictionary<long, Collider[]> before, string message)
+        {
+            foreach (KeyValuePair<long, Collider[]> p in now)
             {
-                if (!touchedBefore.ContainsKey(p.Key))
+                if (!before.ContainsKey(p.Key))
                 {
-                    Notify(p.Value[0], "OnCollisionEnter", new Collision(p.Value[1]));
-                    Notify(p.Value[1], "OnCollisionEnter", new Collision(p.Value[0]));
-                }
-            }
-            foreach (KeyValuePair<long, Collider[]> p in overlappedBefore)
-            {
-                if (!overlapping.ContainsKey(p.Key))
-                {
-                    Notify(p.Value[0], "OnTriggerExit", p.Value[1]);
-                    Notify(p.Value[1], "OnTriggerExit", p.Value[0]);
-                }
-            }
-            foreach (KeyValuePair<long, Collider[]> p in overlapping)
-            {
-                if (!overlappedBefore.ContainsKey(p.Key))
-                {
-                    Notify(p.Value[0], "OnTriggerEnter", p.Value[1]);
-                    Notify(p.Value[1], "OnTriggerEnter", p.Value[0]);
+                    Notify(p.Value[0], message, p.Value[1]);
+                    Notify(p.Value[1], message, p.Value[0]);
                 }
             }
         }
@@ -338,10 +307,10 @@ namespace UnityEngine
                             s_Shapes[k].Move(push);
                         }
                     }
-                    float into = Shape.Dot(rb.m_Velocity, normal);
+                    float into = Vector3.Dot(rb.velocity, normal);
                     if (into < 0f)
                     {
-                        rb.m_Velocity -= normal * into;
+                        rb.velocity -= normal * into;
                     }
                     touching[key] = new Collider[] { s_Cols[i], s_Cols[j] };
                 }
@@ -383,26 +352,22 @@ namespace UnityEngine
             return overlapping;
         }
 
-        // The message goes to the collider's object and to its rigidbody's object when that is another one
-        static void Notify(Collider c, string message, object arg)
+        // The message goes to the collider's object and to its rigidbody's object when that is another one;
+        // its argument is the other collider (OnCollisionEnter: a Collision with it)
+        static void Notify(Collider c, string message, Collider other)
         {
-            if (c == null || !InScene(c.gameObject))
+            if (c == null || !c.gameObject.activeInHierarchy)
             {
                 return;
             }
+            object arg = message == "OnCollisionEnter" ? new Collision(other) : (object)other;
             GameObject go = c.gameObject;
             go.Message(message, arg);
             Rigidbody rb = c.Body;
-            if (rb != null && rb.gameObject != go && InScene(rb.gameObject))
+            if (rb != null && rb.gameObject != go && rb.gameObject.activeInHierarchy)
             {
                 rb.gameObject.Message(message, arg);
             }
-        }
-
-        // On an active object of a loaded scene (not a prefab asset)
-        internal static bool InScene(GameObject go)
-        {
-            return go.activeInHierarchy && !go.IsAsset;
         }
 
         internal static Transform OwnerTransform(Collider c)
@@ -460,7 +425,7 @@ namespace UnityEngine
             depth = float.MaxValue;
             for (int i = 0; i < 3; i++)
             {
-                float p = Shape.Dot(rel, box.Axis(i));
+                float p = Vector3.Dot(rel, box.Axis(i));
                 float toFace = box.HalfOf(i) - System.Math.Abs(p);
                 if (toFace < depth)
                 {
@@ -488,7 +453,7 @@ namespace UnityEngine
             {
                 for (int j = 0; j < 3; j++)
                 {
-                    if (!TestAxis(Shape.Cross(a.Axis(i), b.Axis(j)), ref a, ref b, ref normal, ref depth))
+                    if (!TestAxis(Vector3.Cross(a.Axis(i), b.Axis(j)), ref a, ref b, ref normal, ref depth))
                     {
                         return false;
                     }
@@ -508,10 +473,10 @@ namespace UnityEngine
             float ra = 0f, rb = 0f;
             for (int i = 0; i < 3; i++)
             {
-                ra += a.HalfOf(i) * System.Math.Abs(Shape.Dot(a.Axis(i), axis));
-                rb += b.HalfOf(i) * System.Math.Abs(Shape.Dot(b.Axis(i), axis));
+                ra += a.HalfOf(i) * System.Math.Abs(Vector3.Dot(a.Axis(i), axis));
+                rb += b.HalfOf(i) * System.Math.Abs(Vector3.Dot(b.Axis(i), axis));
             }
-            float dist = Shape.Dot(b.Center - a.Center, axis);
+            float dist = Vector3.Dot(b.Center - a.Center, axis);
             float overlap = ra + rb - System.Math.Abs(dist);
             if (overlap <= 0f)
             {

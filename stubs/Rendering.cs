@@ -14,21 +14,10 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] internal bool m_Enabled = true;
-        [SerializeField] internal Material m_Material;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
+        public bool enabled { get; set; } = true;
 
         // The material given to this renderer (shared as given: no per-renderer copy is made)
-        public Material material
-        {
-            get { return m_Material; }
-            set { m_Material = value; }
-        }
+        public Material material { get; set; }
     }
 
     public class MeshRenderer : Renderer
@@ -37,17 +26,9 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        [System.NonSerialized] bool m_Playing;
-
-        // Once played it counts as playing (it has no duration here)
-        public bool isPlaying
-        {
-            get { return m_Playing && gameObject.activeInHierarchy; }
-        }
-
+        // Nothing is drawn, and nothing asks whether it plays: playing changes nothing here
         public void Play()
         {
-            m_Playing = true;
         }
     }
 }

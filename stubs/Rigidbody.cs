@@ -9,50 +9,24 @@ namespace UnityEngine
     {
         internal static readonly List<Rigidbody> All = new List<Rigidbody>();
 
-        [SerializeField] internal float m_Mass = 1f;
-        [SerializeField] internal bool m_UseGravity = true;
-        [SerializeField] internal bool m_IsKinematic;
+        public float mass { get; set; } = 1f;
+        public bool useGravity { get; set; } = true;
+        public bool isKinematic { get; set; }
 
         // Run-time state, not copied by Instantiate
-        [System.NonSerialized] internal Vector3 m_Velocity;
+        [field: System.NonSerialized] public Vector3 velocity { get; set; }
         // Added since the last step, applied by the next one
         [System.NonSerialized] Vector3 m_Acceleration;
         [System.NonSerialized] Vector3 m_VelocityChange;
 
-        public Vector3 velocity
-        {
-            get { return m_Velocity; }
-            set { m_Velocity = value; }
-        }
-
         public Vector3 position
         {
             get { return transform.position; }
-            set { transform.position = value; }
         }
 
         public Quaternion rotation
         {
             get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public bool isKinematic
-        {
-            get { return m_IsKinematic; }
-            set { m_IsKinematic = value; }
-        }
-
-        public bool useGravity
-        {
-            get { return m_UseGravity; }
-            set { m_UseGravity = value; }
-        }
-
-        public float mass
-        {
-            get { return m_Mass; }
-            set { m_Mass = value; }
         }
 
         public void AddForce(Vector3 force, ForceMode mode)
@@ -74,27 +48,18 @@ namespace UnityEngine
 
         internal void Integrate(float dt, Vector3 gravity)
         {
-            if (!m_IsKinematic)
+            if (!isKinematic)
             {
-                Vector3 a = m_UseGravity ? m_Acceleration + gravity : m_Acceleration;
-                m_Velocity += a * dt + m_VelocityChange;
-                transform.position += m_Velocity * dt;
+                Vector3 a = useGravity ? m_Acceleration + gravity : m_Acceleration;
+                velocity += a * dt + m_VelocityChange;
+                transform.position += velocity * dt;
             }
             // a kinematic body takes no forces
             m_Acceleration = Vector3.zero;
             m_VelocityChange = Vector3.zero;
         }
 
-        internal override void OnAdded()
-        {
-            base.OnAdded();
-            All.Add(this);
-        }
-
-        internal override void OnRemoved()
-        {
-            All.Remove(this);
-            base.OnRemoved();
-        }
+        internal override void OnAdded() => All.Add(this);
+        internal override void OnRemoved() => All.Remove(this);
     }
 }

@@ -9,13 +9,7 @@ namespace TMPro
 {
     public class TMP_Text : Graphic
     {
-        [SerializeField] internal string m_text = "";
-
-        public string text
-        {
-            get { return m_text; }
-            set { m_text = value; }
-        }
+        public string text { get; set; } = "";
     }
 
     public class TextMeshProUGUI : TMP_Text
@@ -29,10 +23,11 @@ namespace TMPro
         {
         }
 
-        [SerializeField] internal string m_Text = "";
-        [SerializeField] internal TMP_Text m_TextComponent;
-        [SerializeField] internal SubmitEvent m_OnSubmit = new SubmitEvent();
-        [SerializeField] internal SubmitEvent m_OnEndEdit = new SubmitEvent();
+        string m_Text = "";
+
+        public TMP_Text textComponent { get; set; }
+        public SubmitEvent onSubmit { get; } = new SubmitEvent();
+        public SubmitEvent onEndEdit { get; } = new SubmitEvent();
 
         // Setting it also shows it in the text component
         public string text
@@ -41,29 +36,11 @@ namespace TMPro
             set
             {
                 m_Text = value ?? "";
-                if (m_TextComponent != null)
+                if (textComponent != null)
                 {
-                    m_TextComponent.text = m_Text;
+                    textComponent.text = m_Text;
                 }
             }
-        }
-
-        public TMP_Text textComponent
-        {
-            get { return m_TextComponent; }
-            set { m_TextComponent = value; }
-        }
-
-        public SubmitEvent onSubmit
-        {
-            get { return m_OnSubmit; }
-            set { m_OnSubmit = value; }
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
         }
     }
 }

@@ -9,32 +9,15 @@ namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
-        [SerializeField] internal Color m_Color = new Color(1f, 1f, 1f, 1f);
-        [SerializeField] internal bool m_RaycastTarget = true;
-
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
-
-        public bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
+        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+        public bool raycastTarget { get; set; } = true;
     }
 
     public class Image : Graphic
     {
-        [SerializeField] internal Sprite m_Sprite;
-        [SerializeField] internal float m_FillAmount = 1f;
+        float m_FillAmount = 1f;
 
-        public Sprite sprite
-        {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
-        }
+        public Sprite sprite { get; set; }
 
         // 0 to 1
         public float fillAmount
@@ -46,18 +29,12 @@ namespace UnityEngine.UI
 
     public class Selectable : MonoBehaviour
     {
-        [SerializeField] internal bool m_Interactable = true;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
+        public bool interactable { get; set; } = true;
 
         // Takes pointer input: interactable, enabled, on an active object
         internal bool Accepts
         {
-            get { return m_Interactable && enabled && gameObject.activeInHierarchy; }
+            get { return interactable && enabled && gameObject.activeInHierarchy; }
         }
     }
 
@@ -68,19 +45,13 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField] internal ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         public void OnPointerClick(PointerEventData eventData)
         {
             if (Accepts)
             {
-                m_OnClick.Invoke();
+                onClick.Invoke();
             }
         }
     }
@@ -92,22 +63,11 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField] internal float m_MinValue;
-        [SerializeField] internal float m_MaxValue = 1f;
-        [SerializeField] internal float m_Value;
-        [SerializeField] internal SliderEvent m_OnValueChanged = new SliderEvent();
+        float m_Value;
 
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; }
-        }
+        public float minValue { get; set; }
+        public float maxValue { get; set; } = 1f;
+        public SliderEvent onValueChanged { get; } = new SliderEvent();
 
         // Kept between minValue and maxValue; a change calls onValueChanged
         public float value
@@ -115,19 +75,13 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                float v = Math.Clamp(value, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
+                float v = Math.Clamp(value, Math.Min(minValue, maxValue), Math.Max(minValue, maxValue));
                 if (v != m_Value)
                 {
                     m_Value = v;
-                    m_OnValueChanged.Invoke(v);
+                    onValueChanged.Invoke(v);
                 }
             }
-        }
-
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
     }
 
@@ -138,8 +92,9 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField] internal bool m_IsOn;
-        [SerializeField] internal ToggleEvent m_OnValueChanged = new ToggleEvent();
+        bool m_IsOn;
+
+        public ToggleEvent onValueChanged { get; } = new ToggleEvent();
 
         // A change calls onValueChanged
         public bool isOn
@@ -150,15 +105,9 @@ namespace UnityEngine.UI
                 if (value != m_IsOn)
                 {
                     m_IsOn = value;
-                    m_OnValueChanged.Invoke(value);
+                    onValueChanged.Invoke(value);
                 }
             }
-        }
-
-        public ToggleEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public void OnPointerClick(PointerEventData eventData)
@@ -172,13 +121,7 @@ namespace UnityEngine.UI
 
     public class ScrollRect : MonoBehaviour
     {
-        [SerializeField] internal bool m_Vertical = true;
-
-        public bool vertical
-        {
-            get { return m_Vertical; }
-            set { m_Vertical = value; }
-        }
+        public bool vertical { get; set; } = true;
     }
 
     public class GraphicRaycaster : MonoBehaviour

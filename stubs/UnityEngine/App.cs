@@ -12,14 +12,13 @@ namespace UnityEngine
 
         public static float time => m_Time;
         public static float deltaTime => m_DeltaTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime => 0.02f;
         public static float timeSinceLevelLoad => m_Time - m_LevelLoadTime;
 
         internal static void Reset()
         {
             m_Time = m_DeltaTime = m_LevelLoadTime = 0f;
             frameCount = 0;
-            fixedDeltaTime = 0.02f;
         }
     }
 
@@ -55,14 +54,14 @@ namespace UnityEngine
             if (Engine.QuitRequested)
                 return;
             Engine.QuitRequested = true;
-            World.Broadcast("OnApplicationQuit", null);
+            World.Broadcast("OnApplicationQuit");
         }
     }
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 1920;
-        public static int height { get; internal set; } = 1080;
+        public static int width => 1920;
+        public static int height => 1080;
     }
 
     public static class QualitySettings

@@ -74,23 +74,9 @@ namespace UnityEngine
             }
 
             foreach (var (from, to) in comps)
-            {
-                if (to is MonoBehaviour mb)
-                    World.behaviours.Add(mb);
-                try
-                {
-                    to.OnAdded();
-                }
-                catch (Exception e)
-                {
-                    World.Report(e, to);
-                }
-            }
+                World.Added(to);
             foreach (var (from, to) in comps)
-            {
-                if (to is MonoBehaviour mb)
-                    World.Wake(mb);
-            }
+                World.Wake(to);
             return original is GameObject ? root : map[original];
         }
 

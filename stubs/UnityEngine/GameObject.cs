@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool m_Active = true;
-        // The scene of a root object (children belong to their root's scene).
-        internal SceneData ownScene;
         // A prefab asset's root (Engine.Prefab).
         internal bool isAsset;
 
@@ -23,7 +21,6 @@ namespace UnityEngine
         internal GameObject(string name, bool rectTransform)
         {
             this.name = name;
-            ownScene = World.SceneForNewObject();
             AddInternal(rectTransform ? new RectTransform() : new Transform());
             World.Register(this);
         }
@@ -49,7 +46,6 @@ namespace UnityEngine
         }
 
         internal bool IsAsset => transform.root.gameObject.isAsset;
-        internal SceneData Scene => transform.root.gameObject.ownScene;
 
         public void SetActive(bool value)
         {
@@ -60,8 +56,6 @@ namespace UnityEngine
             if (activeInHierarchy != was)
                 World.ActiveChanged(this, !was);
         }
-
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public static GameObject Find(string name)
         {
@@ -90,7 +84,8 @@ namespace UnityEngine
                 return transform is RectTransform ? transform : ToRectTransform();
             Component c = (Component)Activator.CreateInstance(type, true);
             AddInternal(c);
-            World.ComponentAdded(c);
+            World.Added(c);
+            World.Wake(c);
             return c;
         }
 
@@ -225,10 +220,9 @@ namespace UnityEngine
                 if (m_Enabled == value)
                     return;
                 m_Enabled = value;
-                EnabledChanged();
+                if (this is MonoBehaviour mb)
+                    World.EnabledChanged(mb);
             }
         }
-
-        internal virtual void EnabledChanged() { }
     }
 }

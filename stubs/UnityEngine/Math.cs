@@ -11,7 +11,6 @@ namespace UnityEngine
         public const float Rad2Deg = 180f / PI;
 
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int v) => Math.Abs(v);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
@@ -66,7 +65,6 @@ namespace UnityEngine
         public float r, g, b, a;
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color black => new Color(0, 0, 0, 1);
         public static Color red => new Color(1, 0, 0, 1);
@@ -78,10 +76,6 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-        public static bool operator ==(Color a, Color b) => a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a;
-        public static bool operator !=(Color a, Color b) => !(a == b);
-        public override bool Equals(object o) => o is Color c && c == this;
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
@@ -97,15 +91,13 @@ namespace UnityEngine
 
         public Vector3 origin => m_Origin;
         public Vector3 direction => m_Direction;
-        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
-        public override string ToString() => $"Origin: {m_Origin}, Dir: {m_Direction}";
     }
 
     public struct LayerMask
     {
         int m_Mask;
 
-        public int value { get => m_Mask; set => m_Mask = value; }
+        public int value => m_Mask;
 
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
@@ -135,54 +127,24 @@ namespace UnityEngine
         }
     }
 
-    public struct Keyframe
-    {
-        public float time, value, inTangent, outTangent;
-
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
-        }
-    }
-
-    // Hermite curve through its keys; clamped to the first and last key outside them.
+    // The curves the game makes (EaseInOut): two keys with flat tangents, so the Hermite curve between them
+    // eases in and out (3s^2 - 2s^3); clamped to the first and last key outside them.
     [Serializable]
     public class AnimationCurve
     {
-        public Keyframe[] keys;
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys ?? new Keyframe[0];
-            Array.Sort(this.keys, (a, b) => a.time.CompareTo(b.time));
-        }
+        float timeStart, valueStart, timeEnd, valueEnd;
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+            new AnimationCurve { timeStart = timeStart, valueStart = valueStart, timeEnd = timeEnd, valueEnd = valueEnd };
 
         public float Evaluate(float time)
         {
-            if (keys.Length == 0)
-                return 0f;
-            if (time <= keys[0].time)
-                return keys[0].value;
-            Keyframe last = keys[keys.Length - 1];
-            if (time >= last.time)
-                return last.value;
-            int i = 1;
-            while (keys[i].time < time)
-                i++;
-            Keyframe k0 = keys[i - 1], k1 = keys[i];
-            float dt = k1.time - k0.time;
-            if (dt <= 0f)
-                return k1.value;
-            float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
-            return (2 * s3 - 3 * s2 + 1) * k0.value + (s3 - 2 * s2 + s) * dt * k0.outTangent
-                 + (-2 * s3 + 3 * s2) * k1.value + (s3 - s2) * dt * k1.inTangent;
+            if (time <= timeStart)
+                return valueStart;
+            if (time >= timeEnd)
+                return valueEnd;
+            float s = (time - timeStart) / (timeEnd - timeStart);
+            return valueStart + (valueEnd - valueStart) * s * s * (3f - 2f * s);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine (MonoBehaviour, coroutines, Invoke, yield instructions)
+// Plain stand-in for the Unity engine (MonoBehaviour, coroutines, yield instructions)
 // so the game's scripts can run without it.
 using System;
 using System.Collections;
@@ -11,9 +11,6 @@ namespace UnityEngine
     {
         internal bool awoken, started, onEnableSent;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal readonly List<(string method, float at)> invokes = new List<(string, float)>();
-
-        internal override void EnabledChanged() => World.EnabledChanged(this);
 
         #region Coroutines
 
@@ -61,32 +58,21 @@ namespace UnityEngine
         }
 
         #endregion
-
-        #region Invoke
-
-        public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time));
-
-        public void CancelInvoke() => invokes.Clear();
-
-        #endregion
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal bool done;
-        public bool isDone => done;
     }
 
     // A running coroutine: a stack of enumerators (nested ones run inside) and what it waits for.
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         readonly MonoBehaviour owner;
         internal readonly string methodName;

@@ -1,14 +1,12 @@
 // Plain stand-in for the Unity engine (UnityEngine.Object: names, Instantiate, Destroy, Find, "destroyed equals null")
 // so the game's scripts can run without it.
 using System;
-using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
     public class Object
     {
-        static int nextId;
-        internal readonly int instanceId = ++nextId;
         // Set once the object is really destroyed: from then on it compares equal to null.
         internal bool destroyed;
         string m_Name = "";
@@ -30,21 +28,15 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
 
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
-        public override int GetHashCode() => instanceId;
+        public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => IsNull(this) ? "null" : $"{name} ({GetType().FullName})";
 
         #region Instantiate
 
-        public static T Instantiate<T>(T original) where T : Object =>
-            (T)Cloner.Clone(original, null, false, default, default);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object =>
             (T)Cloner.Clone(original, parent, false, default, default);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Cloner.Clone(original, null, true, position, rotation);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object =>
             (T)Cloner.Clone(original, parent, true, position, rotation);
 
         #endregion
@@ -52,9 +44,7 @@ namespace UnityEngine
         #region Destroy
 
         // Destroyed at the end of the frame (or the first frame end after t seconds).
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj, float t = 0f)
         {
             if (IsNull(obj))
                 return;
@@ -73,19 +63,9 @@ namespace UnityEngine
         #region Find
 
         // Objects of active GameObjects in the loaded scenes.
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (Object o in World.FindAll(typeof(T)))
-                return (T)o;
-            return null;
-        }
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in World.FindAll(type))
-                return o;
-            return null;
-        }
+        public static Object FindObjectOfType(Type type) => World.FindAll(type).FirstOrDefault();
 
         public static Object[] FindObjectsOfType(Type type) => World.FindAll(type).ToArray();
 

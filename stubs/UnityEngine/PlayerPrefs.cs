@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -41,15 +42,7 @@ namespace UnityEngine
         static void Set(string key, string value)
         {
             Values[key] = value;
-            Save();
-        }
-
-        static void Save()
-        {
-            List<string> lines = new List<string>();
-            foreach (KeyValuePair<string, string> kv in Values)
-                lines.Add(kv.Key + "\t" + kv.Value);
-            File.WriteAllLines(FilePath, lines);
+            File.WriteAllLines(FilePath, Values.Select(kv => kv.Key + "\t" + kv.Value));
         }
 
         public static bool HasKey(string key) => Values.ContainsKey(key);

@@ -1,20 +1,17 @@
 // Plain stand-in for the Unity engine (UnityEngine.SceneManagement) so the game's scripts can run without it.
 // Scenes are the ones the start program registers with Engine.RegisterScene, built in code when loaded.
-using System;
 
 namespace UnityEngine
 {
-    // A loaded (or loading) scene: its objects are the root GameObjects whose ownScene it is.
+    // A loaded (or loading) scene.
     internal sealed class SceneData
     {
         public readonly string name;
-        public readonly int buildIndex;
         public bool isLoaded;
 
-        public SceneData(string name, int buildIndex)
+        public SceneData(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
     }
 }
@@ -49,9 +46,7 @@ namespace UnityEngine.SceneManagement
         }
 
         // As in Unity, the load happens at the start of the next frame.
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => World.QueueLoad(sceneName, mode);
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => World.QueueLoad(sceneName, mode);
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) =>
             World.QueueLoad(sceneBuildIndex.ToString(), LoadSceneMode.Single);

@@ -33,21 +33,12 @@ namespace UnityEngine
             set => localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = FromTo(Vector3.up, value); }
-
-        static Quaternion FromTo(Vector3 from, Vector3 to)
-        {
-            Vector3 axis = Vector3.Cross(from, to);
-            float angle = Mathf.Atan2(axis.magnitude, Vector3.Dot(from, to)) * Mathf.Rad2Deg;
-            if (axis.sqrMagnitude < 1e-12f)
-                return Vector3.Dot(from, to) >= 0 ? Quaternion.identity : Quaternion.AngleAxis(180f, Vector3.forward);
-            return Quaternion.AngleAxis(angle, axis);
-        }
+        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -87,9 +78,7 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
-        public void SetParent(Transform p) => SetParent(p, true);
-
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p, bool worldPositionStays = true)
         {
             if (p == m_Parent)
                 return;
@@ -100,14 +89,11 @@ namespace UnityEngine
             }
             GameObject go = gameObject;
             bool wasActive = go.activeInHierarchy;
-            SceneData scene = go.Scene;
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             m_Parent?.children.Remove(this);
             m_Parent = p;
             p?.children.Add(this);
-            if (p == null)
-                go.ownScene = scene;
             if (worldPositionStays)
             {
                 position = pos;
@@ -138,8 +124,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        Vector2 m_SizeDelta;
-
         internal RectTransform() { }
 
         // Anchors and pivot are taken as centred, so the anchored position is the local position.
@@ -149,6 +133,6 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
+        public Vector2 sizeDelta { get; set; }
     }
 }

@@ -2,6 +2,7 @@
 // destruction, scene loads, the frame) so the game's scripts can run without it. Driven by Engine.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -12,7 +13,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<SceneData> scenes = new List<SceneData>();
-        internal static SceneData activeScene, buildingScene;
+        internal static SceneData activeScene;
         internal static readonly Dictionary<string, (int index, Action build)> registry = new Dictionary<string, (int, Action)>();
 
         static int deferDepth;
@@ -24,19 +25,16 @@ namespace UnityEngine
 
         #region Objects
 
-        internal static SceneData SceneForNewObject()
+        // An object made while no scene is loaded makes an untitled active scene, as the editor has.
+        internal static void Register(GameObject go)
         {
-            if (buildingScene != null)
-                return buildingScene;
+            objects.Add(go);
             if (activeScene == null)
             {
-                activeScene = new SceneData("Untitled", -1) { isLoaded = true };
+                activeScene = new SceneData("Untitled") { isLoaded = true };
                 scenes.Add(activeScene);
             }
-            return activeScene;
         }
-
-        internal static void Register(GameObject go) => objects.Add(go);
 
         internal static IEnumerable<GameObject> LiveObjects()
         {
@@ -48,22 +46,20 @@ namespace UnityEngine
         }
 
         // Components (or GameObjects) of that type on active objects, in creation order.
-        internal static List<Object> FindAll(Type type)
+        internal static IEnumerable<Object> FindAll(Type type)
         {
-            List<Object> found = new List<Object>();
             foreach (GameObject go in LiveObjects())
             {
                 if (!go.activeInHierarchy)
                     continue;
                 if (type.IsInstanceOfType(go))
-                    found.Add(go);
+                    yield return go;
                 foreach (Component c in go.components)
                 {
                     if (!c.destroyed && type.IsInstanceOfType(c))
-                        found.Add(c);
+                        yield return c;
                 }
             }
-            return found;
         }
 
         // The object and its children, depth first (with activeOnly, leaving out inactive children's branches).
@@ -137,29 +133,17 @@ namespace UnityEngine
         internal static void Report(Exception e, Object context)
         {
             Engine.Exceptions.Add(e);
-            string where = ReferenceEquals(context, null) ? "" : $" (in {context.GetType().Name} on '{SafeName(context)}')";
+            string where = context is null ? "" : $" (in {context.GetType().Name} on '{context.name}')";
             Console.Error.WriteLine($"{e.GetType().Name}: {e.Message}{where}\n{e.StackTrace}");
         }
 
-        static string SafeName(Object o)
-        {
-            try
-            {
-                return o.name;
-            }
-            catch (Exception)
-            {
-                return "?";
-            }
-        }
-
-        // To every awake script on an active object (OnApplicationQuit, OnApplicationPause, OnApplicationFocus).
-        internal static void Broadcast(string name, object arg)
+        // To every awake script on an active object (OnApplicationQuit).
+        internal static void Broadcast(string name)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (!mb.destroyed && mb.awoken && mb.gameObject.activeInHierarchy)
-                    Send(mb, name, arg);
+                    Send(mb, name);
             }
         }
 
@@ -167,27 +151,18 @@ namespace UnityEngine
 
         #region Lifecycle
 
-        // After AddComponent.
-        internal static void ComponentAdded(Component c)
+        // After AddComponent or a finished Instantiate: the other stand-ins' hook (then Wake).
+        internal static void Added(Component c)
         {
             if (c is MonoBehaviour mb)
                 behaviours.Add(mb);
-            try
-            {
-                c.OnAdded();
-            }
-            catch (Exception e)
-            {
-                Report(e, c);
-            }
-            if (c is MonoBehaviour b)
-                Wake(b);
+            c.OnAdded();
         }
 
-        // Awake, then OnEnable, once the object is active (at the end of a scene's build while one runs).
-        internal static void Wake(MonoBehaviour mb)
+        // A script's Awake, then OnEnable, once its object is active (at the end of a scene's build while one runs).
+        internal static void Wake(Component c)
         {
-            if (mb.awoken || mb.destroyed)
+            if (!(c is MonoBehaviour mb) || mb.awoken || mb.destroyed)
                 return;
             if (deferDepth > 0)
             {
@@ -198,10 +173,26 @@ namespace UnityEngine
                 return;
             mb.awoken = true;
             Send(mb, "Awake");
-            if (mb.m_Enabled && !mb.destroyed && mb.gameObject.activeInHierarchy && !mb.onEnableSent)
+            Enable(mb);
+        }
+
+        // OnEnable, unless sent already or the script is disabled, destroyed or on an inactive object.
+        static void Enable(MonoBehaviour mb)
+        {
+            if (mb.m_Enabled && !mb.onEnableSent && !mb.destroyed && mb.gameObject.activeInHierarchy)
             {
                 mb.onEnableSent = true;
                 Send(mb, "OnEnable");
+            }
+        }
+
+        // OnDisable, if OnEnable was the last of the two sent.
+        static void Disable(MonoBehaviour mb)
+        {
+            if (mb.onEnableSent)
+            {
+                mb.onEnableSent = false;
+                Send(mb, "OnDisable");
             }
         }
 
@@ -215,25 +206,15 @@ namespace UnityEngine
                 {
                     if (!(c is MonoBehaviour mb) || mb.destroyed)
                         continue;
-                    if (nowActive)
-                    {
-                        if (!mb.awoken)
-                            Wake(mb);
-                        else if (mb.m_Enabled && !mb.onEnableSent && o.activeInHierarchy)
-                        {
-                            mb.onEnableSent = true;
-                            Send(mb, "OnEnable");
-                        }
-                    }
-                    else
+                    if (!nowActive)
                     {
                         mb.StopAllCoroutines();
-                        if (mb.onEnableSent)
-                        {
-                            mb.onEnableSent = false;
-                            Send(mb, "OnDisable");
-                        }
+                        Disable(mb);
                     }
+                    else if (!mb.awoken)
+                        Wake(mb);
+                    else
+                        Enable(mb);
                 }
             }
         }
@@ -242,16 +223,10 @@ namespace UnityEngine
         {
             if (!mb.awoken || mb.destroyed)
                 return;
-            if (mb.m_Enabled && !mb.onEnableSent && mb.gameObject.activeInHierarchy)
-            {
-                mb.onEnableSent = true;
-                Send(mb, "OnEnable");
-            }
-            else if (!mb.m_Enabled && mb.onEnableSent)
-            {
-                mb.onEnableSent = false;
-                Send(mb, "OnDisable");
-            }
+            if (mb.m_Enabled)
+                Enable(mb);
+            else
+                Disable(mb);
         }
 
         static void FlushPendingAwake()
@@ -279,25 +254,7 @@ namespace UnityEngine
             {
                 List<GameObject> tree = new List<GameObject>();
                 Subtree(go.transform, tree, false);
-                foreach (GameObject o in tree)
-                {
-                    foreach (Component c in o.components.ToArray())
-                    {
-                        if (c is MonoBehaviour mb && mb.onEnableSent)
-                        {
-                            mb.onEnableSent = false;
-                            Send(mb, "OnDisable");
-                        }
-                    }
-                }
-                foreach (GameObject o in tree)
-                {
-                    foreach (Component c in o.components.ToArray())
-                    {
-                        if (c is MonoBehaviour mb && mb.awoken)
-                            Send(mb, "OnDestroy");
-                    }
-                }
+                Ending(tree.SelectMany(o => o.components).ToArray());
                 go.transform.m_Parent?.children.Remove(go.transform);
                 foreach (GameObject o in tree)
                 {
@@ -306,22 +263,13 @@ namespace UnityEngine
                     o.destroyed = true;
                 }
             }
-            else if (obj is Transform t)
+            else if (obj is Transform)
             {
                 Debug.LogError("Destroying the transform component is not permitted; destroy the GameObject instead.");
             }
             else if (obj is Component c)
             {
-                if (c is MonoBehaviour mb)
-                {
-                    if (mb.onEnableSent)
-                    {
-                        mb.onEnableSent = false;
-                        Send(mb, "OnDisable");
-                    }
-                    if (mb.awoken)
-                        Send(mb, "OnDestroy");
-                }
+                Ending(new[] { c });
                 Remove(c);
                 c.gameObject.components.Remove(c);
             }
@@ -329,24 +277,29 @@ namespace UnityEngine
                 obj.destroyed = true;
         }
 
+        // OnDisable to each script going, then OnDestroy to those awoken.
+        static void Ending(Component[] going)
+        {
+            foreach (Component c in going)
+            {
+                if (c is MonoBehaviour mb)
+                    Disable(mb);
+            }
+            foreach (Component c in going)
+            {
+                if (c is MonoBehaviour mb && mb.awoken)
+                    Send(mb, "OnDestroy");
+            }
+        }
+
         static void Remove(Component c)
         {
             if (c.destroyed)
                 return;
             if (c is MonoBehaviour mb)
-            {
                 mb.StopAllCoroutines();
-                mb.CancelInvoke();
-            }
             c.destroyed = true;
-            try
-            {
-                c.OnRemoved();
-            }
-            catch (Exception e)
-            {
-                Report(e, null);
-            }
+            c.OnRemoved();
         }
 
         static void ProcessDestroys()
@@ -360,6 +313,11 @@ namespace UnityEngine
                     DestroyNow(obj);
                 }
             }
+            Sweep();
+        }
+
+        static void Sweep()
+        {
             objects.RemoveAll(o => o.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
         }
@@ -414,15 +372,13 @@ namespace UnityEngine
             }
             if (mode == LoadSceneMode.Single)
                 UnloadAll();
-            SceneData scene = new SceneData(name, registry[name].index);
+            SceneData scene = new SceneData(name);
             scenes.Add(scene);
             if (mode == LoadSceneMode.Single || activeScene == null)
             {
                 activeScene = scene;
                 Time.m_LevelLoadTime = Time.m_Time;
             }
-            SceneData previous = buildingScene;
-            buildingScene = scene;
             deferDepth++;
             try
             {
@@ -435,7 +391,6 @@ namespace UnityEngine
             finally
             {
                 deferDepth--;
-                buildingScene = previous;
             }
             scene.isLoaded = true;
             FlushPendingAwake();
@@ -448,8 +403,7 @@ namespace UnityEngine
                 if (!go.destroyed && go.transform.m_Parent == null)
                     DestroyNow(go);
             }
-            objects.RemoveAll(o => o.destroyed);
-            behaviours.RemoveAll(b => b.destroyed);
+            Sweep();
             scenes.Clear();
             activeScene = null;
         }
@@ -476,7 +430,7 @@ namespace UnityEngine
 
             fixedAccumulator += dt;
             float step = Time.fixedDeltaTime;
-            while (step > 0f && fixedAccumulator >= step - 1e-5f)
+            while (fixedAccumulator >= step - 1e-5f)
             {
                 fixedAccumulator -= step;
                 Time.m_DeltaTime = step;
@@ -495,7 +449,6 @@ namespace UnityEngine
                     if (c.lastStepFrame != Time.frameCount)
                         c.Step();
                 }
-                RunInvokes(mb);
             }
             Each("LateUpdate");
             ProcessDestroys();
@@ -508,22 +461,8 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
-                if (mb.started && Running(mb) && FindMethod(mb.GetType(), message, 0) != null)
+                if (mb.started && Running(mb))
                     Send(mb, message);
-            }
-        }
-
-        static void RunInvokes(MonoBehaviour mb)
-        {
-            if (mb.invokes.Count == 0)
-                return;
-            foreach (var due in mb.invokes.ToArray())
-            {
-                if (due.at > Time.time + 1e-4f || !mb.invokes.Remove(due))
-                    continue;
-                Send(mb, due.method);
-                if (mb.destroyed)
-                    return;
             }
         }
 
@@ -535,7 +474,6 @@ namespace UnityEngine
             behaviours.Clear();
             pendingAwake.Clear();
             destroyQueue.Clear();
-            buildingScene = null;
             deferDepth = 0;
             fixedAccumulator = 0f;
         }
