@@ -62,8 +62,6 @@ public abstract class InteractionHelperBase : MonoBehaviour, IInteractionHelper
     #region Methods
     protected virtual void Start()
     {
-        _thisTransform = transform;
-
         if (points == null)
         {
             points = new AIInteractionPoint[0];

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 // Base of the farm's events (pumpkin attack, fox, conga, dance): start, chickens taking part, tick, end and results
 public abstract class ChickenEventBase
@@ -14,6 +15,8 @@ public abstract class ChickenEventBase
     protected EventResults _results;
     protected EventData data;
     protected List<ChickenAI> registeredAI = new List<ChickenAI>();
+    //The most chickens that may take part
+    protected int maxAI = 8;
 
     public delegate void EventStartedDelegate(EventData data);
     public delegate void EventEndedDelegate(EventResults results);
@@ -99,15 +102,16 @@ public abstract class ChickenEventBase
         if (!isActive)
             return;
 
-        if (data != null && data.eventTime > 0 && TimeOfDay.TotalTimeInSeconds - timeBegun > data.eventTime)
+        if (data.eventTime > 0 && TimeOfDay.TotalTimeInSeconds - timeBegun > data.eventTime)
         {
             EndEvent();
         }
     }
 
+    //While there is room, for a chicken out on the farm
     protected virtual bool CanAIRegister(ChickenAI ai)
     {
-        return isActive;
+        return registeredAI.Count < maxAI && ai.gameObject.activeInHierarchy;
     }
 
     //Everyone taking part is there (and there is someone)
@@ -116,9 +120,64 @@ public abstract class ChickenEventBase
         return registeredAI.Count > 0;
     }
 
-    protected virtual bool StartEvent()
+    protected abstract bool StartEvent();
+
+    //Up to maxAI of the free chickens on the farm take part, in a random order; false if fewer than min are free
+    protected bool RegisterFreeAI(int min)
     {
+        List<ChickenAI> free = new List<ChickenAI>();
+        for (int i = 0; i < AIManager.activeOnFarm.Count; i++)
+        {
+            if (!AIManager.activeOnFarm[i].IsBusy())
+                free.Add(AIManager.activeOnFarm[i]);
+        }
+
+        if (free.Count < min)
+            return false;
+
         isActive = true;
+        while (free.Count > 0 && registeredAI.Count < maxAI)
+        {
+            int r = Random.Range(0, free.Count);
+            RegisterAI(free[r]);
+            free.RemoveAt(r);
+        }
+        return true;
+    }
+
+    //Those taking part make a group (the first leads) and go into the state; one that couldn't drop what it was doing
+    //drops out. False, and the event off, if fewer than two are left
+    protected bool GroupRegisteredAI(IState state)
+    {
+        GroupManagement.ForceMakeGroup(registeredAI.ToArray());
+
+        ChickenAI[] group = registeredAI.ToArray();
+        for (int i = 0; i < group.Length; i++)
+        {
+            group[i].ChangeState(state);
+            if (!group[i].IsBusy())
+                UnRegisterAI(group[i]);
+        }
+
+        isActive = registeredAI.Count >= 2;
+        return isActive;
+    }
+
+    //Chickens gone into a coop or off the farm drop out; the event ends when fewer than two are left or its time
+    //(its data's, else defaultTime) is up. False when it is not on
+    protected bool TickRegisteredAI(float defaultTime)
+    {
+        if (!isActive)
+            return false;
+
+        registeredAI.RemoveAll(ai => ai == null || !ai.gameObject.activeInHierarchy);
+
+        float time = data.eventTime > 0 ? data.eventTime : defaultTime;
+        if (registeredAI.Count < 2 || TimeOfDay.TotalTimeInSeconds - timeBegun > time)
+        {
+            EndEvent();
+            return false;
+        }
         return true;
     }
 
@@ -126,10 +185,11 @@ public abstract class ChickenEventBase
     {
         isActive = false;
         timeEnd = TimeOfDay.TotalTimeInSeconds;
-        registeredAI.Clear();
 
+        //Unless the event keeps its own score: how many took part
         if (_results == null)
-            _results = new EventResults(0);
+            _results = new EventResults(registeredAI.Count);
+        registeredAI.Clear();
 
         if (EventEnded != null)
             EventEnded(_results);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -29,7 +28,6 @@ public class ChickenDance : ChickenEventBase
     private float danceStart;
 
     private int minDancers = 3;
-    private int maxDancers = 8;
     private float danceTime = 30f;
     private float ringRadius = 1.75f;
     private float rowSpacing = 1.25f;
@@ -86,20 +84,14 @@ public class ChickenDance : ChickenEventBase
             pos = middle + new Vector3((float)System.Math.Cos(angle), 0, (float)System.Math.Sin(angle)) * ringRadius;
         }
 
-        Node n = Grid.instance.NodeFromWorldPoint(pos);
-        if (n != null && !n.walkable)
-        {
-            n = Grid.instance.GetClosestWalkableNode(n);
-        }
+        Node n = Grid.instance.GetClosestWalkableNode(Grid.instance.NodeFromWorldPoint(pos));
         return n != null ? new Vector3(n.PosX, 0, n.PosZ) : pos;
     }
 
+    /// <summary>
+    /// Every dancer (two or more) is in its place
+    /// </summary>
     public bool EveryoneReady()
-    {
-        return IsEveryOneReady();
-    }
-
-    protected override bool IsEveryOneReady()
     {
         if (registeredAI.Count < 2)
         {
@@ -139,67 +131,24 @@ public class ChickenDance : ChickenEventBase
         return intoBeat < Time.deltaTime;
     }
 
-    protected override bool CanAIRegister(ChickenAI ai)
-    {
-        return isActive && registeredAI.Count < maxDancers && ai.gameObject.activeInHierarchy;
-    }
-
     protected override bool StartEvent()
     {
-        List<ChickenAI> free = new List<ChickenAI>();
-        for (int i = 0; i < AIManager.activeOnFarm.Count; i++)
-        {
-            if (!AIManager.activeOnFarm[i].IsBusy())
-            {
-                free.Add(AIManager.activeOnFarm[i]);
-            }
-        }
-
-        if (free.Count < minDancers)
+        if (!RegisterFreeAI(minDancers))
         {
             return false;
         }
-
-        isActive = true;
-        dancing = false;
         useBox = Random.Range(0, 2) == 0;
 
-        while (free.Count > 0 && registeredAI.Count < maxDancers)
-        {
-            int r = Random.Range(0, free.Count);
-            RegisterAI(free[r]);
-            free.RemoveAt(r);
-        }
-
         // The floor is where the lead dancer stands
-        Node n = Grid.instance.NodeFromWorldPoint(registeredAI[0].myTransform.position);
-        if (n != null && !n.walkable)
-        {
-            n = Grid.instance.GetClosestWalkableNode(n);
-        }
+        Node n = Grid.instance.GetClosestWalkableNode(Grid.instance.NodeFromWorldPoint(registeredAI[0].myTransform.position));
         hasLocation = n != null;
         if (hasLocation)
         {
             centre = new Vector3(n.PosX, 0, n.PosZ);
         }
 
-        // The first leads
-        GroupManagement.ForceMakeGroup(registeredAI.ToArray());
-
-        ChickenAI[] dancers = registeredAI.ToArray();
-        for (int i = 0; i < dancers.Length; i++)
+        if (!GroupRegisteredAI(DanceState.instace))
         {
-            dancers[i].ChangeState(DanceState.instace);
-
-            if (!dancers[i].IsBusy())
-            {
-                UnRegisterAI(dancers[i]);
-            }
-        }
-
-        if (registeredAI.Count < 2)
-        {
-            isActive = false;
             hasLocation = false;
             return false;
         }
@@ -208,32 +157,13 @@ public class ChickenDance : ChickenEventBase
 
     public override void TickEvent()
     {
-        if (!isActive)
-        {
-            return;
-        }
-
-        for (int i = registeredAI.Count - 1; i >= 0; i--)
-        {
-            if (registeredAI[i] == null || !registeredAI[i].gameObject.activeInHierarchy)
-            {
-                registeredAI.RemoveAt(i);
-            }
-        }
-
-        float time = data != null && data.eventTime > 0 ? data.eventTime : danceTime;
-        if (registeredAI.Count < 2 || TimeOfDay.TotalTimeInSeconds - timeBegun > time)
-        {
-            EndEvent();
-        }
+        TickRegisteredAI(danceTime);
     }
 
     protected override void FinishEvent()
     {
         dancing = false;
         hasLocation = false;
-        useBox = false;
-        _results = new EventResults(registeredAI.Count);
         base.FinishEvent();
     }
 

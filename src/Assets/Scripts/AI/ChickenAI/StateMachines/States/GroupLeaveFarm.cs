@@ -60,24 +60,14 @@ public class GroupLeaveFarm : IState
             ai.SetBuddy(null);
         }
 
-        Vector3 gate = ai.GetPointPosition();
-        bool follow = ai.MyGroup.ThisAIsGroup() != null && !ai.MyGroup.isLeader && Vector3.Distance(ai.myTransform.position, gate) > gateDistance;
-
-        if (follow)
+        if (ai.MyGroup.ThisAIsGroup() == null || ai.MyGroup.isLeader || Vector3.Distance(ai.myTransform.position, ai.GetPointPosition()) <= gateDistance)
         {
-            ai.UpdateFollowPosition();
-        }
-        else
-        {
-            ai.Movement.MoveWanderTargetToLocation(gate, false);
-
-            if (ai.AtWantedLocation())
-            {
-                ai.LeftFarm();
-                return;
-            }
+            // Leading, alone or at the gate: out the way a chicken leaving on its own goes
+            LeaveFarm.instance.TickState(ai);
+            return;
         }
 
+        ai.UpdateFollowPosition();
         if (!ai.Movement.HasPath())
         {
             ai.RequestPath();

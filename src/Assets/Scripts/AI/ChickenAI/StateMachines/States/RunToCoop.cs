@@ -12,8 +12,6 @@ public class RunToCoop : IState
     public static RunToCoop runToCoop = new RunToCoop();
 
     public string NameID { get; } = "RunToCoop";
-
-    private const float doorDistance = 1f;
     #endregion
     #region Methods
 
@@ -52,8 +50,7 @@ public class RunToCoop : IState
         }
         else
         {
-            Physics.IgnoreCollision(ai.GetComponent<Collider>(), coop.GetComponent<Collider>(), true);
-            ai.Movement.MoveWanderTargetToLocation(Sleep.DoorPosition(coop), true);
+            Sleep.HeadForDoor(ai, coop);
         }
 
         ai.ResumeMovement();
@@ -78,21 +75,7 @@ public class RunToCoop : IState
             return;
         }
 
-        Vector3 door = Sleep.DoorPosition(ai.toGoTo);
-        door.y = ai.myTransform.position.y;
-
-        // (Distances worked out here: we may have been sent here since the movement last updated)
-        if (Vector3.Distance(ai.myTransform.position, door) < doorDistance || Vector3.Distance(ai.myTransform.position, ai.Movement.PathTarget().position) < doorDistance * 0.5f)
-        {
-            ai.EnterCoop();
-            return;
-        }
-
-        if (!ai.Movement.HasPath())
-        {
-            ai.RequestPath();
-        }
-        ai.ResumeMovement();
+        Sleep.WalkIntoCoop(ai);
     }
     #endregion
 }

@@ -48,10 +48,7 @@ public class Sleep : IState
             return;
         }
 
-        // Let the chicken through the coop's walls to its door
-        Physics.IgnoreCollision(ai.GetComponent<Collider>(), coop.GetComponent<Collider>(), true);
-
-        ai.Movement.MoveWanderTargetToLocation(DoorPosition(coop), true);
+        HeadForDoor(ai, coop);
         ai.ResumeMovement();
         ai.RequestPath();
     }
@@ -68,6 +65,23 @@ public class Sleep : IState
             return;
         }
 
+        WalkIntoCoop(ai);
+    }
+
+    /// <summary>
+    /// Make for the coop's door, let through the coop's walls
+    /// </summary>
+    public static void HeadForDoor(ChickenAI ai, BuildingInScene coop)
+    {
+        Physics.IgnoreCollision(ai.GetComponent<Collider>(), coop.GetComponent<Collider>(), true);
+        ai.Movement.MoveWanderTargetToLocation(DoorPosition(coop), true);
+    }
+
+    /// <summary>
+    /// On the way to the coop's door (ai.toGoTo): in we go once there, else walk on
+    /// </summary>
+    public static void WalkIntoCoop(ChickenAI ai)
+    {
         Vector3 door = DoorPosition(ai.toGoTo);
         door.y = ai.myTransform.position.y;
 
