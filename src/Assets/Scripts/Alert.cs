@@ -64,15 +64,12 @@ public class Alert
 
     public void WakeEvent()
     {
-        if (DismissEvent == null)
-            DismissEvent = new UnityEvent();
         eventAwake = true;
     }
 
     public void SleepEvent()
     {
         eventAwake = false;
-        if (DismissEvent != null)
-            DismissEvent.RemoveAllListeners();
+        DismissEvent.RemoveAllListeners();
     }
 }

@@ -87,22 +87,9 @@ public class ChickenHandler : MonoBehaviour
     {
         instance = this;
 
-        for (int i = 0; i < Chickens.Length; i++)
-        {
-            if (Chickens[i] == null)
-                Chickens[i] = new Chicken();
-        }
-
         //An egg slot for every building slot
         if (IncubatingEggs == null || IncubatingEggs.Length < gameController.Buildings.Length)
-        {
-            Egg[] eggs = new Egg[gameController.Buildings.Length];
-            for (int i = 0; i < eggs.Length; i++)
-            {
-                eggs[i] = (IncubatingEggs != null && i < IncubatingEggs.Length) ? IncubatingEggs[i] : null;
-            }
-            IncubatingEggs = eggs;
-        }
+            System.Array.Resize(ref IncubatingEggs, gameController.Buildings.Length);
 
         for (int i = 0; i < IncubatingEggs.Length; i++)
         {
@@ -132,7 +119,7 @@ public class ChickenHandler : MonoBehaviour
     #region counting
 
     //Counts the chickens and the eggs in the incubators
-    public void CountChickens()
+    void CountChickens()
     {
         ChickenAmountNormal = 0;
         ChickenAmountRare = 0;
@@ -140,23 +127,8 @@ public class ChickenHandler : MonoBehaviour
 
         for (int i = 0; i < Chickens.Length; i++)
         {
-            if (!Chickens[i].isAssigned)
-                continue;
-
-            switch (Chickens[i].Rarity)
-            {
-                case Chicken.ChickenRarity.Normal:
-                    ChickenAmountNormal++;
-                    break;
-                case Chicken.ChickenRarity.Rare:
-                    ChickenAmountRare++;
-                    break;
-                case Chicken.ChickenRarity.Golden:
-                    ChickenAmountGolden++;
-                    break;
-                default:
-                    break;
-            }
+            if (Chickens[i].isAssigned)
+                CountRarity(Chickens[i].Rarity, ref ChickenAmountNormal, ref ChickenAmountRare, ref ChickenAmountGolden);
         }
 
         ChickenAmountTotal = ChickenAmountNormal + ChickenAmountRare + ChickenAmountGolden;
@@ -176,21 +148,7 @@ public class ChickenHandler : MonoBehaviour
             currentIncubatingEggs++;
             currentIncubatingFoodNeed += IncubatingEggs[i].FoodNeeded;
             currentIncubatingWaterNeeded += IncubatingEggs[i].WaterNeeded;
-
-            switch (IncubatingEggs[i].EggRarity)
-            {
-                case Chicken.ChickenRarity.Normal:
-                    currentIncubatingNormalEggs++;
-                    break;
-                case Chicken.ChickenRarity.Rare:
-                    currentIncubatingRareEggs++;
-                    break;
-                case Chicken.ChickenRarity.Golden:
-                    currentIncubatingGoldenEggs++;
-                    break;
-                default:
-                    break;
-            }
+            CountRarity(IncubatingEggs[i].EggRarity, ref currentIncubatingNormalEggs, ref currentIncubatingRareEggs, ref currentIncubatingGoldenEggs);
         }
 
         ChickenAmountTotalWithEggs = ChickenAmountTotal + currentIncubatingEggs;
@@ -199,6 +157,22 @@ public class ChickenHandler : MonoBehaviour
         BaseEggNormal.CalculateCurrentCost(ChickenAmountNormal + currentIncubatingNormalEggs, ChickenAmountTotalWithEggs);
         BaseEggRare.CalculateCurrentCost(ChickenAmountRare + currentIncubatingRareEggs, ChickenAmountTotalWithEggs);
         BaseEggGolden.CalculateCurrentCost(ChickenAmountGolden + currentIncubatingGoldenEggs, ChickenAmountTotalWithEggs);
+    }
+
+    static void CountRarity(Chicken.ChickenRarity rarity, ref int normal, ref int rare, ref int golden)
+    {
+        switch (rarity)
+        {
+            case Chicken.ChickenRarity.Rare:
+                rare++;
+                break;
+            case Chicken.ChickenRarity.Golden:
+                golden++;
+                break;
+            default:
+                normal++;
+                break;
+        }
     }
 
     int ChickenAmountOf(Chicken.ChickenRarity rarity)
@@ -211,19 +185,6 @@ public class ChickenHandler : MonoBehaviour
                 return ChickenAmountGolden;
             default:
                 return ChickenAmountNormal;
-        }
-    }
-
-    int IncubatingAmountOf(Chicken.ChickenRarity rarity)
-    {
-        switch (rarity)
-        {
-            case Chicken.ChickenRarity.Rare:
-                return currentIncubatingRareEggs;
-            case Chicken.ChickenRarity.Golden:
-                return currentIncubatingGoldenEggs;
-            default:
-                return currentIncubatingNormalEggs;
         }
     }
 
@@ -289,9 +250,7 @@ public class ChickenHandler : MonoBehaviour
             return;
         }
 
-        baseEgg.CalculateCurrentCost(ChickenAmountOf(baseEgg.EggRarity) + IncubatingAmountOf(baseEgg.EggRarity), ChickenAmountTotalWithEggs);
-
-        //The same needs the egg panel colours
+        //The same needs the egg panel colours (CountChickens keeps the price up to date)
         if (gameController.CurrentCash < baseEgg.currentCost)
         {
             AlertManager.instance.ActivateWarningAlert("Not Enough Cash", "You don't have enough Cash to buy this egg!");
@@ -322,7 +281,7 @@ public class ChickenHandler : MonoBehaviour
             return;
         }
 
-        if (FreeChickenSlot() == -1 || ChickenAmountTotalWithEggs >= Chickens.Length)
+        if (ChickenAmountTotalWithEggs >= Chickens.Length)
         {
             AlertManager.instance.ActivateWarningAlert("Farm Full", "Your farm can't hold any more chickens!");
             return;
@@ -690,7 +649,7 @@ public class ChickenHandler : MonoBehaviour
 
             AvaliableNames.Remove(chicken.Name);
 
-            if (!HasCoop(chicken))
+            if (!IsCoop(chicken.AssignedCoopID))
                 needCoop.Add(chicken);
         }
 
@@ -721,18 +680,16 @@ public class ChickenHandler : MonoBehaviour
         CountChickens();
     }
 
-    bool HasCoop(Chicken chicken)
+    bool IsCoop(int buildingID)
     {
-        int coopID = chicken.AssignedCoopID;
-
-        return coopID >= 0 && coopID < gameController.Buildings.Length && gameController.Buildings[coopID].ID != -1 && gameController.Buildings[coopID].DoesGive(Building.GiveType.Space);
+        return buildingID >= 0 && buildingID < gameController.Buildings.Length && gameController.Buildings[buildingID].ID != -1 && gameController.Buildings[buildingID].DoesGive(Building.GiveType.Space);
     }
 
     Building FirstCoop()
     {
         for (int i = 0; i < gameController.Buildings.Length; i++)
         {
-            if (gameController.Buildings[i].ID != -1 && gameController.Buildings[i].DoesGive(Building.GiveType.Space))
+            if (IsCoop(i))
                 return gameController.Buildings[i];
         }
 

@@ -52,14 +52,9 @@ public class FarmBoundsHandler : MonoBehaviour
         CurrentFarmBounds = FarmLevels[CurrentFarmLevel].Bounds;
         FarmBounds.farmBoudns = CurrentFarmBounds;
 
+        //Gate point, buildings unlocked by level (the A* grid follows FarmBounds by itself)
         if (!fromLoad)
-        {
-            //Gate point, buildings unlocked by level
             gameController.FarmBoundsUpdate();
-
-            if (Grid.instance != null)
-                Grid.instance.UpdateGrid();
-        }
     }
 
     //The cost of the next level, 0 once we are at the top

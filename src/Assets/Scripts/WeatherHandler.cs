@@ -80,10 +80,7 @@ public class WeatherHandler : MonoBehaviour
     //New game: first phase, no rain
     public void FirstPlaySetup()
     {
-        CurrentWeather = 0;
-        CurrentForecast = WeatherProperties.Forecast.Clear;
-        phaseStart = TimeOfDay.TotalTimeInSeconds;
-        ApplyWeather();
+        LoadWeather(0, WeatherProperties.Forecast.Clear);
     }
 
     public void LoadWeather(int weather, WeatherProperties.Forecast forecast)

@@ -76,7 +76,7 @@ public class BuildingInScene : MonoBehaviour
         }
     }
 
-    public void HideEgg()
+    void HideEgg()
     {
         for (int i = 0; i < EggModels.Length; i++)
         {

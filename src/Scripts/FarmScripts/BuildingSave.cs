@@ -47,11 +47,7 @@ public class BuildingSave
     {
         Vector3Class to = new Vector3Class();
         if (from != null)
-        {
-            to.x = from.x;
-            to.y = from.y;
-            to.z = from.z;
-        }
+            to.SetVector(from.Value());
         return to;
     }
 }

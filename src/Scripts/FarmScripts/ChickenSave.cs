@@ -35,10 +35,6 @@ public class ChickenSave
 
         Position = new Vector3Class();
         if (chicken.SavePosition != null)
-        {
-            Position.x = chicken.SavePosition.x;
-            Position.y = chicken.SavePosition.y;
-            Position.z = chicken.SavePosition.z;
-        }
+            Position.SetVector(chicken.SavePosition.Value());
     }
 }

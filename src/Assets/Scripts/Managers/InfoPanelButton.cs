@@ -10,11 +10,6 @@ public class InfoPanelButton : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        UpgradeBuilding();
-    }
-
-    public void UpgradeBuilding()
-    {
         AudioManager.instance.PlayUISound(0);
 
         if (buildingToUpgrade == null)

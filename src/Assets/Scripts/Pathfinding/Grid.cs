@@ -56,7 +56,7 @@ public class Grid : MonoBehaviour
             {
                 for (int z = 0; z < sizeZ; z++)
                 {
-                    nodes[x, z] = new Node(false, bottomLeft.x + x * nodeDiameter + nodeRadius, bottomLeft.z + z * nodeDiameter + nodeRadius, x, z);
+                    nodes[x, z] = new Node(bottomLeft.x + x * nodeDiameter + nodeRadius, bottomLeft.z + z * nodeDiameter + nodeRadius, x, z);
                 }
             }
         }

@@ -23,16 +23,8 @@ namespace AStar
 
             float length = (float)System.Math.Sqrt(crossingDirection.x * crossingDirection.x + crossingDirection.y * crossingDirection.y);
 
-            if (length > 0)
-            {
-                dirX = crossingDirection.x / length;
-                dirY = crossingDirection.y / length;
-            }
-            else
-            {
-                dirX = 0;
-                dirY = 0;
-            }
+            dirX = length > 0 ? crossingDirection.x / length : 0;
+            dirY = length > 0 ? crossingDirection.y / length : 0;
         }
 
         /// <summary>

@@ -19,9 +19,8 @@ public class Node
     public int hCost;
     public Node parent;
 
-    public Node(bool _walkable, float _posX, float _posZ, int _gridX, int _gridZ)
+    public Node(float _posX, float _posZ, int _gridX, int _gridZ)
     {
-        walkable = _walkable;
         PosX = _posX;
         PosZ = _posZ;
         gridX = _gridX;

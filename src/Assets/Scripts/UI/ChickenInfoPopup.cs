@@ -12,9 +12,6 @@ public class ChickenInfoPopup : MonoBehaviour
     public bool ShowingInfoPopup;
     public Transform CurrentTarget;
 
-    Vector3 popupViewportPosition;
-    Vector2 popupPosition = new Vector2();
-
     void Update()
     {
         if (!ShowingInfoPopup)
@@ -52,9 +49,7 @@ public class ChickenInfoPopup : MonoBehaviour
     //Put the popup over the chicken, canvas centred like the info ring
     void FollowTarget()
     {
-        popupViewportPosition = MainCamera.WorldToViewportPoint(CurrentTarget.position);
-        popupPosition.x = popupViewportPosition.x * CanvasRect.sizeDelta.x - CanvasRect.sizeDelta.x / 2;
-        popupPosition.y = popupViewportPosition.y * CanvasRect.sizeDelta.y - CanvasRect.sizeDelta.y / 2;
-        transform.localPosition = popupPosition;
+        Vector3 viewport = MainCamera.WorldToViewportPoint(CurrentTarget.position);
+        transform.localPosition = new Vector2((viewport.x - 0.5f) * CanvasRect.sizeDelta.x, (viewport.y - 0.5f) * CanvasRect.sizeDelta.y);
     }
 }

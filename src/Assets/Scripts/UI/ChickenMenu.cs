@@ -21,12 +21,11 @@ public class ChickenMenu : MonoBehaviour
 
     public bool RehomingChicken;
 
-    public List<Chicken> SortedChickens = new List<Chicken>();
     public Chicken SelectedChicken;
 
+    List<Chicken> sortedChickens = new List<Chicken>();
     List<GameObject> listItems = new List<GameObject>();
     ChickenAI selectedAI;
-    string rehomingName;
 
     void Start()
     {
@@ -50,21 +49,21 @@ public class ChickenMenu : MonoBehaviour
     //Fills the list with the farm's chickens, golden first, then rare, then by name
     public void SortChickens()
     {
-        SortedChickens.Clear();
+        sortedChickens.Clear();
 
         for (int i = 0; i < chickenHandler.Chickens.Length; i++)
         {
             if (chickenHandler.Chickens[i].isAssigned)
-                SortedChickens.Add(chickenHandler.Chickens[i]);
+                sortedChickens.Add(chickenHandler.Chickens[i]);
         }
 
-        SortedChickens.Sort((Chicken x, Chicken y) =>
+        sortedChickens.Sort((Chicken x, Chicken y) =>
         {
             int byRarity = y.Rarity.CompareTo(x.Rarity);
             return byRarity != 0 ? byRarity : string.Compare(x.Name, y.Name, System.StringComparison.Ordinal);
         });
 
-        while (listItems.Count < SortedChickens.Count)
+        while (listItems.Count < sortedChickens.Count)
         {
             GameObject item = Instantiate(ChickenItemPrefab, ChickenListHolder);
             int index = listItems.Count;
@@ -74,27 +73,27 @@ public class ChickenMenu : MonoBehaviour
 
         for (int i = 0; i < listItems.Count; i++)
         {
-            bool used = i < SortedChickens.Count;
+            bool used = i < sortedChickens.Count;
             listItems[i].SetActive(used);
 
             if (used)
             {
-                listItems[i].transform.GetComponentInChildren<TextMeshProUGUI>().text = SortedChickens[i].Name + " - " + SortedChickens[i].Rarity;
+                listItems[i].transform.GetComponentInChildren<TextMeshProUGUI>().text = sortedChickens[i].Name + " - " + sortedChickens[i].Rarity;
             }
         }
 
-        ChickenAmountText.text = SortedChickens.Count.ToString();
+        ChickenAmountText.text = sortedChickens.Count.ToString();
     }
 
     //A list entry was pressed: show that chicken and hold it still
     public void SelectChicken(int index)
     {
-        if (RehomingChicken || index >= SortedChickens.Count)
+        if (RehomingChicken || index >= sortedChickens.Count)
             return;
 
         DeselectChicken();
 
-        SelectedChicken = SortedChickens[index];
+        SelectedChicken = sortedChickens[index];
 
         SelectedNameText.text = SelectedChicken.Name;
         SelectedInfoText.text = string.Format("{0} Chook\nFood: {1}  Water: {2}\nHappiness: {3}\nEgg Quality: +{4}",
@@ -109,7 +108,7 @@ public class ChickenMenu : MonoBehaviour
         }
     }
 
-    public void DeselectChicken()
+    void DeselectChicken()
     {
         if (selectedAI != null)
         {
@@ -137,20 +136,19 @@ public class ChickenMenu : MonoBehaviour
         }
 
         RehomingChicken = true;
-        rehomingName = SelectedChicken.Name;
         SelectedChicken = null;
 
         uiHandler.ForceChickenMenuToState(false);
         gameController.SwitchTargetCamera(true, ai.transform);
     }
 
+    //Only one chicken leaves at a time, so the one that left is the one being rehomed
     void ChickenLeft(string chickenName)
     {
-        if (!RehomingChicken || chickenName != rehomingName)
+        if (!RehomingChicken)
             return;
 
         RehomingChicken = false;
-        rehomingName = null;
 
         gameController.SwitchTargetCamera(false, null);
         SortChickens();

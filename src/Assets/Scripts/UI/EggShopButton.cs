@@ -19,10 +19,7 @@ public class EggShopButton : MonoBehaviour, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         //The tutorial turns us off while it waits for another button
-        if (!enabled || eventData.dragging)
-            return;
-
-        if (!Unlocked)
+        if (!enabled || eventData.dragging || !Unlocked)
             return;
 
         if (onClick != null)

@@ -32,7 +32,7 @@ public class FoxScript : MonoBehaviour
     //Tapped: run back out through the gate
     public void ExitFarm()
     {
-        if (state == FoxState.Home || state == FoxState.LeavingToGate || state == FoxState.LeavingToDen)
+        if (state != FoxState.MovingToGate && state != FoxState.Prowling)
             return;
 
         target = GatePosition();

@@ -44,25 +44,23 @@ public class GlobalEventManager : MonoBehaviour
             }
         }
 
-        //By day, after the tutorial, offer the pumpkin attack every so often
-        if (pendingEvent == null && !isNight && !InTutorial() && !PumpkinAttackEvent.instance.IsActive() && !FoxAttack.instance.IsActive())
+        //The rest happens by day, after the tutorial, while no pumpkins attack
+        if (isNight || InTutorial() || PumpkinAttackEvent.instance.IsActive())
+            return;
+
+        //Offer the pumpkin attack every so often
+        if (pendingEvent == null && !FoxAttack.instance.IsActive() && PumpkinAttackEvent.instance.TimeSinceEnd() > TimeBetweenEvents && AIManager.activeOnFarm.Count > 0)
         {
-            if (PumpkinAttackEvent.instance.TimeSinceEnd() > TimeBetweenEvents && AIManager.activeOnFarm.Count > 0)
-            {
-                DisplayEventInfo(PumpkinAttackEvent.instance);
-            }
+            DisplayEventInfo(PumpkinAttackEvent.instance);
         }
 
-        //By day, now and then, the chickens get up to something together
-        if (!isNight && !InTutorial() && !PumpkinAttackEvent.instance.IsActive() && !CongaEvent.instance.IsActive() && !ChickenDance.instance.IsActive())
+        //Now and then, the chickens get up to something together
+        if (!CongaEvent.instance.IsActive() && !ChickenDance.instance.IsActive() && TimeOfDay.TotalTimeInSeconds - lastChickenEvent > TimeBetweenChickenEvents)
         {
-            if (TimeOfDay.TotalTimeInSeconds - lastChickenEvent > TimeBetweenChickenEvents)
-            {
-                lastChickenEvent = TimeOfDay.TotalTimeInSeconds;
+            lastChickenEvent = TimeOfDay.TotalTimeInSeconds;
 
-                ChickenEventBase chickenEvent = UnityEngine.Random.Range(0, 2) == 0 ? (ChickenEventBase)CongaEvent.instance : ChickenDance.instance;
-                chickenEvent.BeginEvent(DataFor(chickenEvent));
-            }
+            ChickenEventBase chickenEvent = UnityEngine.Random.Range(0, 2) == 0 ? (ChickenEventBase)CongaEvent.instance : ChickenDance.instance;
+            chickenEvent.BeginEvent(DataFor(chickenEvent));
         }
     }
 
@@ -76,14 +74,7 @@ public class GlobalEventManager : MonoBehaviour
     //The event info panel's button (GameController.BeginEvent): begin what it shows
     public void StartEvent()
     {
-        if (pendingEvent != null)
-        {
-            PlayerBegunEvent(pendingEvent);
-        }
-        else
-        {
-            PlayerBegunEvent(PumpkinAttackEvent.instance);
-        }
+        PlayerBegunEvent(pendingEvent != null ? pendingEvent : PumpkinAttackEvent.instance);
     }
 
     //The player chose to begin this event (the panel or an alert's button); the event itself may refuse (tutorial)
