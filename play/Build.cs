@@ -13,8 +13,8 @@ using TMPro;
 
 namespace Play
 {
-    // Small helpers for the scene builders: objects, texts and buttons made in code. UI objects and art are
-    // blank placeholders; what the scripts read is set by the builders.
+    // Objects, texts and buttons made in code for the scene builders. UI objects and art are blank placeholders;
+    // what the scripts read is set by the builders.
     public static class Build
     {
         public static GameObject Object(string name, Transform parent = null)
@@ -43,13 +43,23 @@ namespace Play
             return t;
         }
 
-        // A button whose click calls onClick (what a persistent onClick in the scene would do).
-        public static Button Button(string name, Transform parent = null, UnityAction onClick = null)
+        // A button whose click calls onClick (what a persistent onClick in the scene would do), with its label.
+        public static Button Button(string name, Transform parent, UnityAction onClick, string label = null)
         {
             Button b = UI(name, parent).AddComponent<Button>();
-            if (onClick != null)
-                b.onClick.AddListener(onClick);
+            b.onClick.AddListener(onClick);
+            if (label != null)
+                Text(name + "Text", b.transform, label);
             return b;
+        }
+
+        // A blank UI part under parent: the object itself, its RectTransform, or a new component of that type on it.
+        public static UnityEngine.Object Part(Type type, string name, Transform parent)
+        {
+            GameObject go = UI(name, parent);
+            if (type == typeof(GameObject))
+                return go;
+            return type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AddComponent(type);
         }
 
         // A list of definitions that ships with the game (src/Assets/Data/NAME.xml), read with XmlSerializer.
@@ -167,8 +177,7 @@ namespace Play
             }
             if (typeof(Collider).IsAssignableFrom(type) || type == typeof(Rigidbody))
                 return null;
-            GameObject placeholder = UI(name, owner.transform);
-            return type == typeof(Transform) || type == typeof(RectTransform) ? placeholder.transform : placeholder.AddComponent(type);
+            return Part(type, name, owner.transform);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Play
     {
         static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
-        public const string Help =
+        const string Help =
             "click NAME | call Type.Method [args] | tap X Y | drag X1 Y1 X2 Y2 | scroll V | key NAME | type NAME TEXT | " +
             "wait SECONDS | get Type.member[.member] | screen | scene NAME|INDEX | quit";
 
@@ -33,13 +33,13 @@ namespace Play
             {
                 switch (words[0])
                 {
-                    case "click": Click(rest, output); break;
+                    case "click": Click(rest); break;
                     case "call": Call(words.Skip(1).ToArray(), output); break;
                     case "tap": Tap(F(words[1]), F(words[2])); break;
                     case "drag": Drag(F(words[1]), F(words[2]), F(words[3]), F(words[4])); break;
                     case "scroll": Scroll(F(words[1])); break;
                     case "key": Engine.PressButton(rest); Engine.Frame(); break;
-                    case "type": Type(words[1], rest.Substring(words[1].Length).Trim(), output); break;
+                    case "type": Type(words[1], rest.Substring(words[1].Length).Trim()); break;
                     case "wait": Engine.Run(F(words[1])); break;
                     case "get": output.WriteLine($"{words[1]} = {Show(Get(words[1]))}"); break;
                     case "screen": Screen(output); break;
@@ -82,7 +82,7 @@ namespace Play
         }
 
         // A game type (the game's scripts, then the stand-in) by its name.
-        public static System.Type FindType(string name)
+        static System.Type FindType(string name)
         {
             System.Type[] types = typeof(NumberController).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes()).ToArray();
             System.Type t = types.FirstOrDefault(x => x.FullName == name)
@@ -153,7 +153,7 @@ namespace Play
             return null;
         }
 
-        public static string Show(object v)
+        static string Show(object v)
         {
             if (v == null || (v is UnityEngine.Object o && o == null))
                 return "null";
@@ -172,7 +172,7 @@ namespace Play
 
         // Pointer down and click on a UI object: its IPointerDownHandler and IPointerClickHandler components
         // (Button's click calls its onClick).
-        public static void Click(string name, TextWriter output)
+        static void Click(string name)
         {
             GameObject go = Find(name);
             PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
@@ -208,7 +208,7 @@ namespace Play
         }
 
         // What a UI button's persistent onClick does: Type.Method on the scene's object of that type.
-        public static void Call(string[] words, TextWriter output)
+        static void Call(string[] words, TextWriter output)
         {
             int dot = words[0].LastIndexOf('.');
             System.Type type = FindType(words[0].Substring(0, dot));
@@ -235,7 +235,7 @@ namespace Play
         }
 
         // Mouse down and up at a screen point (world selection by raycast).
-        public static void Tap(float x, float y)
+        static void Tap(float x, float y)
         {
             Engine.SetMousePosition(new Vector3(x, y, 0));
             Engine.SetMouseButton(0, true);
@@ -244,7 +244,7 @@ namespace Play
             Engine.Frame();
         }
 
-        public static void Drag(float x1, float y1, float x2, float y2)
+        static void Drag(float x1, float y1, float x2, float y2)
         {
             const int steps = 10;
             Engine.SetMousePosition(new Vector3(x1, y1, 0));
@@ -260,7 +260,7 @@ namespace Play
             Engine.Frame();
         }
 
-        public static void Scroll(float v)
+        static void Scroll(float v)
         {
             Engine.SetAxis("Mouse ScrollWheel", v);
             Engine.Frame();
@@ -268,7 +268,7 @@ namespace Play
         }
 
         // An input field's text, then submit.
-        public static void Type(string name, string text, TextWriter output)
+        static void Type(string name, string text)
         {
             TMP_InputField field = Find(name).GetComponent<TMP_InputField>()
                 ?? throw new ArgumentException($"'{name}' has no input field");
@@ -279,7 +279,7 @@ namespace Play
         }
 
         // The texts on active objects: "name: text", in the scene's order.
-        public static void Screen(TextWriter output)
+        static void Screen(TextWriter output)
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendLine($"-- screen at {Time.time.ToString("F2", inv)} s --");

@@ -11,9 +11,9 @@ namespace Play
         {
             // The project's layer collision matrix: a flying chicken (ChickenAI puts it on layer 15) passes over buildings
             // and over the other chickens
-            Physics.IgnoreLayerCollision(15, FarmWorld.BuildingsLayer);
-            Physics.IgnoreLayerCollision(15, ChickenPrefab.ChickenLayer);
-            Physics.IgnoreLayerCollision(15, 15);
+            Physics.IgnoreLayerCollision(FarmWorld.FlyingChickensLayer, FarmWorld.BuildingsLayer);
+            Physics.IgnoreLayerCollision(FarmWorld.FlyingChickensLayer, FarmWorld.ChickensLayer);
+            Physics.IgnoreLayerCollision(FarmWorld.FlyingChickensLayer, FarmWorld.FlyingChickensLayer);
             if (registered)
                 return;
             registered = true;
@@ -25,15 +25,7 @@ namespace Play
             Engine.RegisterScene(3, "AI", AIScene.Build);
         }
 
-        // The scene the player starts with: the lowest build index registered.
-        public static string FirstScene()
-        {
-            for (int i = 0; i < 10; i++)
-            {
-                if (Engine.HasScene(i.ToString()))
-                    return i.ToString();
-            }
-            return "Numbers";
-        }
+        // The scene the player starts with: build index 0.
+        public const string FirstScene = "0";
     }
 }

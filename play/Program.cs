@@ -10,7 +10,7 @@ namespace Play
         public static int Main(string[] args)
         {
             Game.RegisterScenes();
-            string scene = args.Length > 0 ? args[0] : Game.FirstScene();
+            string scene = args.Length > 0 ? args[0] : Game.FirstScene;
             if (!Engine.HasScene(scene))
             {
                 Console.Error.WriteLine($"no scene '{scene}' in the build");

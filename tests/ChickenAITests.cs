@@ -3,15 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.TestGame;
 
 namespace Tests
 {
-    // Issue 9: the chickens live on a farm started through play: they wander, do the farm's activities, meet each
+    // The chickens live on a farm started through play: they wander, do the farm's activities, meet each
     // other, sleep, leave an unhappy farm, and answer the player's taps and the chicken menu.
     public class ChickenAITests
     {
-        static GameController Game => GameController.instance;
-
         // The activities (each state is named as the building kind it goes to), one building each, on a level 2 farm
         // clear of the tutorial's four
         static readonly string[] Activities =
@@ -30,23 +29,23 @@ namespace Tests
         static List<ChickenAI> NewFarm()
         {
             TestGame.NewGame();
-            Game.CurrentCash = 1000000;
+            Farm.CurrentCash = 1000000;
             TestGame.Run("click FarmInfoButton", "click UpgradeFarmButton", "click UpgradeFarmButton", "click FarmInfoCloseButton");
-            Game.UnlockBuilding(Game.GrabBaseBuilding("Chess Table").ID);
+            Farm.UnlockBuilding(Farm.GrabBaseBuilding("Chess Table").ID);
             foreach ((string name, float x, float z) in Layout)
                 Assert.NotNull(Place(name, x, z));
-            List<BuildingInScene> incubators = Game.inScene.Where(b => b.thisBuilding.DoesGive(Building.GiveType.Incubation)).ToList();
+            List<BuildingInScene> incubators = Farm.inScene.Where(b => b.thisBuilding.DoesGive(Building.GiveType.Incubation)).ToList();
             foreach (BuildingInScene b in incubators)
             {
-                Game.InfoRing.AssignBuildingAsSelected(b);
+                Farm.InfoRing.AssignBuildingAsSelected(b);
                 ChickenHandler.instance.BuyNormalEgg();
             }
             Engine.Run(22.5f);
             foreach (BuildingInScene b in incubators)
             {
-                Game.InfoRing.AssignBuildingAsSelected(b);
-                Game.InfoRing.TappedHatchButton();
-                Game.InfoRing.HideHatchedEggInfo();
+                Farm.InfoRing.AssignBuildingAsSelected(b);
+                Farm.InfoRing.TappedHatchButton();
+                Farm.InfoRing.HideHatchedEggInfo();
             }
             GlobalEventManager.instance.TimeBetweenChickenEvents = 10000;
             Engine.Frame();
@@ -59,8 +58,8 @@ namespace Tests
         static BuildingInScene Place(string name, float x, float z)
         {
             ConstructionHandler c = ConstructionHandler.instance;
-            int count = Game.inScene.Count;
-            c.StartBuilding(Game.GrabBaseBuilding(name).ID, true);
+            int count = Farm.inScene.Count;
+            c.StartBuilding(Farm.GrabBaseBuilding(name).ID, true);
             c.MoveBuilding(new Vector3(x, 0, z));
             for (int f = 0; f < 10 && (f < 2 || !c.CanPlace); f++)
                 Engine.Frame();
@@ -68,7 +67,7 @@ namespace Tests
                 c.StopBuilding(true);
             c.TryPlacing();
             Engine.Frame();
-            return Game.inScene.Count > count ? Game.inScene[count] : null;
+            return Farm.inScene.Count > count ? Farm.inScene[count] : null;
         }
 
         static ChickenAction Action(ChickenAI ai, string name) => ai.GetComponent<Actions>().myActions.First(a => a.variables.name == name);
@@ -280,16 +279,16 @@ namespace Tests
             handler.OnChickenLeft += n => left = n;
 
             // Food and water run out (what 8 minutes of draining does): two empty buildings, happiness falls to -10
-            foreach (GiveClass give in Game.inScene.SelectMany(b => b.thisBuilding.Gives).Where(g => g.DoesDrain))
+            foreach (GiveClass give in Farm.inScene.SelectMany(b => b.thisBuilding.Gives).Where(g => g.DoesDrain))
                 give.UsedAmount = 0;
             Engine.Frame();
-            Assert.Equal(-10, Game.CurrentOverallHappiness);
+            Assert.Equal(-10, Farm.CurrentOverallHappiness);
             Assert.Equal(chicken.Name, about);
             Assert.Contains(AlertManager.instance.CurrentAlerts, a => a.AlertCondition == Alert.alertCondition.ChickenAboutToLeave);
 
             // A minute later it heads for the farm's gate and goes out through it
             Assert.True(RunUntil(65, () => ai.currentState == "LeaveFarm"));
-            Assert.True(!ai.canChangeState && Game.GateHelper.points.Contains(ai.currentPoint));
+            Assert.True(!ai.canChangeState && Farm.GateHelper.points.Contains(ai.currentPoint));
             Assert.True(RunUntil(60, () => left != null));
             Assert.True(Flat(ai.transform.position, ai.currentPoint.thisInteractionPoint) < 2.5f);
             Engine.Frame();
@@ -299,7 +298,7 @@ namespace Tests
             Assert.Contains(AlertManager.instance.CurrentAlerts, a => a.AlertCondition == Alert.alertCondition.ChickenLeft);
             Assert.True(ai == null && AIManager.allAIInScene.Count == 0 && !chicken.isAssigned && handler.ChickenAmountTotal == 0);
             Assert.Contains(chicken.Name, handler.AvaliableNames);
-            Assert.Equal(0, Game.Buildings.Where(b => b.ID != -1 && b.DoesGive(Building.GiveType.Space)).Sum(b => b.UsedAmountOf(Building.GiveType.Space)));
+            Assert.Equal(0, Farm.Buildings.Where(b => b.ID != -1 && b.DoesGive(Building.GiveType.Space)).Sum(b => b.UsedAmountOf(Building.GiveType.Space)));
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -308,12 +307,11 @@ namespace Tests
         {
             TestGame.NewGame();
             ChickenAI ai = AIManager.activeOnFarm.Single();
-            ChickenInfoPopup popup = Game.ChickInfoPopup;
+            ChickenInfoPopup popup = Farm.ChickInfoPopup;
             Assert.True(RunUntil(10, () => ai.currentState == "Wander" && ai.transform.position.y < 0.1f));
 
             // Where the camera shows its body
-            Vector3 v = Camera.main.WorldToViewportPoint(ai.transform.position + new Vector3(0, 0.3f, 0));
-            TestGame.Run($"tap {v.x * Screen.width:F0} {v.y * Screen.height:F0}");
+            TestGame.Run(Tap(ai.transform.position + new Vector3(0, 0.3f, 0)));
             Assert.True(popup.ShowingInfoPopup);
             Assert.Equal(ai.ThisChicken.Name + " Normal Chook", popup.NameText.text + " " + popup.RarityText.text);
             TestGame.Run("tap 5 5");
@@ -420,22 +418,22 @@ namespace Tests
             ChickenAI ai = AIManager.activeOnFarm.Single();
             int warnings = 0;
             handler.OnChickenAboutToLeave += n => warnings++;
-            List<GiveClass> drains = Game.inScene.SelectMany(b => b.thisBuilding.Gives).Where(g => g.DoesDrain).ToList();
+            List<GiveClass> drains = Farm.inScene.SelectMany(b => b.thisBuilding.Gives).Where(g => g.DoesDrain).ToList();
 
             // One empty building: unhappy, not enough to leave
             drains[0].UsedAmount = 0;
             Engine.Run(2);
-            Assert.InRange(Game.CurrentOverallHappiness, -9, -1);
+            Assert.InRange(Farm.CurrentOverallHappiness, -9, -1);
             Assert.Equal(0, warnings);
 
             // Both: -10, the warning; one refilled (the ring's Refill button) before the minute is up: it stays
             drains[1].UsedAmount = 0;
             Engine.Run(30);
             Assert.Equal(1, warnings);
-            Game.InfoRing.AssignBuildingAsSelected(Game.inScene.First(b => b.thisBuilding.Gives.Contains(drains[0])));
-            Game.InfoRing.RefillSelectedBuilding();
+            Farm.InfoRing.AssignBuildingAsSelected(Farm.inScene.First(b => b.thisBuilding.Gives.Contains(drains[0])));
+            Farm.InfoRing.RefillSelectedBuilding();
             Engine.Run(40);
-            Assert.True(Game.CurrentOverallHappiness > handler.LeaveHappiness);
+            Assert.True(Farm.CurrentOverallHappiness > handler.LeaveHappiness);
             Assert.NotEqual("LeaveFarm", ai.currentState);
             Assert.False(handler.IsLeaving(ai.ThisChicken));
 

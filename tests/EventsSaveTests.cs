@@ -7,33 +7,19 @@ using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.TestGame;
 
 namespace Tests
 {
-    // Issue 10, jobs 1-6: day, night and rain; the pumpkin attack; the fox at night; saving; Continue (offline time, a
-    // broken save); the main menu. Played through play's scenes and commands, with the rules they rest on.
+    // Events and saves, jobs 1-6: day, night and rain; the pumpkin attack; the fox at night; saving; Continue (offline
+    // time, a broken save); the main menu. Played through play's scenes and commands, with the rules they rest on.
     public class EventsSaveTests
     {
-        static GameController GC => GameController.instance;
-        static AlertManager Alerts => AlertManager.instance;
         static GlobalEventManager Events => GlobalEventManager.instance;
         static PumpkinAttackEvent Pumpkins => PumpkinAttackEvent.instance;
         static List<GameObject> PumpkinsOut => TestGame.Field<List<GameObject>>(Pumpkins, "currentPumpkinsOnScreen");
         static int Score => TestGame.Field<int>(Pumpkins, "score");
         static MainMenuController Menu => UnityEngine.Object.FindObjectOfType<MainMenuController>();
-
-        static BuildingInScene Placed(string name) => GC.inScene.First(b => b.thisBuilding.Name == name);
-
-        // Where a world point shows on the screen; a tap there
-        static string At(Vector3 world)
-        {
-            Vector3 v = Camera.main.WorldToViewportPoint(world);
-            return string.Format(CultureInfo.InvariantCulture, "{0:F0} {1:F0}", v.x * Screen.width, v.y * Screen.height);
-        }
-
-        static string Tap(Vector3 world) => "tap " + At(world);
-
-        static string TapTop(BuildingInScene b) => Tap(b.transform.position + Vector3.up * b.GetComponent<BoxCollider>().size.y * 0.9f);
 
         // The save slots beside the save folder, as SaveLoadHandler names them (folder + "\" + file)
         static string Slot(int slot) =>
@@ -53,13 +39,13 @@ namespace Tests
             // Weather.xml gives the afternoon a 25% chance of rain and the morning 10%: made certain here, one way and the other
             weather.AllWeather[1].RainChance = 1f;
             weather.AllWeather[0].RainChance = 0f;
-            Assert.Equal((0, WeatherProperties.Forecast.Clear, 2), (weather.CurrentWeather, weather.CurrentForecast, GC.CurrentGlobalHappinessBuff));
+            Assert.Equal((0, WeatherProperties.Forecast.Clear, 2), (weather.CurrentWeather, weather.CurrentForecast, Farm.CurrentGlobalHappinessBuff));
 
             // the afternoon (from 180 s) rains: its +3 less 5, on the farm info panel and in the happiness; a tip says so
             TestGame.Run("wait 155", "click FarmInfoButton");
-            Assert.Equal((1, WeatherProperties.Forecast.Raining, -2), (weather.CurrentWeather, weather.CurrentForecast, GC.CurrentGlobalHappinessBuff));
-            Assert.Equal("-2", GC.uiHandler.FarmWeatherHappUI.text);
-            Assert.Equal(GC.BaseHappiness + GC.CurrentHappinessAdditive - GC.CurrentUnhappiness - 2, GC.CurrentOverallHappiness);
+            Assert.Equal((1, WeatherProperties.Forecast.Raining, -2), (weather.CurrentWeather, weather.CurrentForecast, Farm.CurrentGlobalHappinessBuff));
+            Assert.Equal("-2", Farm.uiHandler.FarmWeatherHappUI.text);
+            Assert.Equal(Farm.BaseHappiness + Farm.CurrentHappinessAdditive - Farm.CurrentUnhappiness - 2, Farm.CurrentOverallHappiness);
             Assert.Contains(Alerts.TipsAlerts, a => a.AlertName == "Rainy Day");
             Assert.True(Alerts.TipsAlertSideUI.activeSelf);
 
@@ -71,8 +57,8 @@ namespace Tests
 
             // after the night (to 720 s) a new day's morning
             TestGame.Run("wait 300");
-            Assert.Equal((0, 1, false), (weather.CurrentWeather, GC.TotalDays, Events.isNight));
-            Assert.Equal(2, GC.CurrentGlobalHappinessBuff);
+            Assert.Equal((0, 1, false), (weather.CurrentWeather, Farm.TotalDays, Events.isNight));
+            Assert.Equal(2, Farm.CurrentGlobalHappinessBuff);
         }
 
         #endregion
@@ -86,16 +72,16 @@ namespace Tests
             // The manager offers it TimeBetweenEvents (600 s) after the tutorial: shortened so the test needn't wait
             Events.TimeBetweenEvents = 5f;
             TestGame.Run("wait 6");
-            Assert.True(GC.eventUIParent.activeSelf);
-            Assert.Equal("Pumpkin Attack!", GC.eventTitle.text);
+            Assert.True(Farm.eventUIParent.activeSelf);
+            Assert.Equal("Pumpkin Attack!", Farm.eventTitle.text);
             Assert.Equal("Pumpkin Attack!", Alerts.AlertNameUI.text);
             Assert.False(Pumpkins.IsActive());
 
             TestGame.Run("click AlertStartEventButton");
             Assert.True(Pumpkins.IsActive());
-            Assert.False(GC.eventUIParent.activeSelf);
+            Assert.False(Farm.eventUIParent.activeSelf);
             Assert.False(Alerts.AlertPopup.gameObject.activeSelf);
-            Assert.False(GC.uiHandler.FarmNameInputField.interactable);
+            Assert.False(Farm.uiHandler.FarmNameInputField.interactable);
             Assert.All(AIManager.activeOnFarm, c => Assert.Equal("PumpkinEvent", c.currentState));
 
             // pumpkins come up, each on a free node that it takes
@@ -117,12 +103,12 @@ namespace Tests
             Assert.False(Pumpkins.IsActive());
             Assert.Empty(PumpkinsOut);
             Assert.All(taken, n => Assert.True(n.walkable));
-            Assert.True(GC.uiHandler.FarmNameInputField.interactable);
+            Assert.True(Farm.uiHandler.FarmNameInputField.interactable);
             Assert.Equal("Pumpkins Smashed!", Alerts.AlertNameUI.text);
             Assert.StartsWith($"You got {Score} score!", Alerts.AlertContentsUI.text);
-            long cash = GC.CurrentCash;
+            long cash = Farm.CurrentCash;
             TestGame.Run("click AlertAcceptButton");
-            Assert.Equal(cash + Score * 50, GC.CurrentCash);
+            Assert.Equal(cash + Score * 50, Farm.CurrentCash);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -132,10 +118,10 @@ namespace Tests
             TestGame.NewGame();
             // offered by the alert manager's editor button (the manager's own offer), its alert put off
             TestGame.Run("call AlertManager.TEMPStartPumpkin", "click AlertDismissEventButton");
-            Assert.True(GC.eventUIParent.activeSelf);
+            Assert.True(Farm.eventUIParent.activeSelf);
             TestGame.Run("click EventButton");
             Assert.True(Pumpkins.IsActive());
-            Assert.False(GC.eventUIParent.activeSelf);
+            Assert.False(Farm.eventUIParent.activeSelf);
 
             for (int i = 0; i < 40; i++)
                 Pumpkins.SpawnPumpkin();
@@ -161,7 +147,7 @@ namespace Tests
             TestGame.NewGame();
             GameObject fox = Events.foxInScene;
             Vector3 den = fox.transform.position;
-            Vector3 gate = GC.GateHelper.transform.position;
+            Vector3 gate = Farm.GateHelper.transform.position;
             TestGame.Run("wait " + (419.5f - Time.time).ToString(CultureInfo.InvariantCulture));
             Assert.False(fox.activeSelf);
 
@@ -194,7 +180,9 @@ namespace Tests
             TestGame.NewGame(false);
             TestGame.Run(TestGame.Tutorial.Take(28).ToArray());
             Assert.Single(AIManager.activeOnFarm);
-            TestGame.Run("wait 400");
+            // Evening, as the weather's clock brings it at 420 s
+            WeatherHandler.instance.LoadWeather(2, WeatherProperties.Forecast.Clear);
+            TestGame.Run("wait 2");
             Assert.True(TutorialHandler.instance.InTutorial);
             Assert.True(Events.isNight);
             Assert.False(FoxAttack.instance.IsActive());
@@ -217,7 +205,7 @@ namespace Tests
             Assert.True(File.Exists(Slot(2)));
             Assert.Equal((2, 1), (PlayerPrefs.GetInt("LastSave"), PlayerPrefs.GetInt("CurrentSave")));
 
-            GC.CurrentCash = 1234;   // a sum to find in the save
+            Farm.CurrentCash = 1234;   // a sum to find in the save
             TestGame.Run("click OptionsButton", "click SaveAndExitButton");
             Assert.True(Engine.QuitRequested);
             Assert.Equal((1, 2), (PlayerPrefs.GetInt("LastSave"), PlayerPrefs.GetInt("CurrentSave")));
@@ -235,11 +223,11 @@ namespace Tests
         public void ContinueLoadsTheFarmBackAsItWasLeft()
         {
             TestGame.NewGame();
-            GC.CurrentCash = 5000;   // to afford what follows
-            TestGame.Run(TapTop(Placed("Coop")), "click UpgradeButton", "click UpgradeBuildingButton", "click UpgradePanelCloseButton", "click RingCloseButton",
+            Farm.CurrentCash = 5000;   // to afford what follows
+            TestGame.Run(Tap(Placed("Coop")), "click UpgradeButton", "click UpgradeBuildingButton", "click UpgradePanelCloseButton", "click RingCloseButton",
                 "click MissionsButton", "click Mission 0: Hatch your first chicken/CompleteButton", "click RewardOkButton", "click MissionsCloseButton",
                 "click FarmInfoButton", "click UpgradeFarmButton", "click FarmInfoCloseButton", "wait 160",
-                TapTop(Placed("Incubator")), "click EggShopButton", "click EggBuyButton", "click EggShopCloseButton");
+                Tap(Placed("Incubator")), "click EggShopButton", "click EggBuyButton", "click EggShopCloseButton");
             var before = Snapshot();
             Assert.Equal(2, before.coop);
             Assert.Equal(1, before.level);
@@ -264,7 +252,7 @@ namespace Tests
         (long cash, int buildings, int coop, int feeder, bool egg, int chickens, string name, int level, int missions, int weather, string alerts) Snapshot()
         {
             Building incubator = Placed("Incubator").thisBuilding;
-            return (GC.CurrentCash, GC.inScene.Count, Placed("Coop").thisBuilding.CurrLevel, Placed("Feeder").thisBuilding.DrainingClass().UsedAmount,
+            return (Farm.CurrentCash, Farm.inScene.Count, Placed("Coop").thisBuilding.CurrLevel, Placed("Feeder").thisBuilding.DrainingClass().UsedAmount,
                 incubator.IncEggID == incubator.ID && ChickenHandler.instance.IncubatingEggs[incubator.ID].IsActive,
                 ChickenHandler.instance.ChickenAmountTotal, ChickenHandler.instance.Chickens.First(c => c.isAssigned).Name,
                 FarmBoundsHandler.instance.CurrentFarmLevel, UnityEngine.Object.FindObjectOfType<MissionsHandler>().CompletedMissionAmount,
@@ -299,7 +287,7 @@ namespace Tests
         public void ABrokenSaveFallsBackToTheOtherSlot(bool cutOff)
         {
             TestGame.NewGame();   // slot 1 at the tutorial's end, with $25
-            GC.CurrentCash = 777;
+            Farm.CurrentCash = 777;
             TestGame.Run("wait 2");
             TestGame.Restart();   // closing saves slot 2, with $777
             Assert.Equal(2, PlayerPrefs.GetInt("LastSave"));
@@ -308,9 +296,9 @@ namespace Tests
                 : Regex.Replace(xml, "<buildingsData>.*</buildingsData>", "<buildingsData />", RegexOptions.Singleline));
             Continue();
 
-            Assert.True(GC.finishedLoading);
-            Assert.Equal(25, GC.CurrentCash);
-            Assert.Equal(4, GC.inScene.Count);
+            Assert.True(Farm.finishedLoading);
+            Assert.Equal(25, Farm.CurrentCash);
+            Assert.Equal(4, Farm.inScene.Count);
             Assert.Equal(1, UnityEngine.Object.FindObjectOfType<SaveLoadHandler>().LastSuccessfulSave);
         }
 
@@ -374,7 +362,7 @@ namespace Tests
             Assert.False(Menu.OptionsPanelObject.activeSelf);
             TestGame.Run("click NewGameButton", "wait 1");
             Assert.True(TutorialHandler.instance.InTutorial);
-            Assert.Equal(300, GC.CurrentCash);
+            Assert.Equal(300, Farm.CurrentCash);
         }
 
         [Fact]
@@ -384,8 +372,8 @@ namespace Tests
             TestGame.Restart();
             TestGame.Run("click OptionsButton", "click ResetSaveButton", "click OverrideSaveButton", "wait 1");
             Assert.True(TutorialHandler.instance.InTutorial);
-            Assert.Equal(300, GC.CurrentCash);
-            Assert.Empty(GC.inScene);
+            Assert.Equal(300, Farm.CurrentCash);
+            Assert.Empty(Farm.inScene);
         }
 
         #endregion

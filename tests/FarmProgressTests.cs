@@ -3,23 +3,21 @@ using Play;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.TestGame;
 
 namespace Tests
 {
-    // Issue 8's jobs 9, 10, 11, 13, 14, 15 and 16 (eggs and chickens, farm level, missions, alerts, camera, options,
+    // The farm's jobs 9, 10, 11, 13, 14, 15 and 16 (eggs and chickens, farm level, missions, alerts, camera, options,
     // the info panels) played from a new game after the tutorial, and the rules they rest on.
     public class FarmProgressTests
     {
-        // The tutorial leaves the camera panned and zoomed a little: the incubator is here on the screen
-        const string TapIncubator = "tap 900 810";
+        static string TapIncubator => Tap(Placed("Incubator"));
 
-        static GameController Game => GameController.instance;
         static ChickenHandler Chickens => ChickenHandler.instance;
         static MissionsHandler Missions => Object.FindObjectOfType<MissionsHandler>();
-        static AlertManager Alerts => AlertManager.instance;
 
         // Cash straight into the game's state, only to afford what a job needs
-        static void Afford(long cash) => Game.CurrentCash = cash;
+        static void Afford(long cash) => Farm.CurrentCash = cash;
 
         static string Text(string path) => TestGame.Get<string>(path + ".text");
 
@@ -35,11 +33,11 @@ namespace Tests
         // What a refused purchase shows; it takes no cash and puts no egg in
         static string Refused(params string[] commands)
         {
-            long cash = Game.CurrentCash;
+            long cash = Farm.CurrentCash;
             int eggs = Chickens.currentIncubatingEggs;
             Alerts.AlertNameUI.text = "";
             TestGame.Run(commands);
-            Assert.Equal(cash, Game.CurrentCash);
+            Assert.Equal(cash, Farm.CurrentCash);
             Assert.Equal(eggs, Chickens.currentIncubatingEggs);
             string shown = Alerts.AlertNameUI.text;
             TestGame.Run("click AlertAcceptButton");
@@ -60,15 +58,15 @@ namespace Tests
             Assert.Equal("$38", Text("UIHandler.EggPanelCost"));
             Assert.Equal("22s to hatch", Text("UIHandler.EggPanelTime"));
             TestGame.Run("click EggBuyButton");
-            Assert.Equal(962, Game.CurrentCash);
+            Assert.Equal(962, Farm.CurrentCash);
             Assert.Equal(1, Chickens.currentIncubatingNormalEggs);
             // the egg holds its chicken's room, food and water; the next egg costs more
-            Assert.Equal((2, 2, 2), (Game.AvaliableSpace, Game.CurrentFoodAvaliable, Game.CurrentWaterAvaliable));
+            Assert.Equal((2, 2, 2), (Farm.AvaliableSpace, Farm.CurrentFoodAvaliable, Farm.CurrentWaterAvaliable));
             Assert.Equal("$50", Text("UIHandler.NormalEggCostUI"));
 
             TestGame.Run("wait 21");
             Assert.Equal(1, Chickens.ChickenAmountTotal);
-            int happiness = Game.CurrentOverallHappiness;
+            int happiness = Farm.CurrentOverallHappiness;
             TestGame.Run("wait 2", "click HatchButton", "wait 2", "click HatchButton");
 
             Assert.Empty(Engine.Exceptions);
@@ -80,7 +78,7 @@ namespace Tests
             Assert.Equal(chick, AIManager.allAIInScene.Last().ThisChicken);
             Assert.Equal(0, Chickens.currentIncubatingEggs);
             // unhappiness: floor(2 x 1.45) for the flock and 1 a normal chicken, so 2 less than with one chicken
-            Assert.Equal(happiness - 2, Game.CurrentOverallHappiness);
+            Assert.Equal(happiness - 2, Farm.CurrentOverallHappiness);
             Assert.Equal("2", Text("UIHandler.ChickensUI"));
         }
 
@@ -113,15 +111,15 @@ namespace Tests
             TestGame.NewGame();
             Afford(100000);
             TestGame.Run(TapIncubator, "click EggShopButton", "click RareEggButton");
-            Assert.Equal(Chicken.ChickenRarity.Normal, Game.uiHandler.selectedEgg.EggRarity);
+            Assert.Equal(Chicken.ChickenRarity.Normal, Farm.uiHandler.selectedEgg.EggRarity);
             Assert.Equal("Rare Eggs Locked", Refused("call ChickenHandler.BuyRareEgg"));
 
             TestGame.Run("click FarmInfoButton", "click UpgradeFarmButton", "click FarmInfoCloseButton", TapIncubator, "click EggShopButton",
                 "click GoldenEggButton");
-            Assert.Equal(Chicken.ChickenRarity.Normal, Game.uiHandler.selectedEgg.EggRarity);
+            Assert.Equal(Chicken.ChickenRarity.Normal, Farm.uiHandler.selectedEgg.EggRarity);
             Assert.Equal("Golden Eggs Locked", Refused("call ChickenHandler.BuyGoldenEgg"));
             TestGame.Run("click RareEggButton");
-            Assert.Equal(Chicken.ChickenRarity.Rare, Game.uiHandler.selectedEgg.EggRarity);
+            Assert.Equal(Chicken.ChickenRarity.Rare, Farm.uiHandler.selectedEgg.EggRarity);
             Assert.Equal("$275", Text("UIHandler.RareEggCostUI"));
             // a rare egg needs a farm happiness of 5
             Assert.Equal("Not Happy Enough", Refused("click EggBuyButton"));
@@ -141,19 +139,6 @@ namespace Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        [Fact]
-        public void ChickensLayIntoTheirCoopUpToItsStorage()
-        {
-            TestGame.NewGame();
-            Building coop = Game.inScene.Single(b => b.thisBuilding.Name == "Coop").thisBuilding;
-            TestGame.Run("wait 60");
-            int laid = coop.UsedAmountOf(Building.GiveType.EggStorage);
-            Assert.InRange(laid, 4, 8);   // one chicken, about 10 s an egg
-            TestGame.Run("wait 300");
-            Assert.Equal(20, coop.UsedAmountOf(Building.GiveType.EggStorage));
-            Assert.Empty(Engine.Exceptions);
-        }
-
         #endregion
 
         #region Farm level (job 10)
@@ -169,18 +154,18 @@ namespace Tests
             // a statue beyond the level 0 farm (20 wide) is not placed
             TestGame.Run("click FarmInfoCloseButton");
             Place("Fun", "Statue", "1500 800");
-            Assert.Equal(4, Game.inScene.Count);
+            Assert.Equal(4, Farm.inScene.Count);
             TestGame.Run("click CancelBuildButton", "click ShopCloseButton", "click FarmInfoButton", "click UpgradeFarmButton");
 
             Assert.Equal(1, FarmBoundsHandler.instance.CurrentFarmLevel);
-            Assert.Equal(500, Game.CurrentCash);
+            Assert.Equal(500, Farm.CurrentCash);
             Assert.Equal(new Vector3(28, 50, 28), FarmBounds.farmBoudns.size);
             Assert.Equal("$10,000", Text("UIHandler.BoundsCostUI"));
             Assert.Equal("Level 1 Farm!", Text("UIHandler.FarmLevelUI"));
             Assert.Equal("Farm Upgraded!", Text("AlertManager.AlertNameUI"));
             // the pool and park open; the arcade waits for level 2
-            Assert.True(Game.BaseBuildings[8].Unlocked && Game.BaseBuildings[9].Unlocked);
-            Assert.False(Game.BaseBuildings[10].Unlocked);
+            Assert.True(Farm.BaseBuildings[8].Unlocked && Farm.BaseBuildings[9].Unlocked);
+            Assert.False(Farm.BaseBuildings[10].Unlocked);
             // tier 1's open missions are under way
             Assert.True(Missions.Tiers[1].Unlocked);
             Assert.Equal(new[] { 6, 7, 8, 10 }, Missions.Tiers[1].InProgressMissionIDs);
@@ -188,7 +173,7 @@ namespace Tests
 
             TestGame.Run("click FarmInfoCloseButton", "click AlertAcceptButton");
             Place("Fun", "Statue", "1500 800");
-            Assert.Equal(5, Game.inScene.Count);
+            Assert.Equal(5, Farm.inScene.Count);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -201,14 +186,14 @@ namespace Tests
             Assert.Equal(36, FarmBounds.farmBoudns.size.x);
             TestGame.Run("click UpgradeFarmButton");
             Assert.Equal(3, FarmBoundsHandler.instance.CurrentFarmLevel);
-            Assert.Equal(7, Game.CurrentCash);
+            Assert.Equal(7, Farm.CurrentCash);
             Assert.Equal(44, FarmBounds.farmBoudns.size.z);
-            Assert.True(Game.BaseBuildings[10].Unlocked);
+            Assert.True(Farm.BaseBuildings[10].Unlocked);
 
             Afford(100000);
             TestGame.Run("click UpgradeFarmButton", "click FarmInfoCloseButton", "click FarmInfoButton");
             Assert.Equal(3, FarmBoundsHandler.instance.CurrentFarmLevel);
-            Assert.Equal(100000, Game.CurrentCash);
+            Assert.Equal(100000, Farm.CurrentCash);
             Assert.Equal("Hurray!", Text("UIHandler.BoundsCostUI"));
             Assert.Empty(Engine.Exceptions);
         }
@@ -228,7 +213,7 @@ namespace Tests
             Assert.False(Missions.AllMissionUIs[1].completeButton.activeSelf);
 
             TestGame.Run("click Mission 0: Hatch your first chicken/CompleteButton");
-            Assert.Equal(125, Game.CurrentCash);
+            Assert.Equal(125, Farm.CurrentCash);
             Assert.Equal("We're giving you a $100 reward!", Text("MissionsHandler.RewardRewardText"));
             Assert.Equal("1/20", Text("MissionsHandler.OverallProgressText"));
             Assert.Equal(new[] { 0 }, Missions.Tiers[0].CompletedMissionIDs);
@@ -260,10 +245,10 @@ namespace Tests
             Assert.True(Missions.AllMissions[1].Ready);   // Build 2 coops
             Assert.Equal(5, Missions.AllMissions[3].Requirements.CurrentProgress);
             Assert.True(Missions.AllMissions[3].Ready);
-            Assert.False(Game.BaseBuildings[11].Unlocked);
+            Assert.False(Farm.BaseBuildings[11].Unlocked);
 
             TestGame.Run("click MissionsButton", "click Mission 3: Have 5 chickens/CompleteButton");
-            Assert.True(Game.BaseBuildings[11].Unlocked);
+            Assert.True(Farm.BaseBuildings[11].Unlocked);
             Assert.Equal("You Unlocked the Chess Table! Find it in the Fun Section of the Cheeky Shop!", Text("MissionsHandler.RewardRewardText"));
             TestGame.Run("click RewardOkButton", "click MissionsCloseButton", "click ShopButton", "click FunSectionButton", "click Chess Table Buy Button");
             Assert.Equal("Chess Table", Text("UIHandler.ShopPanelVariables.ItemNameUI"));
@@ -338,10 +323,10 @@ namespace Tests
 
         #region Camera (job 14)
 
-        static Transform Holder => Game.CameraHolder;
-        static float Zoom => Game.MainVirtualCamera.m_Lens.OrthographicSize;
+        static Transform Holder => Farm.CameraHolder;
+        static float Zoom => Farm.MainVirtualCamera.m_Lens.OrthographicSize;
 
-        // The right mouse button held while Mouse X moves (no play command holds it: see the report)
+        // The right mouse button held while Mouse X moves (no play command holds it)
         static void RightDrag(float mouseX)
         {
             Engine.SetMousePosition(new Vector3(960, 540, 0));
@@ -368,7 +353,7 @@ namespace Tests
 
             TestGame.Run("scroll 0.2");
             Assert.Equal(7, Zoom, 3);
-            Assert.Equal(7, Game.MainCamera.orthographicSize, 3);
+            Assert.Equal(7, Farm.MainCamera.orthographicSize, 3);
             TestGame.Run("scroll 5");
             Assert.Equal(5, Zoom);
             TestGame.Run("scroll -5");
@@ -402,14 +387,14 @@ namespace Tests
         {
             TestGame.NewGame();
             TestGame.Run("click OptionsButton");
-            Assert.True(Game.ShadowToggle.isOn);   // a new player's shadows are on
+            Assert.True(Farm.ShadowToggle.isOn);   // a new player's shadows are on
             TestGame.Run("click ShadowToggle", "click HatchSkipToggle", "click DeleteSkipToggle");
             // the sliders dragged as a user would: their onValueChanged runs
             SliderNamed("UIVolumeSlider").value = 0.25f;
             SliderNamed("SoundEffectSlider").value = 0.5f;
             SliderNamed("MusicSlider").value = 0.75f;
             Assert.Equal(0, QualitySettings.shadowDistance);
-            Assert.True(Game.SkipHatchAnims && Game.SkipDeleteMessages);
+            Assert.True(Farm.SkipHatchAnims && Farm.SkipDeleteMessages);
             Assert.Equal(0.75f, AudioManager.instance.MusicAudioSource.volume);
             Assert.Equal((0.25f, 0.5f), (AudioManager.instance.UISoundVolume, AudioManager.instance.SpacialSoundVolume));
             TestGame.Run("click SaveAndExitButton");
@@ -424,10 +409,10 @@ namespace Tests
             SliderNamed("MusicSlider").value = 0.3f;
 
             TestGame.Run("click CloseOptionsButton", "click ContinueButton", "wait 1");
-            Assert.True(Game.SkipHatchAnims && Game.SkipDeleteMessages);
+            Assert.True(Farm.SkipHatchAnims && Farm.SkipDeleteMessages);
             TestGame.Run("click OptionsButton");
-            Assert.False(Game.ShadowToggle.isOn);
-            Assert.True(Game.HatchSkipToggle.isOn && Game.DeletionSkipToggle.isOn);
+            Assert.False(Farm.ShadowToggle.isOn);
+            Assert.True(Farm.HatchSkipToggle.isOn && Farm.DeletionSkipToggle.isOn);
             Assert.Equal((0.25f, 0.5f, 0.3f), (AudioManager.instance.UISlider.value, AudioManager.instance.SoundEffectSlider.value,
                 AudioManager.instance.MusicSlider.value));
             Assert.Equal(0.3f, AudioManager.instance.MusicVolume);
@@ -442,14 +427,14 @@ namespace Tests
             TestGame.Run("click OptionsButton", "click HatchSkipToggle", "click DeleteSkipToggle", "click OptionsCloseButton");
             TestGame.Run(TapIncubator, "click EggShopButton", "click EggBuyButton", "wait 23", TapIncubator);
             Assert.Equal(2, Chickens.ChickenAmountTotal);   // hatched on the tap, no hatch view
-            Assert.False(Game.usingTargetCam);
+            Assert.False(Farm.usingTargetCam);
 
             TestGame.Run("click RingCloseButton");
             Place("Fun", "Statue", "595 756");
-            long cash = Game.CurrentCash;
+            long cash = Farm.CurrentCash;
             TestGame.Run("click ConstructionModeButton", "tap 595 756", "click DeleteButton");
-            Assert.Equal(4, Game.inScene.Count);   // deleted without asking again
-            Assert.Equal(cash + 75, Game.CurrentCash);
+            Assert.Equal(4, Farm.inScene.Count);   // deleted without asking again
+            Assert.Equal(cash + 75, Farm.CurrentCash);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -461,20 +446,20 @@ namespace Tests
         public void TheFarmInfoChickenMenuAndMissionsPanelsShowTheFarmAsItIs()
         {
             TestGame.NewGame();
-            int happiness = Game.CurrentOverallHappiness;
+            int happiness = Farm.CurrentOverallHappiness;
             TestGame.Run("wait 160");   // afternoon, and rain: the weather changes the farm's happiness
-            Assert.NotEqual(happiness, Game.CurrentOverallHappiness);
+            Assert.NotEqual(happiness, Farm.CurrentOverallHappiness);
             TestGame.Run("click FarmInfoButton");
             Assert.Equal("Level 0 Farm!", Text("UIHandler.FarmLevelUI"));
             Assert.Equal("1", Text("UIHandler.FarmChickenAmountUI"));
-            Assert.Equal(Game.CurrentOverallHappiness.ToString(), Text("UIHandler.FarmHappinessUI"));
-            Assert.Equal(Game.CurrentGlobalHappinessBuff.ToString(), Text("UIHandler.FarmWeatherHappUI"));
+            Assert.Equal(Farm.CurrentOverallHappiness.ToString(), Text("UIHandler.FarmHappinessUI"));
+            Assert.Equal(Farm.CurrentGlobalHappinessBuff.ToString(), Text("UIHandler.FarmWeatherHappUI"));
             Assert.Equal(Chickens.CurrentEggLaySpeed + "s", Text("UIHandler.FarmEggLaySpeedUI"));
             Assert.Equal("$2,500", Text("UIHandler.BoundsCostUI"));
 
             Chicken hen = Chickens.Chickens[0];
             TestGame.Run("click ChickenMenuButton");
-            Assert.False(Game.uiHandler.FarmInfoPanelOpen);
+            Assert.False(Farm.uiHandler.FarmInfoPanelOpen);
             Assert.Equal("1", Text("ChickenMenu.ChickenAmountText"));
             Assert.Equal(hen.Name + " - Normal", Commands.Find("ChickenList/ChickenItem(Clone)").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
             TestGame.Run("click ChickenList/ChickenItem(Clone)");

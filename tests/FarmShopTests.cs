@@ -1,38 +1,21 @@
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.TestGame;
 
 namespace Tests
 {
-    // Issue 8, jobs 1-8: the shop, buying and placing, moving and rotating, deleting, selecting, upgrading,
+    // The farm's jobs 1-8: the shop, buying and placing, moving and rotating, deleting, selecting, upgrading,
     // draining and refilling, laying and selling eggs. Each starts from a new game with the tutorial played
     // (coop, feeder, water trough, incubator, 1 chicken, $25) and is driven by play's commands.
     public class FarmShopTests
     {
-        static GameController GC => GameController.instance;
         static ConstructionHandler Construction => ConstructionHandler.instance;
-        static InfoRingHandler Ring => GameController.instance.InfoRing;
-        static string Alert => AlertManager.instance.AlertNameUI.text;
-
-        static BuildingInScene Placed(string name) => GC.inScene.FirstOrDefault(b => b.thisBuilding.Name == name);
-
-        // Where a world point shows on the screen
-        static Vector3 OnScreen(Vector3 world)
-        {
-            Vector3 v = GC.MainCamera.WorldToViewportPoint(world);
-            return new Vector3(Mathf.RoundToInt(v.x * Screen.width), Mathf.RoundToInt(v.y * Screen.height), 0);
-        }
-
-        static string At(Vector3 world) => string.Format(CultureInfo.InvariantCulture, "{0} {1}", OnScreen(world).x, OnScreen(world).y);
-
-        // A building's top, where a tap reaches it over any chicken in front of it
-        static string Top(BuildingInScene b) => At(b.transform.position + Vector3.up * b.GetComponent<BoxCollider>().size.y * 0.9f);
-
-        static void Tap(BuildingInScene b) => TestGame.Run("tap " + Top(b));
+        static InfoRingHandler Ring => Farm.InfoRing;
+        static string Alert => Alerts.AlertNameUI.text;
 
         // Drags a building being placed or edited by its top so that it stands on that ground point
-        static void DragTo(BuildingInScene b, Vector3 ground) => TestGame.Run("drag " + Top(b) + " " + At(ground), "wait 0.5");
+        static void DragTo(BuildingInScene b, Vector3 ground) => TestGame.Run("drag " + At(Top(b)) + " " + At(ground), "wait 0.5");
 
         #region 1-2 shop, buying and placing
 
@@ -40,10 +23,10 @@ namespace Tests
         public void ShopOpensBrowsesACategoryAndABuildingPageThenCloses()
         {
             TestGame.NewGame();
-            ShopPanelVars shop = GC.uiHandler.ShopPanelVariables;
+            ShopPanelVars shop = Farm.uiHandler.ShopPanelVariables;
 
             TestGame.Run("click ShopButton", "click ShopTitle", "click FunSectionButton");
-            Assert.True(GC.uiHandler.ShopPanelOpen);
+            Assert.True(Farm.uiHandler.ShopPanelOpen);
             Assert.Equal(ShopPanelVars.ShopPanelType.Fun, shop.CurrentShopPanel.type);
             Assert.Equal("> Fun", shop.currentPanelText.text);
             Assert.Contains(shop.funPanel.items, i => i.buildingName.text == "Statue" && i.buildingCost.text == "$150");
@@ -57,7 +40,7 @@ namespace Tests
             Assert.False(shop.ItemGiveFoodHolderUI.gameObject.activeSelf);
 
             TestGame.Run("click ShopCloseButton");
-            Assert.False(GC.uiHandler.ShopPanelOpen);
+            Assert.False(Farm.uiHandler.ShopPanelOpen);
             Assert.False(Construction.InConstructionMode);
         }
 
@@ -65,21 +48,21 @@ namespace Tests
         public void BuyingAndPlacingAStatuePaysItsCostAndRaisesHappiness()
         {
             TestGame.NewGame();
-            GC.CurrentCash = 1000; // cash to afford it, as sold eggs would give
-            int happiness = GC.CurrentOverallHappiness;
-            Assert.Equal(happiness.ToString(), GC.uiHandler.HappinessValue.text); // the HUD (0 after the tutorial)
+            Farm.CurrentCash = 1000; // cash to afford it, as sold eggs would give
+            int happiness = Farm.CurrentOverallHappiness;
+            Assert.Equal(happiness.ToString(), Farm.uiHandler.HappinessValue.text); // the HUD (0 after the tutorial)
 
             TestGame.Run("click ShopButton", "click FunSectionButton", "click Statue Buy Button", "wait 1", "click PlaceButton");
 
             Assert.False(Construction.IsConstructing);
-            Assert.Equal(850, GC.CurrentCash);
-            Assert.Equal(5, GC.inScene.Count);
+            Assert.Equal(850, Farm.CurrentCash);
+            Assert.Equal(5, Farm.inScene.Count);
             Assert.Equal(4, Placed("Statue").thisBuilding.ID);
-            Assert.Equal(1, GC.BaseBuildings[4].Amount);
-            Assert.Equal(225, GC.BaseBuildings[4].CurrCost); // BaseCost x 1.5 x Amount
-            Assert.Equal("$225", GC.uiHandler.ShopPanelVariables.ItemCostUI.text);
-            Assert.Equal(happiness + 3, GC.CurrentOverallHappiness);
-            Assert.Equal("+" + (happiness + 3), GC.uiHandler.HappinessValue.text);
+            Assert.Equal(1, Farm.BaseBuildings[4].Amount);
+            Assert.Equal(225, Farm.BaseBuildings[4].CurrCost); // BaseCost x 1.5 x Amount
+            Assert.Equal("$225", Farm.uiHandler.ShopPanelVariables.ItemCostUI.text);
+            Assert.Equal(happiness + 3, Farm.CurrentOverallHappiness);
+            Assert.Equal("+" + (happiness + 3), Farm.uiHandler.HappinessValue.text);
         }
 
         [Fact]
@@ -95,16 +78,16 @@ namespace Tests
             TestGame.Run("click AlertAcceptButton", "click Statue Buy Button/InfoButton", "click ItemBuyButton");
             Assert.Equal("Not Enough Cash", Alert);
             Assert.False(Construction.IsConstructing);
-            Assert.Equal(25, GC.CurrentCash);
+            Assert.Equal(25, Farm.CurrentCash);
         }
 
         [Fact]
         public void PlacingIsRefusedOnAnotherBuildingAndOffTheFarm()
         {
             TestGame.NewGame();
-            GC.CurrentCash = 1000; // cash to afford two coops
+            Farm.CurrentCash = 1000; // cash to afford two coops
             BuildingInScene coop = Placed("Coop");
-            int space = GC.AvaliableSpace;
+            int space = Farm.AvaliableSpace;
 
             // onto the coop: refused; dropped, nothing paid
             TestGame.Run("click ShopButton", "click FarmSectionButton", "click Coop Buy Button");
@@ -115,7 +98,7 @@ namespace Tests
             TestGame.Run("click CancelBuildButton");
             Assert.False(Construction.IsConstructing);
             Assert.True(second == null);
-            Assert.Equal(1000, GC.CurrentCash);
+            Assert.Equal(1000, Farm.CurrentCash);
 
             // just off the farm (level 0: 20 x 20 around the centre): refused; back on a free spot: placed
             TestGame.Run("click Coop Buy Button");
@@ -127,10 +110,10 @@ namespace Tests
             DragTo(second, new Vector3(0, 0, 5));
             TestGame.Run("click PlaceButton");
             Assert.False(Construction.IsConstructing);
-            Assert.Contains(second, GC.inScene);
-            Assert.Equal(850, GC.CurrentCash); // the second coop: 100 x 1.5 x 1
-            Assert.Equal(300, GC.BaseBuildings[0].CurrCost);
-            Assert.Equal(space + 4, GC.AvaliableSpace);
+            Assert.Contains(second, Farm.inScene);
+            Assert.Equal(850, Farm.CurrentCash); // the second coop: 100 x 1.5 x 1
+            Assert.Equal(300, Farm.BaseBuildings[0].CurrCost);
+            Assert.Equal(space + 4, Farm.AvaliableSpace);
         }
 
         #endregion
@@ -144,7 +127,7 @@ namespace Tests
             BuildingInScene feeder = Placed("Feeder");
 
             TestGame.Run("click ConstructionModeButton");
-            Tap(feeder);
+            TestGame.Run(Tap(feeder));
             Assert.True(Construction.IsConstructing);
             DragTo(feeder, new Vector3(0, 0, 5));
             TestGame.Run("click EditPlaceButton");
@@ -154,7 +137,7 @@ namespace Tests
 
             // Rotate is held while the pointer turns round the ring: the mouse is held down, then the button
             // pressed (`click` alone lets go at once), over open ground
-            Tap(feeder);
+            TestGame.Run(Tap(feeder));
             Engine.SetMousePosition(OnScreen(new Vector3(-3, 0, -8)));
             Engine.SetMouseButton(0, true);
             TestGame.Run("click EditRotateButton");
@@ -180,7 +163,7 @@ namespace Tests
             Vector3 start = feeder.transform.position;
 
             TestGame.Run("click ConstructionModeButton");
-            Tap(feeder);
+            TestGame.Run(Tap(feeder));
             DragTo(feeder, Placed("Coop").transform.position);
             Assert.False(Construction.CanPlace);
             TestGame.Run("click EditPlaceButton");
@@ -200,17 +183,17 @@ namespace Tests
             BuildingInScene incubator = Placed("Incubator");
 
             TestGame.Run("click ConstructionModeButton");
-            Tap(incubator);
+            TestGame.Run(Tap(incubator));
             TestGame.Run("click DeleteButton");
             Assert.Equal("Delete Building", Alert); // asked once first
-            Assert.Equal(4, GC.inScene.Count);
+            Assert.Equal(4, Farm.inScene.Count);
 
             TestGame.Run("click AlertAcceptButton", "click DeleteButton");
-            Assert.Equal(3, GC.inScene.Count);
+            Assert.Equal(3, Farm.inScene.Count);
             Assert.True(incubator == null);
-            Assert.Equal(-1, GC.Buildings[3].ID);
-            Assert.Equal(0, GC.BaseBuildings[1].Amount);
-            Assert.Equal(50, GC.CurrentCash); // 25 + 50 / 2
+            Assert.Equal(-1, Farm.Buildings[3].ID);
+            Assert.Equal(0, Farm.BaseBuildings[1].Amount);
+            Assert.Equal(50, Farm.CurrentCash); // 25 + 50 / 2
             Assert.Null(Ring.SelectedBuilding);
         }
 
@@ -218,19 +201,19 @@ namespace Tests
         public void DeletingIsRefusedWhenFoodWaterOrSpaceWouldRunShortOrAnEggIsIncubating()
         {
             TestGame.NewGame();
-            GC.CurrentCash = 100; // cash for an egg
-            Tap(Placed("Incubator"));
+            Farm.CurrentCash = 100; // cash for an egg
+            TestGame.Run(Tap(Placed("Incubator")));
             TestGame.Run("click EggShopButton", "click EggBuyButton");
             Assert.NotEqual(-1, Placed("Incubator").thisBuilding.IncEggID);
 
             TestGame.Run("click ConstructionModeButton");
             foreach (var (name, alert) in new[] { ("Feeder", "Food Shortage!"), ("Water Trough", "Water Shortage!"), ("Coop", "Space Shortage!"), ("Incubator", "Incubating Egg!") })
             {
-                Tap(Placed(name));
+                TestGame.Run(Tap(Placed(name)));
                 TestGame.Run("click DeleteButton");
                 Assert.Equal(alert, Alert);
                 TestGame.Run("click AlertAcceptButton", "click DeleteButton");
-                Assert.Equal(4, GC.inScene.Count);
+                Assert.Equal(4, Farm.inScene.Count);
             }
         }
 
@@ -243,21 +226,21 @@ namespace Tests
         {
             TestGame.NewGame();
 
-            Tap(Placed("Coop"));
+            TestGame.Run(Tap(Placed("Coop")));
             Assert.True(Ring.ShowingInfoRing);
             Assert.Equal("Coop", Ring.SelectedBuilding.Name);
             Assert.Equal("1/4", Ring.QuickSpaceValue.text);
             Assert.False(Ring.QuickFoodStats.activeSelf);
             Assert.Equal(Ring.SelectedBuilding.UsedAmountOf(Building.GiveType.EggStorage) + "/20", Ring.RefillStatsText.text);
 
-            Tap(Placed("Feeder"));
+            TestGame.Run(Tap(Placed("Feeder")));
             Assert.Equal("Feeder", Ring.SelectedBuilding.Name);
             Assert.Equal("4", Ring.QuickFoodValue.text);
             Assert.False(Ring.QuickSpaceStats.activeSelf);
             Assert.Equal("4/4", Ring.RefillStatsText.text);
 
             // open ground away from it: the ring goes
-            TestGame.Run("tap " + At(new Vector3(-1, 0, -8)));
+            TestGame.Run(Tap(new Vector3(-1, 0, -8)));
             Assert.False(Ring.ShowingInfoRing);
             Assert.Null(Ring.SelectedBuilding);
         }
@@ -273,29 +256,29 @@ namespace Tests
             Building coop = Placed("Coop").thisBuilding;
             InfoPanelInterface panel = Ring.UpgradeInterface;
 
-            Tap(Placed("Coop"));
+            TestGame.Run(Tap(Placed("Coop")));
             TestGame.Run("click UpgradeButton", "click UpgradeBuildingButton");
             Assert.Equal("Not Enough Cash", Alert);
             Assert.Equal(1, coop.CurrLevel);
             Assert.Equal("$100", panel.costText.text);
             Assert.Equal("6", panel.maxChickensToText.text);
 
-            GC.CurrentCash = 1000; // cash for the four levels
+            Farm.CurrentCash = 1000; // cash for the four levels
             int[] costs = { 100, 150, 300, 450 }; // LevelBaseCost, then x 1.5 x (level - 1)
             foreach (int cost in costs)
             {
-                long cash = GC.CurrentCash;
+                long cash = Farm.CurrentCash;
                 TestGame.Run("click AlertAcceptButton", "click UpgradeBuildingButton");
-                Assert.Equal(cash - cost, GC.CurrentCash);
+                Assert.Equal(cash - cost, Farm.CurrentCash);
             }
             Assert.Equal(5, coop.CurrLevel);
             Assert.Equal(12, coop.GiveAmountOf(Building.GiveType.Space));
             Assert.Equal(60, coop.GiveAmountOf(Building.GiveType.EggStorage));
-            Assert.Equal(11, GC.AvaliableSpace);
-            Assert.Equal(1.1f, GC.EggWorth, 3); // the max level bonus
+            Assert.Equal(11, Farm.AvaliableSpace);
+            Assert.Equal(1.1f, Farm.EggWorth, 3); // the max level bonus
             Assert.Equal("Max LVL", panel.costText.text);
             Assert.False(panel.panelButton.gameObject.activeSelf);
-            Assert.Equal(1, GC.TotalMaxUpgrades);
+            Assert.Equal(1, Farm.TotalMaxUpgrades);
         }
 
         [Fact]
@@ -304,13 +287,13 @@ namespace Tests
             TestGame.NewGame();
             Building incubator = Placed("Incubator").thisBuilding; // max level 1
 
-            Tap(Placed("Incubator"));
+            TestGame.Run(Tap(Placed("Incubator")));
             TestGame.Run("click EggShopButton", "click IncubatorLevelButton", "click IncubatorLevelButton");
 
             Assert.Equal(1, incubator.CurrLevel);
-            Assert.Equal(25, GC.CurrentCash);
-            Assert.Equal(0, GC.TotalMaxUpgrades);
-            Assert.Equal("MAX", GC.uiHandler.IncubatorLevelUI.text);
+            Assert.Equal(25, Farm.CurrentCash);
+            Assert.Equal(0, Farm.TotalMaxUpgrades);
+            Assert.Equal("MAX", Farm.uiHandler.IncubatorLevelUI.text);
         }
 
         [Fact]
@@ -319,20 +302,20 @@ namespace Tests
             TestGame.NewGame();
             Building incubator = Placed("Incubator").thisBuilding;
 
-            Tap(Placed("Incubator"));
+            TestGame.Run(Tap(Placed("Incubator")));
             TestGame.Run("click EggShopButton");
-            Assert.Equal("1x", GC.uiHandler.IncubatorSpeedUI.text);
+            Assert.Equal("1x", Farm.uiHandler.IncubatorSpeedUI.text);
 
             // MultiBaseCost x 2 x the speed-ups so far: the first is free, the next $100, then $200
-            GC.CurrentCash = 100; // cash for the second speed-up
+            Farm.CurrentCash = 100; // cash for the second speed-up
             TestGame.Run("click IncubatorSpeedButton");
             Assert.Equal(1.25f, incubator.Multiplier.Multi);
-            Assert.Equal("1.25x", GC.uiHandler.IncubatorSpeedUI.text);
-            Assert.Equal("$100", GC.uiHandler.IncubatorSpeedUpgradeCostUI.text);
+            Assert.Equal("1.25x", Farm.uiHandler.IncubatorSpeedUI.text);
+            Assert.Equal("$100", Farm.uiHandler.IncubatorSpeedUpgradeCostUI.text);
             TestGame.Run("click IncubatorSpeedButton");
-            Assert.Equal(0, GC.CurrentCash);
+            Assert.Equal(0, Farm.CurrentCash);
             Assert.Equal(1.5f, incubator.Multiplier.Multi);
-            Assert.Equal("$200", GC.uiHandler.IncubatorSpeedUpgradeCostUI.text);
+            Assert.Equal("$200", Farm.uiHandler.IncubatorSpeedUpgradeCostUI.text);
         }
 
         #endregion
@@ -344,31 +327,31 @@ namespace Tests
         {
             TestGame.NewGame();
             BuildingInScene feeder = Placed("Feeder");
-            int unhappiness = GC.CurrentUnhappiness;
+            int unhappiness = Farm.CurrentUnhappiness;
 
             TestGame.Run("wait 250");
             Assert.Equal(2, feeder.thisBuilding.UsedAmountOf(Building.GiveType.Food)); // one unit every 120 s
             TestGame.Run("wait 250");
             Assert.Equal(0, feeder.thisBuilding.UsedAmountOf(Building.GiveType.Food));
-            Assert.Equal(2, GC.EmptyResourceBuildings); // the trough too
-            Assert.Equal(unhappiness + 10, GC.CurrentUnhappiness);
+            Assert.Equal(2, Farm.EmptyResourceBuildings); // the trough too
+            Assert.Equal(unhappiness + 10, Farm.CurrentUnhappiness);
             Assert.True(feeder.ResourceAlert.activeSelf);
 
-            Tap(feeder);
+            TestGame.Run(Tap(feeder));
             Assert.Equal("0/4", Ring.RefillStatsText.text);
             Assert.Equal("$4", Ring.RefillCostText.text);
-            GC.CurrentCash = 3; // short of the refill
+            Farm.CurrentCash = 3; // short of the refill
             TestGame.Run("click RefillButton");
             Assert.Equal(0, feeder.thisBuilding.UsedAmountOf(Building.GiveType.Food));
 
-            GC.CurrentCash = 10;
+            Farm.CurrentCash = 10;
             TestGame.Run("click RefillButton", "wait 0.5");
-            Assert.Equal(6, GC.CurrentCash);
+            Assert.Equal(6, Farm.CurrentCash);
             Assert.Equal(4, feeder.thisBuilding.UsedAmountOf(Building.GiveType.Food));
             Assert.Equal("Full", Ring.RefillCostText.text);
             Assert.False(feeder.ResourceAlert.activeSelf);
-            Assert.Equal(1, GC.EmptyResourceBuildings);
-            Assert.Equal(unhappiness + 5, GC.CurrentUnhappiness);
+            Assert.Equal(1, Farm.EmptyResourceBuildings);
+            Assert.Equal(unhappiness + 5, Farm.CurrentUnhappiness);
         }
 
         [Fact]
@@ -377,13 +360,15 @@ namespace Tests
             TestGame.NewGame();
             Building coop = Placed("Coop").thisBuilding;
 
-            TestGame.Run("wait 230"); // an egg every 10 s from its chicken, up to what it stores
+            TestGame.Run("wait 60");
+            Assert.InRange(coop.UsedAmountOf(Building.GiveType.EggStorage), 4, 8); // one chicken, about 10 s an egg
+            TestGame.Run("wait 170"); // up to what it stores
             Assert.Equal(20, coop.UsedAmountOf(Building.GiveType.EggStorage));
 
-            Tap(Placed("Coop"));
+            TestGame.Run(Tap(Placed("Coop")));
             TestGame.Run("click SellEggsButton");
-            Assert.Equal(45, GC.CurrentCash); // 25 + 20 x EggWorth 1
-            Assert.Equal(20, GC.TotalEggsSold);
+            Assert.Equal(45, Farm.CurrentCash); // 25 + 20 x EggWorth 1
+            Assert.Equal(20, Farm.TotalEggsSold);
             Assert.Equal(0, coop.UsedAmountOf(Building.GiveType.EggStorage));
         }
 
@@ -392,17 +377,17 @@ namespace Tests
         {
             TestGame.NewGame();
             Building coop = Placed("Coop").thisBuilding;
-            GC.CurrentCash = 1000; // cash to raise the coop to its max level: eggs are worth 1.1
-            Tap(Placed("Coop"));
+            Farm.CurrentCash = 1000; // cash to raise the coop to its max level: eggs are worth 1.1
+            TestGame.Run(Tap(Placed("Coop")));
             TestGame.Run("click UpgradeButton", "click UpgradeBuildingButton", "click UpgradeBuildingButton",
                 "click UpgradeBuildingButton", "click UpgradeBuildingButton", "click UpgradePanelCloseButton", "wait 60");
 
             int eggs = coop.UsedAmountOf(Building.GiveType.EggStorage);
             Assert.InRange(eggs, 5, 60);
-            long cash = GC.CurrentCash;
+            long cash = Farm.CurrentCash;
             TestGame.Run("click SellEggsButton");
-            Assert.Equal(cash + Mathf.RoundToInt(eggs * 1.1f), GC.CurrentCash);
-            Assert.Equal(eggs, GC.TotalEggsSold);
+            Assert.Equal(cash + Mathf.RoundToInt(eggs * 1.1f), Farm.CurrentCash);
+            Assert.Equal(eggs, Farm.TotalEggsSold);
         }
 
         #endregion

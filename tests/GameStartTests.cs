@@ -13,8 +13,7 @@ namespace Tests
         [Fact]
         public void NewGameFromTheMainMenuRunsTenMinutesOfTheFarm()
         {
-            Game.RegisterScenes();
-            TestGame.Boot(Game.FirstScene());
+            TestGame.Boot(Game.FirstScene);
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 
             string screen = TestGame.Run("call MainMenuController.PressedNewGame", "wait 600", "screen");

@@ -30,17 +30,17 @@ namespace Play
             switch (Kind(b))
             {
                 case "Coop": return Perch(b, new Vector3(3f, 2.5f, 3f), 2, true);
-                case "Incubator": return Simple(b, new Vector3(1.5f, 1.2f, 1.5f), 1);
+                case "Incubator": return Points<BuildingInteractionHelper>(b, new Vector3(1.5f, 1.2f, 1.5f), 1);
                 case "Eat":
-                case "Drink": return Simple(b, new Vector3(2f, 0.8f, 1f), 4);
+                case "Drink": return Points<BuildingInteractionHelper>(b, new Vector3(2f, 0.8f, 1f), 4);
                 case "Perch": return Perch(b, new Vector3(1.5f, 3f, 1.5f), 3, true);
                 case "Chess": return Perch(b, new Vector3(1.5f, 0.8f, 1.5f), 2, false);
-                case "PlayInPond": return Pond(b);
+                case "PlayInPond": return Points<PondInteractionHelper>(b, new Vector3(4f, 0.3f, 4f), 5, "Swim");
                 case "PlayInPool": return Pool(b);
-                case "PlayInPark": return Simple(b, new Vector3(6f, 0.2f, 6f), 6);
-                case "TakeBath": return Simple(b, new Vector3(1.5f, 1f, 1.5f), 2);
-                case "JukeBox": return Simple(b, new Vector3(1f, 2f, 1f), 4);
-                default: return Simple(b, new Vector3(1f, 2f, 1f), 2);
+                case "PlayInPark": return Points<BuildingInteractionHelper>(b, new Vector3(6f, 0.2f, 6f), 6);
+                case "TakeBath": return Points<BuildingInteractionHelper>(b, new Vector3(1.5f, 1f, 1.5f), 2);
+                case "JukeBox": return Points<BuildingInteractionHelper>(b, new Vector3(1f, 2f, 1f), 4);
+                default: return Points<BuildingInteractionHelper>(b, new Vector3(1f, 2f, 1f), 2);
             }
         }
 
@@ -55,14 +55,15 @@ namespace Play
 
         #region kinds
 
-        // Chickens just use free points around it (food, water, bath, jukebox, arcade, park, incubator)
-        static GameObject Simple(Building b, Vector3 size, int points)
+        // Points around it: chickens just use the free ones (food, water, bath, jukebox, arcade, park, incubator), or
+        // paddle round them in order (pond)
+        static GameObject Points<T>(Building b, Vector3 size, int points, string name = "Point") where T : InteractionHelperBase
         {
             GameObject root = Root(b, size);
-            BuildingInteractionHelper helper = root.AddComponent<BuildingInteractionHelper>();
+            T helper = root.AddComponent<T>();
             helper.points = new AIInteractionPoint[points];
             for (int i = 0; i < points; i++)
-                helper.points[i] = Point("Point" + i, root.transform, Around(size, i, points, 0.6f));
+                helper.points[i] = Point(name + i, root.transform, Around(size, i, points, 0.6f));
             return Finish(root);
         }
 
@@ -81,18 +82,6 @@ namespace Play
                 helper.points[i] = Point("Perch" + i, root.transform, seat);
                 helper.parents[i] = Point("Parent" + i, helper.points[i].transform, ground - seat);
             }
-            return Finish(root);
-        }
-
-        // Chickens paddle round its points in order
-        static GameObject Pond(Building b)
-        {
-            Vector3 size = new Vector3(4f, 0.3f, 4f);
-            GameObject root = Root(b, size);
-            PondInteractionHelper helper = root.AddComponent<PondInteractionHelper>();
-            helper.points = new AIInteractionPoint[5];
-            for (int i = 0; i < 5; i++)
-                helper.points[i] = Point("Swim" + i, root.transform, Around(size, i, 5, 0.6f));
             return Finish(root);
         }
 
@@ -183,7 +172,7 @@ namespace Play
         }
 
         // An interaction point: a small trigger tagged "AIInteraction", off the buildings layer (it must not block the grid)
-        static AIInteractionPoint Point(string name, Transform parent, Vector3 local)
+        public static AIInteractionPoint Point(string name, Transform parent, Vector3 local)
         {
             GameObject go = Play.Build.Object(name, parent);
             go.transform.localPosition = local;

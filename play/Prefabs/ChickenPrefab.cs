@@ -6,8 +6,6 @@ namespace Play
     // loads chickens from it, AIManager.SpawnAI puts them on the farm). Pivot at the feet: it rests at y 0.
     public static class ChickenPrefab
     {
-        public const int ChickenLayer = 10, GroupLayer = 13;
-
         // The actions a chicken may pick (state NameID, building kind, chance 0-100); Sleep is raised each night
         static readonly (string name, AIInteractionEnum building, float chance)[] ActionList =
         {
@@ -30,12 +28,12 @@ namespace Play
         public static ChickenAI Build()
         {
             GameObject root = Engine.Prefab("Chicken");
-            root.layer = ChickenLayer;
+            root.layer = FarmWorld.ChickensLayer;
             Transform t = root.transform;
 
             // Children first (a prefab's parts are built under it before their components)
             GameObject group = Play.Build.Object("Group", t);
-            group.layer = GroupLayer;
+            group.layer = 13;   // the group triggers' own layer
             Transform wanderTarget = Play.Build.Object("WanderTarget", t).transform;
             Transform emoteHolder = Play.Build.Object("Emotes", t).transform;
             emoteHolder.localPosition = new Vector3(0, 1f, 0);

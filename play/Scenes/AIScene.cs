@@ -31,9 +31,9 @@ namespace Play
             Play.Build.Add<InteractionPointManager>("InteractionPointManager").CallsPerPoint = 4;
         }
 
-        // The walkability grid over the farm (notes-path.md): centred on the farm on the ground, covering its
-        // biggest level, blocked by the buildings' layer (the farm's GameController.BuildingsMask)
-        public static Grid AddGrid(GameController game, FarmBoundsHandler farm)
+        // The walkability grid over the farm: centred on the farm on the ground, covering its biggest level, blocked by
+        // the buildings' layer (the farm's GameController.BuildingsMask)
+        static void AddGrid(GameController game, FarmBoundsHandler farm)
         {
             Grid grid = Play.Build.Add<Grid>("A*");
             grid.nodeRadius = 0.5f;
@@ -57,7 +57,6 @@ namespace Play
                 grid.transform.position = new Vector3((minX + maxX) / 2, 0, (minZ + maxZ) / 2);
                 grid.gridWorldSize = new Vector2(maxX - minX + GridMargin * 2, maxZ - minZ + GridMargin * 2);
             }
-            return grid;
         }
     }
 }

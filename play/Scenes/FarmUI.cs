@@ -46,32 +46,30 @@ namespace Play
             ui.BottomStatsButtonPos = new Vector3(0, 60, 0);
             ui.EggLockOffScreen = new Vector3(0, -2000, 0);
 
+            // The world's scripts: the canvas parts they hold
+            GameController game = Object.FindObjectOfType<GameController>();
+            game.CanvasRaycaster = raycaster;
+            ui.GameController = game;
+            ui.ConstructionHandler = Object.FindObjectOfType<ConstructionHandler>();
+            ui.ConstructionHandler.CanvasRect = canvasRect;
+
             Hud(ui, root);
             Shop(ui, root);
             EggShop(ui, root);
             FarmInfo(ui, root);
-            Options(ui, root);
+            Options(ui, root, game);
             InfoRing(ui, root);
-            Construction(root);
+            Construction(ui.ConstructionHandler, root);
             ChickenMenus(ui, root);
             Missions(ui, root);
             Alerts(root);
-            EventPanel(root);
+            EventPanel(root, game);
 
-            // The world's scripts: the canvas parts they hold
-            GameController game = Object.FindObjectOfType<GameController>();
-            if (game != null)
-            {
-                game.CanvasRaycaster = raycaster;
-                ui.GameController = game;
-                ui.ConstructionHandler = Object.FindObjectOfType<ConstructionHandler>();
-                // The shop's buttons, as UIHandler's CreateShopUI made them in the editor from the base buildings
-                ui.CreateShopUI();
-                ui.UpdateShopPanelButtonCosts();
-                ui.SortAllShopPanels();
-                Tutorial(ui, game, root);
-            }
-            LinkWorld(game);
+            // The shop's buttons, as UIHandler's CreateShopUI made them in the editor from the base buildings
+            ui.CreateShopUI();
+            ui.UpdateShopPanelButtonCosts();
+            ui.SortAllShopPanels();
+            Tutorial(ui, game, root);
             return canvas;
         }
 
@@ -89,12 +87,8 @@ namespace Play
         // A button with its image; its click makes onClick's call
         static Button Button(string name, Transform parent, UnityAction onClick, string label = null, bool tutorialLocked = true)
         {
-            GameObject go = Play.Build.UI(name, parent);
-            go.AddComponent<Image>();
-            Button button = go.AddComponent<Button>();
-            button.onClick.AddListener(onClick);
-            if (label != null)
-                Text(name + "Text", go.transform, label);
+            Button button = Play.Build.Button(name, parent, onClick, label);
+            button.gameObject.AddComponent<Image>();
             if (tutorialLocked)
                 tutorialButtons.Add(button);
             return button;
@@ -103,13 +97,7 @@ namespace Play
         // What a persistent call to the scene's object of type T does (found when clicked, like `call T.Method`)
         static UnityAction On<T>(Action<T> call) where T : Object => () => call(Object.FindObjectOfType<T>());
 
-        static T Add<T>(string name, Transform parent) where T : Component
-        {
-            GameObject go = Play.Build.UI(name, parent);
-            if (typeof(T) == typeof(RectTransform))
-                return (T)(Component)go.transform;
-            return go.AddComponent<T>();
-        }
+        static T Add<T>(string name, Transform parent) where T : Component => (T)Play.Build.Part(typeof(T), name, parent);
 
         // The named serialized UI parts of target, made under parent and named after their fields
         static void Parts(object target, Transform parent, params string[] fields)
@@ -117,18 +105,8 @@ namespace Play
             foreach (string name in fields)
             {
                 FieldInfo f = target.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance);
-                f.SetValue(target, Part(f.FieldType, name, parent));
+                f.SetValue(target, Play.Build.Part(f.FieldType, name, parent));
             }
-        }
-
-        static object Part(Type type, string name, Transform parent)
-        {
-            GameObject go = Play.Build.UI(name, parent);
-            if (type == typeof(GameObject))
-                return go;
-            if (type == typeof(Transform) || type == typeof(RectTransform))
-                return go.transform;
-            return go.AddComponent(type);
         }
 
         static void Set(object target, string field, object value) =>
@@ -194,19 +172,17 @@ namespace Play
         }
 
         // Shadows, hatch skip, delete skip (GameController) and the three volumes (AudioManager), kept in PlayerPrefs
-        static Toggle shadowToggle, hatchSkipToggle, deleteSkipToggle;
-        static Slider uiSlider, soundEffectSlider, musicSlider;
-
-        static void Options(UIHandler ui, Transform root)
+        static void Options(UIHandler ui, Transform root, GameController game)
         {
             Transform panel = Panel("Options", root, false);
             ui.OptionsObject = panel.gameObject;
-            shadowToggle = Toggle("ShadowToggle", panel, g => g.ToggleShadows());
-            hatchSkipToggle = Toggle("HatchSkipToggle", panel, g => g.ToggleHatchSkip());
-            deleteSkipToggle = Toggle("DeleteSkipToggle", panel, g => g.ToggleDeletionSkip());
-            uiSlider = Slider("UIVolumeSlider", panel, a => a.ChangeVolumeUI());
-            soundEffectSlider = Slider("SoundEffectSlider", panel, a => a.ChangeVolumeSoundEffect());
-            musicSlider = Slider("MusicSlider", panel, a => a.ChangeVolumeMusic());
+            game.ShadowToggle = Toggle("ShadowToggle", panel, g => g.ToggleShadows());
+            game.HatchSkipToggle = Toggle("HatchSkipToggle", panel, g => g.ToggleHatchSkip());
+            game.DeletionSkipToggle = Toggle("DeleteSkipToggle", panel, g => g.ToggleDeletionSkip());
+            AudioManager audio = Object.FindObjectOfType<AudioManager>();
+            audio.UISlider = Slider("UIVolumeSlider", panel, a => a.ChangeVolumeUI());
+            audio.SoundEffectSlider = Slider("SoundEffectSlider", panel, a => a.ChangeVolumeSoundEffect());
+            audio.MusicSlider = Slider("MusicSlider", panel, a => a.ChangeVolumeMusic());
             Button("SaveAndExitButton", panel, On<GameController>(g => g.ExitGame()), "Save & Exit");
             Button("OptionsCloseButton", panel, ui.ToggleOptions, "Close");
         }
@@ -228,17 +204,14 @@ namespace Play
         }
 
         // GlobalEventManager offers an event here; its button begins it (GameController.BeginEvent)
-        static GameObject eventPanel;
-        static TextMeshProUGUI eventTitle, eventDescription, eventButtonText;
-
-        static void EventPanel(Transform root)
+        static void EventPanel(Transform root, GameController game)
         {
             Transform panel = Panel("EventPanel", root, false);
-            eventPanel = panel.gameObject;
-            eventTitle = Text("EventTitle", panel);
-            eventDescription = Text("EventDescription", panel);
+            game.eventUIParent = panel.gameObject;
+            game.eventTitle = Text("EventTitle", panel);
+            game.eventDescription = Text("EventDescription", panel);
             Button button = Button("EventButton", panel, On<GameController>(g => g.BeginEvent()), null, false);
-            eventButtonText = Text("EventButtonText", button.transform, "Start!");
+            game.buttonText = Text("EventButtonText", button.transform, "Start!");
         }
 
         // The alert popup with its buttons, and the side counts of waiting alerts (a press opens the first)
@@ -271,37 +244,6 @@ namespace Play
             alerts.AlertDismissEventButton = Button("AlertDismissEventButton", popup, alerts.DismissAlert, "Not now", false).gameObject;
             alerts.AlertStartEventButton.SetActive(false);
             alerts.AlertDismissEventButton.SetActive(false);
-        }
-
-        // The scene's links from the world's scripts to this canvas
-        static void LinkWorld(GameController game)
-        {
-            if (game != null)
-            {
-                game.ShadowToggle = shadowToggle;
-                game.HatchSkipToggle = hatchSkipToggle;
-                game.DeletionSkipToggle = deleteSkipToggle;
-                game.eventUIParent = eventPanel;
-                game.eventTitle = eventTitle;
-                game.eventDescription = eventDescription;
-                game.buttonText = eventButtonText;
-            }
-            AudioManager audio = Object.FindObjectOfType<AudioManager>();
-            if (audio != null)
-            {
-                audio.UISlider = uiSlider;
-                audio.SoundEffectSlider = soundEffectSlider;
-                audio.MusicSlider = musicSlider;
-            }
-            ConstructionHandler construction = Object.FindObjectOfType<ConstructionHandler>();
-            if (construction != null)
-            {
-                construction.ConstructionUI = constructionUI;
-                construction.ConstructionModeTitle = constructionModeTitle;
-                construction.TempCollisionImage = collisionImage;
-                construction.TempCollisionImageEdit = collisionImageEdit;
-                construction.CanvasRect = canvasRect;
-            }
         }
 
         #endregion

@@ -12,9 +12,6 @@ namespace Play
     public static partial class FarmUI
     {
         static readonly Vector3 ringOffScreen = new Vector3(0, -3000, 0);
-        static RectTransform constructionUI;
-        static GameObject constructionModeTitle;
-        static Image collisionImage, collisionImageEdit;
         // The construction buttons by name, and the ring's egg shop button (the tutorial points at them)
         static Dictionary<string, ConstructionButton> constructionButtons;
         static Button ringEggShopButton;
@@ -59,8 +56,8 @@ namespace Play
             ring.EditHolder = Add<RectTransform>("EditButtons", t);
             constructionButtons = new Dictionary<string, ConstructionButton>();
             ConstructionButtons(ring.EditHolder, "Edit", ConstructionButton.ButtonType.Delete, "DeleteButton");
-            collisionImageEdit = Add<Image>("EditCollisionImage", ring.EditHolder);
-            collisionImageEdit.enabled = false;
+            ui.ConstructionHandler.TempCollisionImageEdit = Add<Image>("EditCollisionImage", ring.EditHolder);
+            ui.ConstructionHandler.TempCollisionImageEdit.enabled = false;
             ring.EditHolder.gameObject.SetActive(false);
 
             // Refill a drained building for cash, or sell a coop's eggs
@@ -114,15 +111,16 @@ namespace Play
         }
 
         // The building being placed from the shop: move, rotate, place, or drop it
-        static void Construction(Transform root)
+        static void Construction(ConstructionHandler construction, Transform root)
         {
-            constructionUI = Add<RectTransform>("ConstructionUI", root);
-            constructionUI.localPosition = new Vector3(0, -500, 0);
-            ConstructionButtons(constructionUI, "", ConstructionButton.ButtonType.Delete, "CancelBuildButton");
-            collisionImage = Add<Image>("CollisionImage", constructionUI);
-            collisionImage.enabled = false;
-            constructionModeTitle = Text("ConstructionModeTitle", root, "Construction Mode").gameObject;
-            constructionModeTitle.SetActive(false);
+            RectTransform ui = Add<RectTransform>("ConstructionUI", root);
+            construction.ConstructionUI = ui;
+            ui.localPosition = new Vector3(0, -500, 0);
+            ConstructionButtons(ui, "", ConstructionButton.ButtonType.Delete, "CancelBuildButton");
+            construction.TempCollisionImage = Add<Image>("CollisionImage", ui);
+            construction.TempCollisionImage.enabled = false;
+            construction.ConstructionModeTitle = Text("ConstructionModeTitle", root, "Construction Mode").gameObject;
+            construction.ConstructionModeTitle.SetActive(false);
         }
 
         static void ConstructionButtons(Transform parent, string prefix, ConstructionButton.ButtonType last, string lastName)
@@ -240,12 +238,10 @@ namespace Play
         {
             GameObject row = Engine.Prefab("MissionUI");
             Transform t = row.transform;
-            Text("MissionId", t);
-            Text("MissionName", t);
-            Text("MissionReward", t);
-            Text("MissionProgress", t);
+            TextMeshProUGUI id = Text("MissionId", t), name = Text("MissionName", t), reward = Text("MissionReward", t),
+                progress = Text("MissionProgress", t);
             GameObject bar = Play.Build.UI("ProgressBarHolder", t);
-            Play.Build.UI("ProgressBar", bar.transform).AddComponent<Image>();
+            Image progressBar = Add<Image>("ProgressBar", bar.transform);
             GameObject complete = Play.Build.UI("CompleteButton", t);
             complete.AddComponent<Image>();
             complete.AddComponent<Button>();
@@ -255,12 +251,12 @@ namespace Play
 
             MissionUI ui = row.AddComponent<MissionUI>();
             ui.backgroundImage = row.AddComponent<Image>();
-            ui.idUI = t.GetChild(0).GetComponent<TextMeshProUGUI>();
-            ui.nameUI = t.GetChild(1).GetComponent<TextMeshProUGUI>();
-            ui.rewardUI = t.GetChild(2).GetComponent<TextMeshProUGUI>();
-            ui.progressUI = t.GetChild(3).GetComponent<TextMeshProUGUI>();
+            ui.idUI = id;
+            ui.nameUI = name;
+            ui.rewardUI = reward;
+            ui.progressUI = progress;
             ui.progressBarHolder = bar;
-            ui.progressBar = bar.transform.GetChild(0).GetComponent<Image>();
+            ui.progressBar = progressBar;
             ui.completeButton = complete;
             ui.completeImage = done;
             return ui;

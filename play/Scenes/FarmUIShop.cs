@@ -102,23 +102,21 @@ namespace Play
         {
             GameObject item = Engine.Prefab("ShopItem");
             Transform t = item.transform;
-            Text("BuildingName", t);
-            Text("BuildingCost", t);
-            Play.Build.UI("BuildingSprite", t);
-            Play.Build.UI("Locked", t);
-            Text("LockedText", t.GetChild(3), "Locked");
-            Play.Build.UI("InfoButton", t);
+            TMPro.TextMeshProUGUI name = Text("BuildingName", t), cost = Text("BuildingCost", t);
+            Image sprite = Add<Image>("BuildingSprite", t);
+            GameObject locked = Play.Build.UI("Locked", t);
+            TMPro.TextMeshProUGUI lockedText = Text("LockedText", locked.transform, "Locked");
+            GameObject info = Play.Build.UI("InfoButton", t);
 
             item.AddComponent<Image>();
             ShopPanelButton button = item.AddComponent<ShopPanelButton>();
             button.buyBuilding = true;
-            button.buildingName = t.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
-            button.buildingCost = t.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>();
-            button.buildingSprite = t.GetChild(2).gameObject.AddComponent<Image>();
-            button.LockedObject = t.GetChild(3).gameObject;
-            button.LockedText = t.GetChild(3).GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
+            button.buildingName = name;
+            button.buildingCost = cost;
+            button.buildingSprite = sprite;
+            button.LockedObject = locked;
+            button.LockedText = lockedText;
 
-            GameObject info = t.GetChild(4).gameObject;
             info.AddComponent<Image>();
             button.infoButton = info.AddComponent<ShopPanelButton>();
             button.infoButton.toPanelType = ShopPanelVars.ShopPanelType.Item;

@@ -98,18 +98,10 @@ namespace Play
             steps.Add(hello);
 
             // Looking around: each unlocks as it's asked for
-            TutorialStep pan = Step(TutorialStep.WaitForType.PlayerInput, "Drag the ground to look around your farm.");
-            pan.PhoneStepDescription = "Drag with one finger to look around your farm.";
-            pan.InputType = TutorialStep.PlayerInputType.Pan;
-            pan.StartEvent = new UnityEvent();
-            pan.StartEvent.AddListener(game.UnlockPanning);
-            steps.Add(pan);
-            TutorialStep zoom = Step(TutorialStep.WaitForType.PlayerInput, "Scroll to zoom in and out.");
-            zoom.PhoneStepDescription = "Pinch with two fingers to zoom in and out.";
-            zoom.InputType = TutorialStep.PlayerInputType.Zoom;
-            zoom.StartEvent = new UnityEvent();
-            zoom.StartEvent.AddListener(game.UnlockZooming);
-            steps.Add(zoom);
+            steps.Add(Look(TutorialStep.PlayerInputType.Pan, "Drag the ground to look around your farm.",
+                "Drag with one finger to look around your farm.", game.UnlockPanning));
+            steps.Add(Look(TutorialStep.PlayerInputType.Zoom, "Scroll to zoom in and out.",
+                "Pinch with two fingers to zoom in and out.", game.UnlockZooming));
             steps.Add(Step(TutorialStep.WaitForType.None, "That's the basics! Upgrade buildings, complete missions and grow your farm. Have fun!"));
 
             TutorialSection first = new TutorialSection { SectionTitle = "Your First Farm", SectionID = 0, Steps = steps.ToArray() };
@@ -141,6 +133,17 @@ namespace Play
             // What a step doesn't wait for stays None
             Play.Build.None(step, "WaitForInput", "WaitForButton", "WaitForShopButton", "WaitForConstructionButton",
                 "WaitForEggButton", "WaitForButtonImage", "WaitForShopTitle", "ShopTitleText");
+            return step;
+        }
+
+        // A step waiting on the player's input, which its start unlocks
+        static TutorialStep Look(TutorialStep.PlayerInputType input, string text, string phoneText, UnityAction unlock)
+        {
+            TutorialStep step = Step(TutorialStep.WaitForType.PlayerInput, text);
+            step.PhoneStepDescription = phoneText;
+            step.InputType = input;
+            step.StartEvent = new UnityEvent();
+            step.StartEvent.AddListener(unlock);
             return step;
         }
 

@@ -153,18 +153,7 @@ namespace Play
             BuildingInteractionHelper helper = gate.AddComponent<BuildingInteractionHelper>();
             helper.points = new AIInteractionPoint[3];
             for (int i = 0; i < 3; i++)
-            {
-                GameObject p = Play.Build.Object("GatePoint" + i, gate.transform);
-                p.transform.localPosition = new Vector3(i - 1f, 0f, 0.5f);
-                p.tag = "AIInteraction";
-                p.layer = PointsLayer;
-                SphereCollider trigger = p.AddComponent<SphereCollider>();
-                trigger.isTrigger = true;
-                trigger.radius = 0.3f;
-                helper.points[i] = p.AddComponent<AIInteractionPoint>();
-                helper.points[i].triggerCollider = trigger;
-                helper.points[i].myTransform = p.transform;
-            }
+                helper.points[i] = BuildingPrefabs.Point("GatePoint" + i, gate.transform, new Vector3(i - 1f, 0f, 0.5f));
             gc.GateHelper = helper;
             gc.GateHelperPoint = helper.points[1];
         }

@@ -26,43 +26,35 @@ namespace Play
             menu.UIAudioSource = Source("UIAudioSource", "Click", 4410, false);
 
             Transform canvas = Play.Build.UI("Canvas").transform;
-            menu.NewGameButton = Button("NewGameButton", "New Game", canvas, menu.PressedNewGame);
-            menu.ContinueButton = Button("ContinueButton", "Continue", canvas, menu.LoadScene);
-            Button("OptionsButton", "Options", canvas, menu.ToggleOptions);
-            Button("ExitButton", "Exit", canvas, menu.ShowExitPanel);
+            menu.NewGameButton = Play.Build.Button("NewGameButton", canvas, menu.PressedNewGame, "New Game");
+            menu.ContinueButton = Play.Build.Button("ContinueButton", canvas, menu.LoadScene, "Continue");
+            Play.Build.Button("OptionsButton", canvas, menu.ToggleOptions, "Options");
+            Play.Build.Button("ExitButton", canvas, menu.ShowExitPanel, "Exit");
 
             // Options: volumes and shadows kept in PlayerPrefs; the reset warning comes from here (AcceptReset hides it)
-            GameObject options = Play.Build.UI("OptionsPanel", canvas);
-            menu.OptionsPanelObject = options;
-            menu.MusicSlider = Slider("MusicSlider", options.transform, menu.ChangeVolumeMusic);
-            menu.UISlider = Slider("UISlider", options.transform, menu.ChangeVolumeUI);
-            menu.SoundEffectSlider = Slider("SoundEffectSlider", options.transform, menu.ChangeVolumeSoundEffect);
-            menu.ShadowToggle = Play.Build.UI("ShadowToggle", options.transform).AddComponent<Toggle>();
+            Transform options = Panel("OptionsPanel", canvas);
+            menu.OptionsPanelObject = options.gameObject;
+            menu.MusicSlider = Slider("MusicSlider", options, menu.ChangeVolumeMusic);
+            menu.UISlider = Slider("UISlider", options, menu.ChangeVolumeUI);
+            menu.SoundEffectSlider = Slider("SoundEffectSlider", options, menu.ChangeVolumeSoundEffect);
+            menu.ShadowToggle = Play.Build.UI("ShadowToggle", options).AddComponent<Toggle>();
             menu.ShadowToggle.onValueChanged.AddListener(on => menu.ToggleShadows());
-            Button("ResetSaveButton", "Reset Save", options.transform, menu.ShowResetWarning);
-            Button("CloseOptionsButton", "Close", options.transform, menu.HideOptions);
-            options.SetActive(false);
+            Play.Build.Button("ResetSaveButton", options, menu.ShowResetWarning, "Reset Save");
+            Play.Build.Button("CloseOptionsButton", options, menu.HideOptions, "Close");
 
             // New game over a save: reset it (back to New Game), start over at once, or cancel
-            GameObject warning = Play.Build.UI("NewGameWarningPanel", canvas);
-            menu.NewGameWarningPanel = warning;
-            Play.Build.Text("NewGameWarningText", warning.transform, "Starting a new game will erase your farm. Are you sure?");
-            Button("AcceptResetButton", "Reset", warning.transform, menu.AcceptReset);
-            Button("OverrideSaveButton", "New Game", warning.transform, menu.OverridingSave);
-            Button("CancelNewGameButton", "Cancel", warning.transform, menu.CancelNewGame);
-            warning.SetActive(false);
+            Transform warning = Panel("NewGameWarningPanel", canvas, "Starting a new game will erase your farm. Are you sure?");
+            menu.NewGameWarningPanel = warning.gameObject;
+            Play.Build.Button("AcceptResetButton", warning, menu.AcceptReset, "Reset");
+            Play.Build.Button("OverrideSaveButton", warning, menu.OverridingSave, "New Game");
+            Play.Build.Button("CancelNewGameButton", warning, menu.CancelNewGame, "Cancel");
 
-            GameObject exit = Play.Build.UI("ExitWarningPanel", canvas);
-            menu.ExitWarningPanel = exit;
-            Play.Build.Text("ExitWarningText", exit.transform, "Are you sure you want to leave your chickens?");
-            Button("ExitYesButton", "Yes", exit.transform, menu.Exit);
-            Button("ExitNoButton", "No", exit.transform, menu.HideExitPanel);
-            exit.SetActive(false);
+            Transform exit = Panel("ExitWarningPanel", canvas, "Are you sure you want to leave your chickens?");
+            menu.ExitWarningPanel = exit.gameObject;
+            Play.Build.Button("ExitYesButton", exit, menu.Exit, "Yes");
+            Play.Build.Button("ExitNoButton", exit, menu.HideExitPanel, "No");
 
-            GameObject loading = Play.Build.UI("LoadingPanel", canvas);
-            menu.LoadingPanel = loading;
-            Play.Build.Text("LoadingText", loading.transform, "Loading...");
-            loading.SetActive(false);
+            menu.LoadingPanel = Panel("LoadingPanel", canvas, "Loading...").gameObject;
 
             Play.Build.Wire(menu.gameObject, camera, canvas.gameObject);
         }
@@ -79,12 +71,14 @@ namespace Play
             return source;
         }
 
-        // A button with its label
-        static Button Button(string name, string label, Transform parent, UnityEngine.Events.UnityAction onClick)
+        // A panel that starts hidden, with its message ("...Panel" holds "...Text")
+        static Transform Panel(string name, Transform canvas, string message = null)
         {
-            Button button = Play.Build.Button(name, parent, onClick);
-            Play.Build.Text(name + "Label", button.transform, label);
-            return button;
+            GameObject panel = Play.Build.UI(name, canvas);
+            panel.SetActive(false);
+            if (message != null)
+                Play.Build.Text(name.Replace("Panel", "Text"), panel.transform, message);
+            return panel.transform;
         }
 
         static Slider Slider(string name, Transform parent, UnityEngine.Events.UnityAction onChanged)
