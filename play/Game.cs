@@ -14,6 +14,8 @@ namespace Play
             Physics.IgnoreLayerCollision(FarmWorld.FlyingChickensLayer, FarmWorld.BuildingsLayer);
             Physics.IgnoreLayerCollision(FarmWorld.FlyingChickensLayer, FarmWorld.ChickensLayer);
             Physics.IgnoreLayerCollision(FarmWorld.FlyingChickensLayer, FarmWorld.FlyingChickensLayer);
+            for (int layer = 0; layer < 32; layer++)
+                Physics.IgnoreLayerCollision(FarmWorld.ChickenFeetLayer, layer);
             if (registered)
                 return;
             registered = true;

@@ -45,6 +45,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.Reset();
+            QualitySettings.shadowDistance = 150f;
             PlayerPrefs.Reload();
             QuitRequested = false;
             Exceptions.Clear();

@@ -92,6 +92,11 @@ namespace Tests
             return false;
         }
 
+        static Vector3 Body(ChickenAI ai) => ai.transform.position + new Vector3(0, 0.3f, 0);
+
+        // A direction made level, of length 1
+        static Vector3 Level(Vector3 v) => new Vector3(v.x, 0, v.z).normalized;
+
         static float Flat(Vector3 a, Vector3 b) => Vector2.Distance(new Vector2(a.x, a.z), new Vector2(b.x, b.z));
 
         #region jobs
@@ -311,9 +316,13 @@ namespace Tests
             Assert.True(RunUntil(10, () => ai.currentState == "Wander" && ai.transform.position.y < 0.1f));
 
             // Where the camera shows its body
-            TestGame.Run(Tap(ai.transform.position + new Vector3(0, 0.3f, 0)));
+            TestGame.Run(Tap(Body(ai)));
             Assert.True(popup.ShowingInfoPopup);
             Assert.Equal(ai.ThisChicken.Name + " Normal Chook", popup.NameText.text + " " + popup.RarityText.text);
+            // a second tap soon after: it stops and turns to the camera while its Interaction plays
+            TestGame.Run(Tap(Body(ai)), "wait 0.5");
+            Assert.True(ai.MyAnim.myAnimator.GetBool("Interaction"));
+            Assert.True(Vector3.Dot(Level(ai.transform.forward), Level(Camera.main.transform.position - ai.transform.position)) > 0.95f);
             TestGame.Run("tap 5 5");
             Assert.False(popup.ShowingInfoPopup);
 
@@ -324,6 +333,11 @@ namespace Tests
             Engine.Run(45);
             Assert.Equal("SelectedInMenu", ai.currentState);
             Assert.True(Flat(held, ai.transform.position) < 0.05f && ai.gameObject.layer == 10);
+            // in the menu, a tap on its body shows its love, one on its feet starts its dance
+            TestGame.Run(Tap(Body(ai)), "wait 0.2");
+            Assert.True(ai.GetComponent<ChickenEmoteHandler>().emotes[(int)EmoteType.Love].activeSelf);
+            TestGame.Run(Tap(ai.transform.position - Level(Camera.main.transform.forward) * 0.38f + Vector3.up * 0.05f));
+            Assert.True(ai.MyAnim.myAnimator.GetBool("Dance"));
             TestGame.Run("click ChickenMenuCloseButton", "wait 0.2");
             Assert.Equal("Wander", ai.currentState);
             Assert.Empty(Engine.Exceptions);

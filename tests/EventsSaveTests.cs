@@ -116,12 +116,14 @@ namespace Tests
         public void PumpkinAttackStartsFromTheEventPanelAndKeepsToItsCap()
         {
             TestGame.NewGame();
-            // offered by the alert manager's editor button (the manager's own offer), its alert put off
-            TestGame.Run("call AlertManager.TEMPStartPumpkin", "click AlertDismissEventButton");
+            Events.TimeBetweenEvents = 5f;
+            TestGame.Run("wait 6");
             Assert.True(Farm.eventUIParent.activeSelf);
             TestGame.Run("click EventButton");
             Assert.True(Pumpkins.IsActive());
             Assert.False(Farm.eventUIParent.activeSelf);
+            // begun, its offer alert goes as the alert's own Start clears it
+            Assert.DoesNotContain(Alerts.ImportantAlerts, a => a.AlertName == "Pumpkin Attack!");
 
             for (int i = 0; i < 40; i++)
                 Pumpkins.SpawnPumpkin();
@@ -349,6 +351,7 @@ namespace Tests
             Assert.True(Engine.QuitRequested);
             TestGame.Restart();
             Assert.False(Menu.ShadowToggle.isOn);
+            Assert.Equal(0, QualitySettings.shadowDistance);
             Assert.Equal(0.25f, Menu.MusicSlider.value);
             Assert.Equal(0.25f, Menu.MusicAudioSource.volume);
 

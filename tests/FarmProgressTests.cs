@@ -416,6 +416,11 @@ namespace Tests
             Assert.Equal((0.25f, 0.5f, 0.3f), (AudioManager.instance.UISlider.value, AudioManager.instance.SoundEffectSlider.value,
                 AudioManager.instance.MusicSlider.value));
             Assert.Equal(0.3f, AudioManager.instance.MusicVolume);
+
+            // started straight on the farm, its options apply the kept shadows off themselves
+            TestGame.Restart("Farm");
+            TestGame.Run("click OptionsButton");
+            Assert.Equal(0, QualitySettings.shadowDistance);
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -37,6 +37,7 @@ namespace Tests
             Assert.Equal("0", hud["Space"]);
             Assert.Equal("0", hud["Food"]);
             Assert.Equal("0", hud["Water"]);
+            Assert.False(hud.ContainsKey("Income"));   // deprecated: the HUD shows no income figure
             int happiness = TestGame.Get<int>("GameController.CurrentOverallHappiness");
             Assert.Equal(happiness, int.Parse(hud["Happiness"]));
             // Ten minutes in, night has fallen (Weather.xml: morning 180 s, afternoon 240 s, evening 120 s)
@@ -46,7 +47,14 @@ namespace Tests
         [Fact]
         public void TheTutorialPlaysThroughToAFarmThatIsFreeToUse()
         {
-            TestGame.NewGame();
+            // The feeder dropped half on the coop: Place refuses it and the tutorial waits on that step
+            TestGame.NewGame(false);
+            TestGame.Run(TestGame.Tutorial.Take(8).Concat(new[] { "drag 960 540 1200 540", "click PlaceButton" }).ToArray());
+            Assert.Equal(1, TestGame.Get<int>("GameController.inScene.Count"));
+            Assert.Equal(TutorialStep.WaitForType.ConstructionButtonPress, TestGame.Get<TutorialStep.WaitForType>("TutorialHandler.CurrentSection.CurrentStep.WaitFor"));
+            // dragged off the coop, it goes down and the tutorial plays on
+            TestGame.Run(new[] { "drag 1150 540 620 540" }.Concat(TestGame.Tutorial.Skip(9)).ToArray());
+            Assert.False(TestGame.Get<bool>("TutorialHandler.InTutorial"));
 
             Assert.Empty(Engine.Exceptions);
             Assert.Equal(4, TestGame.Get<int>("GameController.inScene.Count"));

@@ -35,6 +35,8 @@ namespace Play
             GameObject group = Play.Build.Object("Group", t);
             group.layer = 13;   // the group triggers' own layer
             Transform wanderTarget = Play.Build.Object("WanderTarget", t).transform;
+            GameObject feet = Play.Build.Object("Feet", t);
+            feet.layer = FarmWorld.ChickenFeetLayer;
             Transform emoteHolder = Play.Build.Object("Emotes", t).transform;
             emoteHolder.localPosition = new Vector3(0, 1f, 0);
             GameObject[] emotes = new GameObject[7];
@@ -52,6 +54,10 @@ namespace Play
             BoxCollider box = root.AddComponent<BoxCollider>();
             box.center = new Vector3(0, 0.3f, 0);
             box.size = new Vector3(0.5f, 0.6f, 0.5f);
+            // The feet, out past the body at the bottom: a tap there is told from one on the body
+            BoxCollider feetBox = feet.AddComponent<BoxCollider>();
+            feetBox.center = new Vector3(0, 0.06f, 0);
+            feetBox.size = new Vector3(0.8f, 0.12f, 0.8f);
 
             Animator animator = root.AddComponent<Animator>();
             animator.stateTags = new[] { new Animator.StateTag { parameter = "IsFlapping", tag = "Flap" } };

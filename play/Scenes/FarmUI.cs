@@ -116,12 +116,11 @@ namespace Play
 
         #region HUD and panels
 
-        // Cash, income, resources, happiness gauge, the farm's name and the buttons that open the panels
+        // Cash, resources, happiness gauge, the farm's name and the buttons that open the panels
         static void Hud(UIHandler ui, Transform root)
         {
             Transform hud = Panel("HUD", root);
             ui.CashUI = Text("Cash", hud, "0");
-            ui.IncomeUI = Text("Income", hud, "0");
             ui.FoodUI = Text("Food", hud, "0");
             ui.WaterUI = Text("Water", hud, "0");
             ui.SpaceUI = Text("Space", hud, "0");
@@ -176,7 +175,7 @@ namespace Play
         {
             Transform panel = Panel("Options", root, false);
             ui.OptionsObject = panel.gameObject;
-            game.ShadowToggle = Toggle("ShadowToggle", panel, g => g.ToggleShadows());
+            game.ShadowToggle = Toggle("ShadowToggle", panel, g => g.ToggleShadows(), true);
             game.HatchSkipToggle = Toggle("HatchSkipToggle", panel, g => g.ToggleHatchSkip());
             game.DeletionSkipToggle = Toggle("DeleteSkipToggle", panel, g => g.ToggleDeletionSkip());
             AudioManager audio = Object.FindObjectOfType<AudioManager>();
@@ -187,9 +186,11 @@ namespace Play
             Button("OptionsCloseButton", panel, ui.ToggleOptions, "Close");
         }
 
-        static Toggle Toggle(string name, Transform parent, Action<GameController> onChange)
+        // On where made with Unity's UI menu, so a kept "off" changes it and is applied
+        static Toggle Toggle(string name, Transform parent, Action<GameController> onChange, bool on = false)
         {
             Toggle toggle = Add<Toggle>(name, parent);
+            toggle.isOn = on;
             toggle.onValueChanged.AddListener(on => onChange(Object.FindObjectOfType<GameController>()));
             return toggle;
         }

@@ -15,6 +15,8 @@ namespace Play
         public const int PointsLayer = 11;
         public const int FlyingChickensLayer = 15;
         public const int FoxLayer = 16;
+        // The chicken's feet: found by a tap (ChickensMask), meet nothing else
+        public const int ChickenFeetLayer = 17;
 
         // Pool of building slots, and of chickens (the most a farm holds)
         public const int BuildingSlots = 100;
@@ -82,7 +84,7 @@ namespace Play
 
             gc.GroundMask = 1 << GroundLayer;
             gc.BuildingsMask = 1 << BuildingsLayer;
-            gc.ChickensMask = (1 << ChickensLayer) | (1 << FlyingChickensLayer) | (1 << FoxLayer);
+            gc.ChickensMask = (1 << ChickensLayer) | (1 << FlyingChickensLayer) | (1 << FoxLayer) | (1 << ChickenFeetLayer);
             gc.AnyMask = gc.GroundMask | gc.BuildingsMask | gc.ChickensMask;
             gc.DefaultMaterial = new Material();
             gc.OutlineMaterial = new Material();

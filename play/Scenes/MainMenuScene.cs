@@ -38,6 +38,7 @@ namespace Play
             menu.UISlider = Slider("UISlider", options, menu.ChangeVolumeUI);
             menu.SoundEffectSlider = Slider("SoundEffectSlider", options, menu.ChangeVolumeSoundEffect);
             menu.ShadowToggle = Play.Build.UI("ShadowToggle", options).AddComponent<Toggle>();
+            menu.ShadowToggle.isOn = true;   // as Unity's UI menu makes it, so SetSliders' kept "off" is applied
             menu.ShadowToggle.onValueChanged.AddListener(on => menu.ToggleShadows());
             Play.Build.Button("ResetSaveButton", options, menu.ShowResetWarning, "Reset Save");
             Play.Build.Button("CloseOptionsButton", options, menu.HideOptions, "Close");

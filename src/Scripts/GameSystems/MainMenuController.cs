@@ -36,12 +36,12 @@ public class MainMenuController : MonoBehaviour
     public bool LoadingScene = false;
     void Start()
     {
-        SetSliders();
-
         if (!PlayerPrefs.HasKey("ShadowsOn"))
         {
             PlayerPrefs.SetInt("ShadowsOn", 1);
         } 
+
+        SetSliders();
 
         _FileLocation = Application.persistentDataPath;
         _FileName = "SaveData" + System.Environment.UserName + ".xml";

@@ -1402,7 +1402,7 @@ public class GameController : MonoBehaviour
                 Chicken c = ai.ThisChicken;
 
                 ChickInfoPopup.ShowPopup(inputRayHit.collider.transform, c.Name, c.Rarity);
-                GlobalEventManager.instance.ChickenSelected(ai);
+                GlobalEventManager.instance.ChickenSelected(ai, inputRayHit.collider);
             }
             else
             {

@@ -83,6 +83,14 @@ public class GlobalEventManager : MonoBehaviour
         pendingEvent = null;
         gameController.eventUIParent.SetActive(false);
 
+        //The offer is taken: its alert goes, as the alert's own Start clears it
+        Alert[] alerts = AlertManager.instance.AllPotentialAlerts;
+        for (int a = 0; a < alerts.Length; a++)
+        {
+            if (theEvent == PumpkinAttackEvent.instance && alerts[a].AlertCondition == Alert.alertCondition.SpecificEvent && alerts[a].SpecificEventType == Alert.specificEventType.PumpkinSmashStart)
+                AlertManager.instance.DeactivateAlert(a);
+        }
+
         theEvent.BeginEvent(DataFor(theEvent));
     }
 
@@ -171,9 +179,15 @@ public class GlobalEventManager : MonoBehaviour
         FoxAttack.instance.FoxSelected(fox);
     }
 
-    //A chicken tapped while the fox is about runs to its coop
-    public void ChickenSelected(ChickenAI ai)
+    //A tapped chicken reacts, in the chicken menu to where it was tapped; while the fox is about it runs to its coop
+    public void ChickenSelected(ChickenAI ai, Collider part)
     {
+        ai.ChickenTappedInScreen(false);
+        if (part.name == "Feet")
+            ai.TapFeet();
+        else
+            ai.TapBod();
+
         if (FoxAttack.instance.IsActive())
         {
             FoxAttack.instance.ChickenSelected(ai);

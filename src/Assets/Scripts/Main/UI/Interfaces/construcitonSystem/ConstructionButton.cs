@@ -22,9 +22,6 @@ public class ConstructionButton : MonoBehaviour, IPointerDownHandler
         if (!enabled || !constructionHandler.IsConstructing)
             return;
 
-        if (onClick != null)
-            onClick();
-
         switch (Type)
         {
             case ButtonType.Move:
@@ -69,6 +66,10 @@ public class ConstructionButton : MonoBehaviour, IPointerDownHandler
             default:
                 break;
         }
+
+        //Place hands the click on only once the building is down
+        if (onClick != null && (Type != ButtonType.Place || !constructionHandler.IsConstructing))
+            onClick();
     }
 
     void Update()
