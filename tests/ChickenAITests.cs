@@ -449,7 +449,6 @@ namespace Tests
             Engine.Run(40);
             Assert.True(Farm.CurrentOverallHappiness > handler.LeaveHappiness);
             Assert.NotEqual("LeaveFarm", ai.currentState);
-            Assert.False(handler.IsLeaving(ai.ThisChicken));
 
             // In its coop it can't be sent away (nor rehomed from the chicken menu)
             ai.EnterCoop();

@@ -519,11 +519,6 @@ public class ChickenHandler : MonoBehaviour
         return null;
     }
 
-    public bool IsLeaving(Chicken chicken)
-    {
-        return leavingChicken == chicken && leavingChicken != null;
-    }
-
     //The chicken walks out of the farm's gate (one at a time, and only one that is out of its coop)
     public bool SendChickenAway(Chicken chicken)
     {
