@@ -127,7 +127,6 @@ namespace Play
             bis.thisBuilding = new Building { Name = b.Name, IncEggID = -1 };
             bis.LevelModels = levels;
             bis.currentRenderer = levels[0].GetComponent<MeshRenderer>();
-            bis.myHelpers = new InteractionHelperBase[0];
 
             string kind = Kind(b);
             if (kind == "Coop" || kind == "Incubator")
@@ -167,6 +166,7 @@ namespace Play
 
         static GameObject Finish(GameObject root)
         {
+            root.GetComponent<BuildingInScene>().myHelpers = root.GetComponentsInChildren<InteractionHelperBase>();
             Play.Build.Wire(root);
             return root;
         }

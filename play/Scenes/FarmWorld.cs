@@ -18,9 +18,8 @@ namespace Play
         // The chicken's feet: found by a tap (ChickensMask), meet nothing else
         public const int ChickenFeetLayer = 17;
 
-        // Pool of building slots, and of chickens (the most a farm holds)
+        // Pool of building slots
         public const int BuildingSlots = 100;
-        public const int ChickenSlots = 100;
 
         public static GameObject Build()
         {
@@ -218,15 +217,20 @@ namespace Play
         {
             ch.gameController = gc;
             ch.ChickenPrefab = Play.ChickenPrefab.Build();
-            ch.Chickens = new Chicken[ChickenSlots];
+            // a name for every chicken the farm can hold
+            ch.AvaliableNames = new List<string>(Play.Build.Data<string[]>("ChickenNames"));
+            ch.Chickens = new Chicken[ch.AvaliableNames.Count];
             for (int i = 0; i < ch.Chickens.Length; i++)
                 ch.Chickens[i] = new Chicken();
+            // an egg slot for every building slot: an incubator's egg sits at its building's ID
+            ch.IncubatingEggs = new Egg[BuildingSlots];
+            for (int i = 0; i < ch.IncubatingEggs.Length; i++)
+                ch.IncubatingEggs[i] = new Egg();
 
             Egg[] eggs = Play.Build.Data<Egg[]>("Eggs");
             ch.BaseEggNormal = eggs[0];
             ch.BaseEggRare = eggs[1];
             ch.BaseEggGolden = eggs[2];
-            ch.AvaliableNames = new List<string>(Play.Build.Data<string[]>("ChickenNames"));
         }
 
         #endregion

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-//An alert the AlertManager pops up when its condition is met
 [System.Serializable]
 public class Alert
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The farm's chickens and eggs: buying eggs into the incubators, incubating and hatching them into chickens,
-// chickens laying eggs into their coops (faster when happy), chickens leaving an unhappy farm, and loading them from a save
 public class ChickenHandler : MonoBehaviour
 {
     public static ChickenHandler instance;
@@ -86,16 +84,6 @@ public class ChickenHandler : MonoBehaviour
     void Awake()
     {
         instance = this;
-
-        //An egg slot for every building slot
-        if (IncubatingEggs == null || IncubatingEggs.Length < gameController.Buildings.Length)
-            System.Array.Resize(ref IncubatingEggs, gameController.Buildings.Length);
-
-        for (int i = 0; i < IncubatingEggs.Length; i++)
-        {
-            if (IncubatingEggs[i] == null)
-                IncubatingEggs[i] = new Egg();
-        }
 
         CurrentEggLaySpeed = BaseEggLaySpeed;
         nextLayTime = Time.time + BaseEggLaySpeed;
@@ -333,7 +321,7 @@ public class ChickenHandler : MonoBehaviour
         Chicken chicken = Chickens[slot];
         ChickenFromEgg(chicken, egg);
 
-        chicken.Name = TakeName(slot);
+        chicken.Name = TakeName();
         chicken.isAssigned = true;
         chicken.isInCoop = false;
         chicken.AssignedCoopID = coop.ID;
@@ -396,11 +384,8 @@ public class ChickenHandler : MonoBehaviour
         chicken.SavePosition = new Vector3Class();
     }
 
-    string TakeName(int slot)
+    string TakeName()
     {
-        if (AvaliableNames.Count <= 0)
-            return "Chook " + (slot + 1);
-
         int pick = Random.Range(0, AvaliableNames.Count);
         string chickenName = AvaliableNames[pick];
         AvaliableNames.RemoveAt(pick);
@@ -458,7 +443,7 @@ public class ChickenHandler : MonoBehaviour
             return;
         }
 
-        if (TutorialHandler.instance != null && TutorialHandler.instance.InTutorial)
+        if (TutorialHandler.instance.InTutorial)
             return;
 
         if (gameController.CurrentOverallHappiness > LeaveHappiness)
@@ -498,7 +483,7 @@ public class ChickenHandler : MonoBehaviour
         {
             ChickenAI ai = AIManager.activeOnFarm[i];
 
-            if (ai.ThisChicken != null && ai.ThisChicken.isAssigned && ai.currentState != "Spawn")
+            if (ai.currentState != "Spawn")
                 candidates.Add(ai);
         }
 
@@ -552,10 +537,7 @@ public class ChickenHandler : MonoBehaviour
 
         Destroy(leavingAI.gameObject);
 
-        if (leavingChicken.AssignedCoopID >= 0 && leavingChicken.AssignedCoopID < gameController.Buildings.Length)
-        {
-            gameController.Buildings[leavingChicken.AssignedCoopID].UpdateUsedAmount(-1, Building.GiveType.Space);
-        }
+        gameController.Buildings[leavingChicken.AssignedCoopID].UpdateUsedAmount(-1, Building.GiveType.Space);
 
         leavingChicken.isAssigned = false;
         leavingChicken.isInCoop = false;
@@ -579,23 +561,12 @@ public class ChickenHandler : MonoBehaviour
     //Rebuilds the chickens, the eggs and the names from a save, and puts the eggs back in their incubators
     public void LoadFromData(UserData data)
     {
-        if (data.iUser.avaliableNamesArray != null)
-        {
-            AvaliableNames = new List<string>(data.iUser.avaliableNamesArray);
-        }
+        AvaliableNames = new List<string>(data.iUser.avaliableNamesArray);
 
         //Eggs, each in the slot of its incubator
-        Egg[] eggs = data.iUser.incubatingEggs;
-
         for (int i = 0; i < IncubatingEggs.Length; i++)
         {
-            Egg egg = (eggs != null && i < eggs.Length && eggs[i] != null) ? eggs[i] : new Egg();
-
-            if (egg.IsActive && (i >= gameController.Buildings.Length || gameController.Buildings[i].ID == -1))
-            {
-                //Its incubator is gone
-                egg = new Egg();
-            }
+            Egg egg = data.iUser.incubatingEggs[i];
 
             //It kept incubating while the game was closed
             egg.LoadHatchTime();
@@ -613,22 +584,14 @@ public class ChickenHandler : MonoBehaviour
             Chickens[i] = new Chicken();
         }
 
-        ChickenSave[] saves = data.iUser.chickenData;
-        List<Chicken> needCoop = new List<Chicken>();
-
-        for (int j = 0; saves != null && j < saves.Length; j++)
+        for (int j = 0; j < data.iUser.chickenData.Length; j++)
         {
-            ChickenSave save = saves[j];
+            ChickenSave save = data.iUser.chickenData[j];
 
-            if (save == null || !save.IsAssigned)
+            if (!save.IsAssigned)
                 continue;
 
-            int id = (save.ID >= 0 && save.ID < Chickens.Length) ? save.ID : j;
-
-            if (id >= Chickens.Length || Chickens[id].isAssigned)
-                continue;
-
-            Chicken chicken = Chickens[id];
+            Chicken chicken = Chickens[save.ID];
             chicken.Name = save.Name;
             chicken.Rarity = save.Rarity;
             chicken.isAssigned = true;
@@ -640,27 +603,9 @@ public class ChickenHandler : MonoBehaviour
             chicken.EggQuality = save.EggQuality;
             chicken.myBio = new ChickenBio();
             chicken.myBio.favType = save.FavType;
-            chicken.SavePosition = save.Position != null ? save.Position : new Vector3Class();
+            chicken.SavePosition = save.Position;
 
             AvaliableNames.Remove(chicken.Name);
-
-            if (!IsCoop(chicken.AssignedCoopID))
-                needCoop.Add(chicken);
-        }
-
-        //A chicken whose coop is gone moves into one with room (the saved coops already count the others)
-        for (int i = 0; i < needCoop.Count; i++)
-        {
-            Building coop = gameController.GrabEmptyCoop();
-
-            if (coop == null)
-                coop = FirstCoop();
-
-            if (coop != null)
-            {
-                needCoop[i].AssignedCoopID = coop.ID;
-                coop.UpdateUsedAmount(1, Building.GiveType.Space);
-            }
         }
 
         for (int i = 0; i < Chickens.Length; i++)
@@ -673,22 +618,6 @@ public class ChickenHandler : MonoBehaviour
         aboutToLeave = null;
 
         CountChickens();
-    }
-
-    bool IsCoop(int buildingID)
-    {
-        return buildingID >= 0 && buildingID < gameController.Buildings.Length && gameController.Buildings[buildingID].ID != -1 && gameController.Buildings[buildingID].DoesGive(Building.GiveType.Space);
-    }
-
-    Building FirstCoop()
-    {
-        for (int i = 0; i < gameController.Buildings.Length; i++)
-        {
-            if (IsCoop(i))
-                return gameController.Buildings[i];
-        }
-
-        return null;
     }
 
     //Puts a loaded chicken back where it was, it walks off (or goes back into its coop) when it starts

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// Keeps the farm's level (0 to 3), the ground it covers and the cost of the next level
 public class FarmBoundsHandler : MonoBehaviour
 {
     public static FarmBoundsHandler instance;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// The farm's day and night: steps through the phases of AllWeather on the game clock (TimeOfDay), rolls for rain
-// as each phase starts and sets the weather's share of the farm's happiness. A day passes each time the cycle comes round.
 public class WeatherHandler : MonoBehaviour
 {
     public static WeatherHandler instance;

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Base of the construction's collision checkers: a trigger placed on the building (or a point of it) being built,
-/// that counts the other buildings it touches. We can place when it touches none.
-/// </summary>
-/// <typeparam name="T">The trigger's collider</typeparam>
 public abstract class ConstructionCollisionBase<T> : MonoBehaviour where T : Collider
 {
     #region Variables
@@ -46,18 +41,6 @@ public abstract class ConstructionCollisionBase<T> : MonoBehaviour where T : Col
     }
     #endregion
     #region Methods
-    protected virtual void Awake()
-    {
-        if (triggerCollider == null)
-        {
-            triggerCollider = GetComponent<T>();
-        }
-        if (constructionHandler == null)
-        {
-            constructionHandler = FindObjectOfType<ConstructionHandler>();
-        }
-    }
-
     /// <summary>
     /// Sit on the building's collider and follow it around
     /// </summary>
@@ -83,7 +66,7 @@ public abstract class ConstructionCollisionBase<T> : MonoBehaviour where T : Col
         triggerCollider.enabled = false;
 
         // Off the building, so a building deleted or cancelled doesn't take us with it
-        transform.SetParent(constructionHandler != null ? constructionHandler.transform : null);
+        transform.SetParent(constructionHandler.transform);
     }
 
     /// <summary>

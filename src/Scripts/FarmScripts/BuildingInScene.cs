@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A building placed on the farm: ties the scene object to its Building data, shows the model of its level,
-// the egg in an incubator and an alert when its food or water runs dry. Its buttons sell a coop's eggs and hatch an incubator's egg.
 public class BuildingInScene : MonoBehaviour
 {
     public Building thisBuilding;
@@ -17,20 +15,12 @@ public class BuildingInScene : MonoBehaviour
     [Tooltip("Shown over a draining building once it is empty")]
     public GameObject ResourceAlert;
 
-    [Tooltip("The AI helpers of this building, found in its children when left empty")]
+    [Tooltip("The AI helpers of this building")]
     public InteractionHelperBase[] myHelpers;
-
-    void Awake()
-    {
-        if (myHelpers == null || myHelpers.Length == 0)
-        {
-            myHelpers = GetComponentsInChildren<InteractionHelperBase>();
-        }
-    }
 
     void Update()
     {
-        if (ResourceAlert == null || thisBuilding == null || thisBuilding.ID == -1 || !thisBuilding.DoesDrain())
+        if (thisBuilding.ID == -1 || !thisBuilding.DoesDrain())
             return;
 
         bool empty = thisBuilding.CompletelyDrained();
@@ -44,9 +34,6 @@ public class BuildingInScene : MonoBehaviour
     //Level is 0 based (CurrLevel - 1)
     public void AssignModelToLevel(int level)
     {
-        if (LevelModels == null || LevelModels.Length == 0)
-            return;
-
         level = System.Math.Clamp(level, 0, LevelModels.Length - 1);
 
         for (int i = 0; i < LevelModels.Length; i++)
@@ -86,10 +73,7 @@ public class BuildingInScene : MonoBehaviour
 
     public void HideResourceAlert()
     {
-        if (ResourceAlert != null)
-        {
-            ResourceAlert.SetActive(false);
-        }
+        ResourceAlert.SetActive(false);
     }
 
     //Sell all the eggs this coop holds

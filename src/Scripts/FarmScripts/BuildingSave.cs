@@ -1,4 +1,3 @@
-//The part of a placed building that goes in the save file, Building.FromSave rebuilds the rest from its base building
 [System.Serializable]
 public class BuildingSave
 {

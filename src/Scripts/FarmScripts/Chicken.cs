@@ -1,6 +1,5 @@
 using UnityEngine;
 
-//One chicken of ChickenHandler's pool, the ChickenAI in the scene reads it through ThisChicken
 [System.Serializable]
 public class Chicken
 {

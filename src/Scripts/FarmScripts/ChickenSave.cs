@@ -1,4 +1,3 @@
-//The chicken as it goes in the save file, ChickenHandler.LoadFromData rebuilds the Chicken from it
 [System.Serializable]
 public class ChickenSave
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-//An egg of the egg shop (ChickenHandler's base eggs) or one incubating in an incubator
 [System.Serializable]
 public class Egg
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-//What a building gives (space, food, water...), how much of it is used, and how it drains
 [System.Serializable]
 public class GiveClass
 {

@@ -1,6 +1,3 @@
-/// <summary>
-/// Something a chicken may choose to do (see <see cref="Actions"/>): the state that does it, the building it needs and its chance
-/// </summary>
 [System.Serializable]
 public class ChickenAction
 {

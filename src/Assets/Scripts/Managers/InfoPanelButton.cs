@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-// The upgrade button of a building's info panel: buys the next level, or the next speed for an incubator
 public class InfoPanelButton : MonoBehaviour, IPointerClickHandler
 {
     public Building buildingToUpgrade;

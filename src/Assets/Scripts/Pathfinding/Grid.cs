@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The walkability grid over the farm. Baked on the main thread from the building colliders,
-/// read by the pathfinding (maybe on another thread), so lookups only use the baked values.
-/// </summary>
 public class Grid : MonoBehaviour
 {
     public static Grid instance;
@@ -94,6 +90,7 @@ public class Grid : MonoBehaviour
     /// </summary>
     public Node NodeFromWorldPoint(Vector3 worldPosition)
     {
+        // Also called from the pathfinding threads: read only the baked fields here, never the transform
         Node[,] nodes = grid;
         if (nodes == null)
             return null;

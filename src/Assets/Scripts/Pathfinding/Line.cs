@@ -2,10 +2,6 @@ using UnityEngine;
 
 namespace AStar
 {
-    /// <summary>
-    /// A turn boundary of a path on the x,z plane (Vector2 x = world x, y = world z):
-    /// the line through a point, square to the way the path crosses it.
-    /// </summary>
     public struct Line
     {
         // A point on the line
@@ -16,6 +12,7 @@ namespace AStar
         float dirX;
         float dirY;
 
+        // Vector2s here are on the x,z plane (y is world z)
         public Line(Vector2 pointOnLine, Vector2 crossingDirection)
         {
             pointX = pointOnLine.x;

@@ -1,6 +1,3 @@
-/// <summary>
-/// One cell of the A* grid. Plain data, so the pathfinding threads can read it.
-/// </summary>
 public class Node
 {
     // Can a chicken stand here (baked from the buildings, pumpkins switch it off)

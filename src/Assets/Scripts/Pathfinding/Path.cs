@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace AStar
 {
-    /// <summary>
-    /// A path for an AI to follow: the waypoints, and a boundary before each one that moves the AI on to the next.
-    /// </summary>
     public class Path
     {
         public readonly Vector3[] lookPoints;

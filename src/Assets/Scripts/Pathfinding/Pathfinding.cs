@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// A* over the Grid. PathRequestManager runs it on its own threads or in its Update,
-/// so nothing in here may touch the engine: only the grid's baked nodes.
-/// </summary>
 public class Pathfinding : MonoBehaviour
 {
     // Switched off when the game quits, a running search stops
@@ -26,6 +22,7 @@ public class Pathfinding : MonoBehaviour
         Vector3[] waypoints = new Vector3[0];
         bool success = false;
 
+        // May run on a PathRequestManager thread: no engine calls here, hence ReferenceEquals rather than Unity's == null
         Grid grid = Grid.instance;
 
         // No paths that start or end off the farm

@@ -1,7 +1,6 @@
 using TMPro;
 using UnityEngine;
 
-// The small popup over a tapped chicken with its name and rarity, following it around the screen
 public class ChickenInfoPopup : MonoBehaviour
 {
     public Camera MainCamera;

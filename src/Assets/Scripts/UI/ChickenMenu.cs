@@ -3,8 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The chicken menu: the farm's chickens in a list (golden first), the one picked stands still for a look,
-// and it can be rehomed (walks out of the farm while the rest of the UI waits)
 public class ChickenMenu : MonoBehaviour
 {
     public ChickenHandler chickenHandler;

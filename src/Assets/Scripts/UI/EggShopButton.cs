@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-// A button of the egg shop: picks an egg rarity to show in the egg panel, or (BuyButton) buys the shown egg
 public class EggShopButton : MonoBehaviour, IPointerClickHandler
 {
     public UIHandler uiHandler;

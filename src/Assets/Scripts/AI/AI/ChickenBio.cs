@@ -1,4 +1,3 @@
-//A chicken's personality
 [System.Serializable]
 public class ChickenBio
 {

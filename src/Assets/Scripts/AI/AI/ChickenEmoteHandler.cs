@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Pops emotes above the chicken's head and takes turns talking with the chickens it talks to
-/// </summary>
 public class ChickenEmoteHandler : MonoBehaviour
 {
     #region Variables

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The chicken's side of the farm's happenings: it knows the legendary chickens on the farm and cheers when one arrives
-/// </summary>
 public class ChickenEventManager : MonoBehaviour
 {
     #region Variables

@@ -1,4 +1,3 @@
-//The emotes a chicken can pop above its head (ChickenEmoteHandler.PlayEmote)
 public enum EmoteType
 {
     Love,

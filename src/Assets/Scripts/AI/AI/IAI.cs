@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// What the movement needs from the AI it moves
-/// </summary>
 public interface IAI
 {
     Transform myTransform { get; }

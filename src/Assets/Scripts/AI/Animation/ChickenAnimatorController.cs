@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Sets the chicken's animator parameters (bools Moving, IsFlapping, Fly, Peck, Stumble, Interaction, Dance, TapBod, Talk, Swim;
-/// floats StumbleNum, IdleNum, InteractionNum, DanceNum), and sends the AI the events of the one-shot clips
-/// (a stumble, the look at the player, the tap on the body) when they start and end.
-/// </summary>
 public class ChickenAnimatorController : MonoBehaviour
 {
     #region Variables

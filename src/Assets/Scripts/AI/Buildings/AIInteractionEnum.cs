@@ -1,4 +1,3 @@
-//What a chicken can do at a building (Building.aiHelperTyper), named after the state that does it
 public enum AIInteractionEnum
 {
     None,

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// Registers chickens to the building helpers they go to, a chicken is registered to one helper at a time
-/// </summary>
 public static class AIInteractionManager
 {
     #region Variables

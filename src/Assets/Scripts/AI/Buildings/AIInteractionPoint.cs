@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A spot of a building a chicken goes to, with the trigger that marks it
-/// </summary>
 public class AIInteractionPoint : MonoBehaviour
 {
     #region Variables

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A building's AI helper: the interaction points chickens use there. Used through <see cref="AIInteractionManager"/>.
-/// </summary>
 public interface IInteractionHelper
 {
     Transform thisTransform { get; }

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Base of a building's AI helper: its interaction points, which of them chickens can use, and the chickens using it.
-/// Until the points are checked against the farm (<see cref="UpdateNextPoint"/>) every point can be used.
-/// </summary>
 public abstract class InteractionHelperBase : MonoBehaviour, IInteractionHelper
 {
     #region Variables
@@ -32,11 +28,6 @@ public abstract class InteractionHelperBase : MonoBehaviour, IInteractionHelper
     private bool checkedOnce;
     private Vector3 checkedPosition;
     private float checkerPlacedTime = -1;
-
-    /// <summary>
-    /// A checker left set up longer than this by a helper that stopped checking is taken over
-    /// </summary>
-    private const float checkerStaleTime = 0.5f;
     #endregion
     #region Properties
     public Transform thisTransform
@@ -62,11 +53,6 @@ public abstract class InteractionHelperBase : MonoBehaviour, IInteractionHelper
     #region Methods
     protected virtual void Start()
     {
-        if (points == null)
-        {
-            points = new AIInteractionPoint[0];
-        }
-
         if (checkedOnce)
         {
             return;
@@ -76,10 +62,6 @@ public abstract class InteractionHelperBase : MonoBehaviour, IInteractionHelper
 
         for (int i = 0; i < points.Length; i++)
         {
-            if (points[i] == null)
-            {
-                continue;
-            }
             points[i].OnUpdatePosition();
             availablePoints.Add(points[i]);
         }
@@ -222,34 +204,8 @@ public abstract class InteractionHelperBase : MonoBehaviour, IInteractionHelper
 
         AIInteractionPoint p = points[checkIndex];
 
-        if (p == null)
-        {
-            checkIndex++;
-            return;
-        }
-
-        if (checkerPlacedTime >= 0)
-        {
-            if (collisionChecker.timeOfMove != checkerPlacedTime)
-            {
-                // Someone set the checker up since we placed it, place it again
-                checkerPlacedTime = -1;
-            }
-            else if (checkerPlacedTime == 0)
-            {
-                // Placed at the very start, which the checker can't time, place it again
-                collisionChecker.NewPoint();
-                checkerPlacedTime = -1;
-            }
-        }
-
         if (checkerPlacedTime < 0)
         {
-            if (collisionChecker.pointInit && TimeOfDay.TotalTimeInSeconds - collisionChecker.timeOfMove > checkerStaleTime)
-            {
-                collisionChecker.NewPoint();
-            }
-
             p.OnUpdatePosition();
 
             // Someone else is using the checker

@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-// After a save is loaded, runs the construction's interaction point checker over the points of every building on the farm
-// (and the gate), one helper at a time, so each helper only offers the points that other buildings don't block.
-// A building placed later gets its points checked the same way (its perch seats only open once checked)
 public class InteractionPointManager : MonoBehaviour
 {
     public static InteractionPointManager instance;

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A steering behaviour, found by its name and summed by weight by the <see cref="AgentVehicle{T}"/>
-/// </summary>
-/// <typeparam name="T">The manager moving the AI</typeparam>
 public interface IMovement<T>
 {
     void Initialize(Rigidbody rigi, T manager);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Base of the farm's events (pumpkin attack, fox, conga, dance): start, chickens taking part, tick, end and results
 public abstract class ChickenEventBase
 {
     //Every event made, so the GlobalEventManager can tick the running ones

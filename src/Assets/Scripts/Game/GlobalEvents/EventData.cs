@@ -1,4 +1,3 @@
-//What a global event passes on when it starts
 [System.Serializable]
 public class EventData
 {

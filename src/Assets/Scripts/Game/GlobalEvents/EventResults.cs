@@ -1,4 +1,3 @@
-//What a global event passes on when it ends
 [System.Serializable]
 public class EventResults
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// The fox of the night's fox attack. It waits at its den outside the farm (where it is placed), walks in through the gate
-// and prowls after the chickens, which flee its trigger (tag "Fox"). Tapped, or once its event is over, it runs back home.
 public class FoxScript : MonoBehaviour
 {
     public float Speed = 3f;

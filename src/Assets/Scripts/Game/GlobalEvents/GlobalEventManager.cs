@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-// Runs the farm's global events: the night and its fox, the pumpkin attack offered to the player, the chickens'
-// conga lines and dances now and then, the event info panel, and ticks every event that is running
 public class GlobalEventManager : MonoBehaviour
 {
     public static GlobalEventManager instance;
@@ -133,15 +131,7 @@ public class GlobalEventManager : MonoBehaviour
 
     EventData DataFor(ChickenEventBase theEvent)
     {
-        EventInfo info = InfoFor(theEvent);
-
-        if (info != null && info.Data != null)
-            return info.Data;
-
-        //No data set up, run for a minute
-        EventData d = new EventData();
-        d.eventTime = 60;
-        return d;
+        return InfoFor(theEvent).Data;
     }
 
     #endregion events

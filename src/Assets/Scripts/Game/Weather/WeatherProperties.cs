@@ -1,6 +1,5 @@
 using UnityEngine;
 
-//One phase of the day/night cycle (an element of WeatherHandler.AllWeather)
 [System.Serializable]
 public class WeatherProperties
 {

@@ -1,4 +1,3 @@
-//The time of day a weather phase belongs to
 [System.Serializable]
 public class WeatherTimeOfDayProperties
 {

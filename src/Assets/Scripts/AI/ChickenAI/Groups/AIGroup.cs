@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// Chickens doing something together (following, talking, chess, biting, conga, dance), kept by <see cref="GroupManagement"/>
-/// </summary>
 public class AIGroup
 {
     #region Variables

@@ -1,6 +1,3 @@
-/// <summary>
-/// Starts, joins, leads and breaks up the groups of chickens
-/// </summary>
 public static class GroupManagement
 {
     #region Methods

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Sits on a child of the chicken with its group trigger (a sphere): holds the chicken's group and
-/// counts the buildings the trigger is touching (while flying it is shrunk so we only land clear of them)
-/// </summary>
 public class GroupManager : MonoBehaviour
 {
     #region Variables
@@ -42,14 +38,6 @@ public class GroupManager : MonoBehaviour
     }
     #endregion
     #region Methods
-    private void Awake()
-    {
-        if (groupTrigger == null)
-        {
-            groupTrigger = GetComponent<SphereCollider>();
-        }
-    }
-
     private void OnDisable()
     {
         // We went into a coop or left the farm
@@ -96,7 +84,7 @@ public class GroupManager : MonoBehaviour
             return true;
         }
 
-        float range = groupTrigger != null ? groupTrigger.radius : 4f;
+        float range = groupTrigger.radius;
 
         for (int i = 0; i < myGroup.info.inGroup.Count; i++)
         {

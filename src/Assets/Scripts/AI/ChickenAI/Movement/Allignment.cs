@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Steer to move the way the group we are in is moving (its mean velocity)
-/// </summary>
 public class Allignment : MovementBase<AIMovementBase>
 {
     #region Methods

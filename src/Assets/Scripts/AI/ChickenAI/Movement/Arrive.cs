@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Seek the path target, slowing down inside the slow down distance (never below minSpeed) and stopping on it.
-/// While the A* is following a path outside the slow down distance the path steers instead.
-/// </summary>
 public class Arrive : MovementBase<AIMovementBase>
 {
     #region Variables
@@ -42,6 +38,7 @@ public class Arrive : MovementBase<AIMovementBase>
 
         float slowDown = myAI.Stats.slowDownDistance;
 
+        // Following an A* path outside the slow down distance: the path steers instead
         if (slowDown > 0 && dst > slowDown && myAI.usingAStar && myAI.HasPath())
         {
             return Vector3.zero;

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The movement of a chicken: the base steering and pathfinding, its group and its wandering
-/// </summary>
 public class ChickenMovement : AIMovementBase
 {
     /// <summary>

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Steer toward the centre of the group we are in
-/// </summary>
 public class Cohesion : MovementBase<AIMovementBase>
 {
     #region Variables

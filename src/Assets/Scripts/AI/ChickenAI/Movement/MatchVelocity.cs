@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Steer to move at the velocity of the chicken we follow (our buddy)
-/// </summary>
 public class MatchVelocity : MovementBase<AIMovementBase>
 {
     #region Methods

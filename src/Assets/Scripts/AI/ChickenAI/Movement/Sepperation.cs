@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Steer away from the chickens that are too close, the closer the harder
-/// </summary>
 public class Sepperation : MovementBase<AIMovementBase>
 {
     #region Variables

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A state of the <see cref="StateMachiene"/>. States are shared by every chicken, so the AI is passed in.
-/// </summary>
 public interface IState
 {
     /// <summary>

@@ -1,11 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A dance party: free chickens gather around a lead dancer (<see cref="DanceState"/>), in a ring with the leader
-/// in the middle (the lead changes hands now and then), or in rows behind it for a line dance (useBox).
-/// Once everyone is in place the leader starts the dance and the others join in on the beat.
-/// A chicken that picks the dance while one is on joins it.
-/// </summary>
 public class ChickenDance : ChickenEventBase
 {
     #region Variables

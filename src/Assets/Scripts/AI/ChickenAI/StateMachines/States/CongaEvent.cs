@@ -1,8 +1,3 @@
-/// <summary>
-/// A conga line: free chickens on the farm line up behind a leader, each following the one ahead of it
-/// (<see cref="CongaState"/>), until the event's time is up or the line falls apart.
-/// A chicken that picks the conga while one is on joins the end of the line.
-/// </summary>
 public class CongaEvent : ChickenEventBase
 {
     #region Variables

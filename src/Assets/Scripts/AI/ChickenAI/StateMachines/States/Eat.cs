@@ -1,11 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "Eat"
-/// 
-/// The chicken goes to a food building's interaction point and pecks at its food for a while.
-/// An empty building makes it angry and it wanders off.
-/// </summary>
 public class Eat : IState
 {
     #region Variables

@@ -1,11 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "ExitCoop"
-/// 
-/// AIManager lets a chicken out of its coop (by day): it appears at the coop's door, steps out through the coop's walls
-/// (<see cref="ChickenAI.BeginExitCoop"/>) and once clear of the door goes back to wandering.
-/// </summary>
 public class ExitCoop : IState
 {
     #region Variables

@@ -1,11 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "FollowChicken"
-/// 
-/// The chicken picks a buddy (<see cref="ChickenAI.AssignGroup"/>) and tags along behind it for a while, keeping
-/// together with the group's steering. If it ends up leading the group it wanders and the buddy follows.
-/// </summary>
 public class FollowChicken : IState
 {
     #region Variables

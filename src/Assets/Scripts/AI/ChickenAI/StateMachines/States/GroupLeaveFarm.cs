@@ -1,12 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "GroupLeaveFarm"
-/// 
-/// A group of chickens leaves the farm together: the group's leader heads for its point of the farm's gate,
-/// the others follow in a line behind (<see cref="ChickenAI.UpdateFollowPosition()"/>), and each is gone
-/// (<see cref="ChickenAI.LeftFarm"/>) when it reaches the gate. Like <see cref="LeaveFarm"/> there is no coming back.
-/// </summary>
 public class GroupLeaveFarm : IState
 {
     #region Variables

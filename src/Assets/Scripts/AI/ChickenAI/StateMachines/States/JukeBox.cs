@@ -1,10 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "JukeBox"
-/// 
-/// The chicken goes to a jukebox's interaction point and dances to the music for a while, emoting as it goes.
-/// </summary>
 public class JukeBox : IState
 {
     #region Variables

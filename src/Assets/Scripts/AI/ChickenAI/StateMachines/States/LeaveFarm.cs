@@ -1,12 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "LeaveFarm"
-/// 
-/// An unhappy chicken leaves for good (<see cref="ChickenAI.BeginLeaveFarm"/>, which locks it in this state):
-/// it takes a point of the farm's gate (<see cref="ChickenAI.StartLeavingFarm"/>), walks out to it
-/// and is gone (<see cref="ChickenAI.LeftFarm"/>).
-/// </summary>
 public class LeaveFarm : IState
 {
     #region Variables

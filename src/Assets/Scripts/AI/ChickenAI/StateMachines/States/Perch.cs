@@ -1,12 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "Perch"
-/// 
-/// The chicken walks to a perch point of a perchable building (statue, fountain, coop...), hops up
-/// (<see cref="ChickenAI.BeginPerch"/>: its point carries it up, PerchInteractionHelper moves it), sits there a while,
-/// then hops down (<see cref="ChickenAI.EndPerch"/>) and wanders off once the helper has put it back on the ground.
-/// </summary>
 public class Perch : IState
 {
     #region Variables

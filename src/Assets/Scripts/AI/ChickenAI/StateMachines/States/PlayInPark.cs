@@ -1,11 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "PlayInPark"
-/// 
-/// The chicken runs about the park: from one of its interaction points to the next, flapping and pecking about
-/// at each, until it has had its fun. (ChickenAI keeps the park's colliders out of the chicken's way.)
-/// </summary>
 public class PlayInPark : IState
 {
     #region Variables

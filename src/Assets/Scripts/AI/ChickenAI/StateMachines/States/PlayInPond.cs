@@ -1,12 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "PlayInPond"
-/// 
-/// The chicken swims through the pond: PondInteractionHelper hands out its points in order
-/// (ChickenAI.currentInteractionObjectIndex), the chicken paddles from one to the next, resting a moment at each,
-/// and gets out when it runs out of points or the chicken ahead is in the way.
-/// </summary>
 public class PlayInPond : IState
 {
     #region Variables

@@ -1,12 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "PlayInPool"
-/// 
-/// The chicken goes to the pool. If the jump board is free (PoolInteractionHelper gives it out first) it hops on,
-/// rides it out (<see cref="ChickenAI.BeginPoolJump"/>) and splashes in (<see cref="ChickenAI.EndPoolJump"/>);
-/// then it swims from point to point, resting at each, until it's had enough.
-/// </summary>
 public class PlayInPool : IState
 {
     #region Variables

@@ -1,12 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "PumpkinEvent"
-/// 
-/// The pumpkin attack (PumpkinAttackEvent forces every chicken on the farm in here): each chicken runs, flapping,
-/// to the closest pumpkin, pecks at it until it smashes (<see cref="PumpkinScript.TakeDamage"/>), then goes for the next.
-/// When the event ends it puts everyone back to wandering.
-/// </summary>
 public class PumpkinEvent : IState
 {
     #region Variables

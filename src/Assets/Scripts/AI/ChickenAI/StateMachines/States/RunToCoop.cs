@@ -1,11 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "RunToCoop"
-/// 
-/// The fox is about and the player tapped this chicken (FoxAttack.ChickenSelected): it panics and runs, flapping,
-/// to its coop and hides inside until AIManager lets it out by day. With no coop to run to it just runs about for a while.
-/// </summary>
 public class RunToCoop : IState
 {
     #region Variables

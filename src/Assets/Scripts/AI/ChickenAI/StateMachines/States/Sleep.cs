@@ -1,12 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "Sleep"
-/// 
-/// Bed time: the chicken walks to the door of its coop and goes in (<see cref="ChickenAI.EnterCoop"/>), AIManager lets it
-/// out in the morning (<see cref="ExitCoop"/>). A chicken with no coop sleeps where it stands until it is day again.
-/// If the coop is deleted on the way, ChickenAI starts this state again.
-/// </summary>
 public class Sleep : IState
 {
     #region Variables

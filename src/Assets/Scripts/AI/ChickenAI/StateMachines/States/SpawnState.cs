@@ -1,12 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "Spawn"
-/// 
-/// A chicken just hatched (or loaded, or on the main menu) stays still at its spawn point, flapping,
-/// until the hatched egg's info is put away (<see cref="ChickenAI.EndSpawnState"/>) or, with no info showing, for a moment.
-/// Then it wanders off.
-/// </summary>
 public class SpawnState : IState
 {
     #region Variables

@@ -1,11 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "TakeBath"
-/// 
-/// The chicken goes to a bath's interaction point, gets in and splashes about (dips its head, flaps its wings)
-/// for a while, then wanders off.
-/// </summary>
 public class TakeBath : IState
 {
     #region Variables

@@ -1,13 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "TalkToChicken"
-/// 
-/// Two chickens have a chat: the one that asked (<see cref="ChickenAI.FindBuddyToTalkTo"/>) leads, stops and waits,
-/// the buddy picks a spot beside it (<see cref="ChickenAI.ChooseTalkPos"/>). Face to face they talk in turns
-/// (ChickenEmoteHandler), reacting with emotes, the leader counting the turns (<see cref="ChickenAI.ChangeTalk"/>)
-/// until the chat is over, then both wander off.
-/// </summary>
 public class TalkToChicken : IState
 {
     #region Variables

@@ -1,11 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// nameID: "Wander"
-/// 
-/// The chicken's resting state: walk to a random spot, stand about for a moment, then roll for an action
-/// (<see cref="ChickenAI.GetNextWanderLocation"/>) or walk on to the next spot. Every other state comes back here.
-/// </summary>
 public class Wander : IState
 {
     #region Variables

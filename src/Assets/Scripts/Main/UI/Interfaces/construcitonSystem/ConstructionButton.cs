@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-// A button of the construction UI around the building being placed or edited:
-// hold Move or Rotate and drag to move or turn the building, Place to put it down, Delete to remove it (or drop a new one)
 public class ConstructionButton : MonoBehaviour, IPointerDownHandler
 {
     public enum ButtonType { Move, Rotate, Place, Delete }
