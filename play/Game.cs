@@ -10,7 +10,7 @@ namespace Play
         public static void RegisterScenes()
         {
             // The project's layer collision matrix: a flying chicken (ChickenAI puts it on layer 15) passes over buildings
-            // and over the other chickens
+            // and over the other chickens; a chicken's feet, there to be tapped, meet nothing
             Physics.IgnoreLayerCollision(FarmWorld.FlyingChickensLayer, FarmWorld.BuildingsLayer);
             Physics.IgnoreLayerCollision(FarmWorld.FlyingChickensLayer, FarmWorld.ChickensLayer);
             Physics.IgnoreLayerCollision(FarmWorld.FlyingChickensLayer, FarmWorld.FlyingChickensLayer);

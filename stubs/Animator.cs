@@ -1,5 +1,5 @@
 // Plain stand-in for the Unity engine's Animator, so the game's scripts can run without Unity.
-// It keeps its parameters; there are no clips and nothing is drawn. Its one layer has a current state:
+// It keeps its bool parameters; there are no clips and nothing is drawn. Its one layer has a current state:
 // - turning a bool on, or setting a trigger, enters the state of that parameter; turning that bool off
 //   goes back to the default state (tag 0);
 // - a state is tagged with its parameter's name, unless stateTags names another tag for it (the part of
@@ -37,7 +37,6 @@ namespace UnityEngine
         const float ClipLength = 1f;
 
         readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
-        readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
         // Run-time state, not copied by Instantiate
         [System.NonSerialized] int m_State;
         [System.NonSerialized] int m_StateTag;
@@ -80,10 +79,9 @@ namespace UnityEngine
             }
         }
 
-        // Kept as the controller's parameter (no blend tree reads it here)
+        // Nothing reads a float parameter here (no blend tree), so setting one changes nothing
         public void SetFloat(string name, float value)
         {
-            m_Floats[StringToHash(name)] = value;
         }
 
         public void SetTrigger(string name)

@@ -240,13 +240,20 @@ namespace Tests
 
             TestGame.Run("click OptionsButton", "click SaveAndExitButton");
             TestGame.Restart();
+            // the egg's hatch time passes while the game is closed
+            XDocument save = XDocument.Load(LastSlot);
+            foreach (XElement end in save.Descendants("HatchEndTime").Where(e => e.Value != "0"))
+                end.Value = DateTime.Now.AddSeconds(-5).ToBinary().ToString(CultureInfo.InvariantCulture);
+            save.Save(LastSlot);
             Assert.True(Menu.ContinueButton.gameObject.activeSelf);
             Continue();
 
             Assert.Empty(Engine.Exceptions);
             Assert.Equal(before, Snapshot());
             Assert.False(TutorialHandler.instance.InTutorial);
-            Assert.Equal(Chicken.ChickenRarity.Normal, ChickenHandler.instance.IncubatingEggs[Placed("Incubator").thisBuilding.ID].EggRarity);
+            Egg egg = ChickenHandler.instance.IncubatingEggs[Placed("Incubator").thisBuilding.ID];
+            Assert.Equal(Chicken.ChickenRarity.Normal, egg.EggRarity);
+            Assert.True(egg.Hatched);
             Assert.Single(AIManager.allAIInScene);
             Assert.Equal("Offline Earnings!", Alerts.AlertNameUI.text);
         }

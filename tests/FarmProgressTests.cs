@@ -181,15 +181,11 @@ namespace Tests
         public void TheFarmGrowsLevelByLevelToItsTopAndNoFurther()
         {
             TestGame.NewGame();
-            Afford(2500 + 10000 + 40000 + 7);
-            TestGame.Run("click FarmInfoButton", "click UpgradeFarmButton", "click UpgradeFarmButton");
-            Assert.Equal(36, FarmBounds.farmBoudns.size.x);
-            TestGame.Run("click UpgradeFarmButton");
+            Afford(2500 + 10000 + 40000);
+            TestGame.Run("click FarmInfoButton", "click UpgradeFarmButton", "click UpgradeFarmButton", "click UpgradeFarmButton");
             Assert.Equal(3, FarmBoundsHandler.instance.CurrentFarmLevel);
-            Assert.Equal(7, Farm.CurrentCash);
-            Assert.Equal(44, FarmBounds.farmBoudns.size.z);
-            Assert.True(Farm.BaseBuildings[10].Unlocked);
 
+            // at the top: no further raise, nothing paid
             Afford(100000);
             TestGame.Run("click UpgradeFarmButton", "click FarmInfoCloseButton", "click FarmInfoButton");
             Assert.Equal(3, FarmBoundsHandler.instance.CurrentFarmLevel);

@@ -305,11 +305,17 @@ namespace Tests
             TestGame.Run(Tap(Placed("Incubator")));
             TestGame.Run("click EggShopButton");
             Assert.Equal("1x", Farm.uiHandler.IncubatorSpeedUI.text);
+            Farm.CurrentCash = 38;
+            TestGame.Run("click EggBuyButton", "wait 5");
+            Egg egg = ChickenHandler.instance.IncubatingEggs[incubator.ID];
+            float left = egg.HatchCountdown;
 
             // MultiBaseCost x 2 x the speed-ups so far: the first is free, the next $100, then $200
             Farm.CurrentCash = 100; // cash for the second speed-up
             TestGame.Run("click IncubatorSpeedButton");
             Assert.Equal(1.25f, incubator.Multiplier.Multi);
+            // the egg keeps how far along it is: what is left goes 1.25 times as fast
+            Assert.InRange(egg.HatchCountdown, left / 1.25f - 0.1f, left / 1.25f);
             Assert.Equal("1.25x", Farm.uiHandler.IncubatorSpeedUI.text);
             Assert.Equal("$100", Farm.uiHandler.IncubatorSpeedUpgradeCostUI.text);
             TestGame.Run("click IncubatorSpeedButton");
@@ -370,24 +376,18 @@ namespace Tests
             Assert.Equal(45, Farm.CurrentCash); // 25 + 20 x EggWorth 1
             Assert.Equal(20, Farm.TotalEggsSold);
             Assert.Equal(0, coop.UsedAmountOf(Building.GiveType.EggStorage));
-        }
 
-        [Fact]
-        public void EggsSellForTheirRoundedWorth()
-        {
-            TestGame.NewGame();
-            Building coop = Placed("Coop").thisBuilding;
-            Farm.CurrentCash = 1000; // cash to raise the coop to its max level: eggs are worth 1.1
-            TestGame.Run(Tap(Placed("Coop")));
+            // raised to its max level its eggs are worth 1.1, and sell for their rounded worth
+            Farm.CurrentCash = 1000;
             TestGame.Run("click UpgradeButton", "click UpgradeBuildingButton", "click UpgradeBuildingButton",
-                "click UpgradeBuildingButton", "click UpgradeBuildingButton", "click UpgradePanelCloseButton", "wait 60");
+                "click UpgradeBuildingButton", "click UpgradeBuildingButton", "click UpgradePanelCloseButton", "wait 100");
 
             int eggs = coop.UsedAmountOf(Building.GiveType.EggStorage);
-            Assert.InRange(eggs, 5, 60);
+            Assert.InRange(eggs, 5, 9);   // the farm has grown unhappy: an egg about every 17 s, worth more than one in all
             long cash = Farm.CurrentCash;
             TestGame.Run("click SellEggsButton");
             Assert.Equal(cash + Mathf.RoundToInt(eggs * 1.1f), Farm.CurrentCash);
-            Assert.Equal(eggs, Farm.TotalEggsSold);
+            Assert.Equal(20 + eggs, Farm.TotalEggsSold);
         }
 
         #endregion

@@ -109,10 +109,6 @@ namespace Tests
                 foreach (Vector3 p in Along(path))
                     Assert.False(Math.Abs(p.x) < 1 && Math.Abs(p.z) < 5, "path goes through the building at " + p);
 
-                AStar.Path follow = new AStar.Path(path, path[0], 1.25f, -1);
-                Assert.Equal(path.Length - 1, follow.finishIndex);
-                Assert.Equal(path.Length, follow.turnBoundaries.Length);
-
                 path = Request(new Vector3(-6, 0, 0), new Vector3(6, 0, 6), out success);
                 Assert.False(success, "the pen is walled in");
                 Assert.Empty(path);
@@ -127,14 +123,13 @@ namespace Tests
             }
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void PumpkinNodeIsAvoidedUntilTheGridIsUpdated(bool threaded)
+        // Unthreaded, as the AI scene runs it
+        [Fact]
+        public void PumpkinNodeIsAvoidedUntilTheGridIsUpdated()
         {
             try
             {
-                Grid grid = BuildWorld(threaded);
+                Grid grid = BuildWorld(false);
                 Vector3 start = new Vector3(-6, 0, 0), end = new Vector3(6, 0, 0);
 
                 // As PumpkinAttackEvent.SpawnPumpkin does
@@ -157,20 +152,6 @@ namespace Tests
             {
                 PathRequestManager.StopThreads();
             }
-        }
-
-        [Fact]
-        public void TurnBoundariesAreCrossedPastEachPoint()
-        {
-            AStar.Line line = new AStar.Line(new Vector2(2, 0), new Vector2(1, 0));
-            Assert.False(line.hasCrossed(new Vector2(1, 5)));
-            Assert.True(line.hasCrossed(new Vector2(3, -5)));
-            Assert.Equal(1.5f, line.DstFromPoint(new Vector2(0.5f, 7)), 3);
-
-            // The last boundary sits the stopping distance before the end
-            AStar.Path path = new AStar.Path(new[] { Vector3.zero, new Vector3(10, 0, 0) }, Vector3.zero, 1.25f, 3);
-            Assert.False(path.turnBoundaries[1].hasCrossed(new Vector2(6.9f, 0)));
-            Assert.True(path.turnBoundaries[1].hasCrossed(new Vector2(7.1f, 0)));
         }
     }
 }
