@@ -45,7 +45,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.Reset();
-            QualitySettings.shadowDistance = 150f;
+            QualitySettings.shadowDistance = QualitySettings.StartShadowDistance;
             PlayerPrefs.Reload();
             QuitRequested = false;
             Exceptions.Clear();

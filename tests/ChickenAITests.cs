@@ -94,6 +94,9 @@ namespace Tests
 
         static Vector3 Body(ChickenAI ai) => ai.transform.position + new Vector3(0, 0.3f, 0);
 
+        // Low on the side that faces the camera, where the feet stand out past the body
+        static Vector3 Feet(ChickenAI ai) => ai.transform.position - Level(Camera.main.transform.forward) * 0.38f + Vector3.up * 0.05f;
+
         // A direction made level, of length 1
         static Vector3 Level(Vector3 v) => new Vector3(v.x, 0, v.z).normalized;
 
@@ -336,7 +339,7 @@ namespace Tests
             // in the menu, a tap on its body shows its love, one on its feet starts its dance
             TestGame.Run(Tap(Body(ai)), "wait 0.2");
             Assert.True(ai.GetComponent<ChickenEmoteHandler>().emotes[(int)EmoteType.Love].activeSelf);
-            TestGame.Run(Tap(ai.transform.position - Level(Camera.main.transform.forward) * 0.38f + Vector3.up * 0.05f));
+            TestGame.Run(Tap(Feet(ai)));
             Assert.True(ai.MyAnim.myAnimator.GetBool("Dance"));
             TestGame.Run("click ChickenMenuCloseButton", "wait 0.2");
             Assert.Equal("Wander", ai.currentState);

@@ -66,7 +66,10 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static float shadowDistance { get; set; } = 150f;
+        // What a new run starts with (Engine.Reset puts it back)
+        internal const float StartShadowDistance = 150f;
+
+        public static float shadowDistance { get; set; } = StartShadowDistance;
     }
 
     public static class Debug

@@ -82,11 +82,14 @@ public class GlobalEventManager : MonoBehaviour
         gameController.eventUIParent.SetActive(false);
 
         //The offer is taken: its alert goes, as the alert's own Start clears it
-        Alert[] alerts = AlertManager.instance.AllPotentialAlerts;
-        for (int a = 0; a < alerts.Length; a++)
+        if (theEvent == PumpkinAttackEvent.instance)
         {
-            if (theEvent == PumpkinAttackEvent.instance && alerts[a].AlertCondition == Alert.alertCondition.SpecificEvent && alerts[a].SpecificEventType == Alert.specificEventType.PumpkinSmashStart)
-                AlertManager.instance.DeactivateAlert(a);
+            Alert[] alerts = AlertManager.instance.AllPotentialAlerts;
+            for (int a = 0; a < alerts.Length; a++)
+            {
+                if (alerts[a].AlertCondition == Alert.alertCondition.SpecificEvent && alerts[a].SpecificEventType == Alert.specificEventType.PumpkinSmashStart)
+                    AlertManager.instance.DeactivateAlert(a);
+            }
         }
 
         theEvent.BeginEvent(DataFor(theEvent));
