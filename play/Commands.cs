@@ -48,7 +48,8 @@ namespace Play
                     default: output.WriteLine("unknown command: " + words[0] + "  (" + Help + ")"); break;
                 }
             }
-            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is MissingMemberException)
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is MissingMemberException
+                || e is InvalidCastException || e is OverflowException)
             {
                 output.WriteLine($"{words[0]}: {e.Message}  ({Help})");
             }

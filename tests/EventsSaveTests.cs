@@ -21,9 +21,9 @@ namespace Tests
         static int Score => TestGame.Field<int>(Pumpkins, "score");
         static MainMenuController Menu => UnityEngine.Object.FindObjectOfType<MainMenuController>();
 
-        // The save slots beside the save folder, as SaveLoadHandler names them (folder + "\" + file)
+        // The save slots in the save folder, as SaveLoadHandler names them
         static string Slot(int slot) =>
-            Application.persistentDataPath + "\\" + (slot == 1 ? "" : "Second") + "SaveData" + Environment.UserName + ".xml";
+            Path.Combine(Application.persistentDataPath, (slot == 1 ? "" : "Second") + "SaveData" + Environment.UserName + ".xml");
 
         static string LastSlot => Slot(PlayerPrefs.GetInt("LastSave"));
 
@@ -128,6 +128,12 @@ namespace Tests
             for (int i = 0; i < 40; i++)
                 Pumpkins.SpawnPumpkin();
             Assert.Equal(15, PumpkinsOut.Count);
+
+            // an event with no info entry begins all the same
+            Pumpkins.EndEvent();
+            Events.EventInfos = new GlobalEventManager.EventInfo[0];
+            TestGame.Run("call GameController.BeginEvent");
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -256,6 +262,13 @@ namespace Tests
             Assert.True(egg.Hatched);
             Assert.Single(AIManager.allAIInScene);
             Assert.Equal("Offline Earnings!", Alerts.AlertNameUI.text);
+
+            // a float give (egg quality) keeps its level gains in the float amount when loaded
+            Building quality = new Building { Gives = new[] { new GiveClass { Type = Building.GiveType.EggQuality, FloatGiveAmount = 0.5f, LevelAmount = 1 } }, Multiplier = new MultiClass() };
+            Building loaded = new Building();
+            loaded.FromSave(new BuildingSave { Level = 3, Gives = new BuildingSave.GiveSave[0] }, quality);
+            loaded.LevelUp();
+            Assert.Equal((0, 3.5f), (loaded.GiveAmountOf(Building.GiveType.EggQuality), loaded.GiveAmountOfFloat(Building.GiveType.EggQuality)));
         }
 
         (long cash, int buildings, int coop, int feeder, bool egg, int chickens, string name, int level, int missions, int weather, string alerts) Snapshot()
@@ -309,6 +322,14 @@ namespace Tests
             Assert.Equal(25, Farm.CurrentCash);
             Assert.Equal(4, Farm.inScene.Count);
             Assert.Equal(1, UnityEngine.Object.FindObjectOfType<SaveLoadHandler>().LastSuccessfulSave);
+
+            // both broken: nothing loads, yet the farm saves again
+            TestGame.Restart();
+            File.Copy(Slot(2), Slot(1), true);
+            Continue();
+            TestGame.Run("wait 8", "click OptionsButton", "click SaveAndExitButton");
+            Assert.Empty(Engine.Exceptions);
+            Assert.Equal(1, PlayerPrefs.GetInt("LastSave"));
         }
 
         [Fact]

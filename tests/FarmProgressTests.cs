@@ -418,6 +418,10 @@ namespace Tests
             TestGame.Run("click OptionsButton");
             Assert.Equal(0, QualitySettings.shadowDistance);
             Assert.Empty(Engine.Exceptions);
+
+            // a given sound plays on one idle performer, not on all of them
+            AudioManager.instance.PlayAudioPerformer(Farm.transform, AudioManager.AudioPerformerType.Building, AudioManager.instance.BuildingSounds[0]);
+            Assert.Single(AudioManager.instance.BuildingPerformers, p => p.InUse);
         }
 
         [Fact]

@@ -94,7 +94,7 @@ public class SaveLoadHandler : MonoBehaviour {
 		_SecondFileName = "SecondSaveData"+System.Environment.UserName+".xml";
 
         //If we don't have a saved game, we need to init our first load bools
-        if (!System.IO.File.Exists(_FileLocation + "\\" + _FileName))
+        if (!System.IO.File.Exists(Path.Combine(_FileLocation, _FileName)))
         {
             if (!PlayerPrefs.HasKey("FirstLoad"))
             
@@ -236,11 +236,11 @@ public class SaveLoadHandler : MonoBehaviour {
 
         if (CurrentSave == 1)
         {
-            t = new FileInfo(_FileLocation + "\\" + _FileName);
+            t = new FileInfo(Path.Combine(_FileLocation, _FileName));
         }
         else if (CurrentSave == 2)
         {
-            t = new FileInfo(_FileLocation + "\\" + _SecondFileName);
+            t = new FileInfo(Path.Combine(_FileLocation, _SecondFileName));
         }
         else
         {
@@ -286,10 +286,10 @@ public class SaveLoadHandler : MonoBehaviour {
 
         if (LastSuccessfulSave == 1)
         {
-            r = File.OpenText(_FileLocation + "\\" + _FileName);
+            r = File.OpenText(Path.Combine(_FileLocation, _FileName));
         }else if(LastSuccessfulSave == 2)
         {
-            r = File.OpenText(_FileLocation + "\\" + _SecondFileName);
+            r = File.OpenText(Path.Combine(_FileLocation, _SecondFileName));
         }
         
 		string _info = r.ReadToEnd();
@@ -704,7 +704,7 @@ public class SaveLoadHandler : MonoBehaviour {
 		if (_data.ToString() != string.Empty)
 		{
 			// Deserialize the item.
-			myData = (UserData)DeserializeObject(_data);
+			myData = (UserData)DeserializeObject(_data) ?? new UserData();
 
             if (IsBrokenSave(myData))
             {
@@ -768,7 +768,7 @@ public class SaveLoadHandler : MonoBehaviour {
         if (_data.ToString() != string.Empty)
         {
             // Deserialize the item.
-            myData = (UserData)DeserializeObject(_data);
+            myData = (UserData)DeserializeObject(_data) ?? new UserData();
 
             if (IsBrokenSave(myData))
             {

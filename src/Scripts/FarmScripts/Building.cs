@@ -483,6 +483,12 @@ public class Building : IBuilding
             {
                 Gives[i].GiveAmount = baseBuilding.Gives[i].GiveAmount + (baseBuilding.Gives[i].LevelAmount * (CurrLevel - 1));
             }
+            //A float give (Egg Quality) takes its level gain in the float amount, as LevelUp grows it
+            if (baseBuilding.Gives[i].GiveAmount == 0 && baseBuilding.Gives[i].FloatGiveAmount > 0)
+            {
+                Gives[i].FloatGiveAmount += Gives[i].GiveAmount;
+                Gives[i].GiveAmount = 0;
+            }
             
 
             

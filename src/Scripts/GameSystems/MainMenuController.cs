@@ -119,7 +119,7 @@ public class MainMenuController : MonoBehaviour
 
     public bool CheckForSave()
     {
-        return File.Exists(_FileLocation + "\\" + _FileName);
+        return File.Exists(Path.Combine(_FileLocation, _FileName));
     }
 
     public void SetupNewSave()

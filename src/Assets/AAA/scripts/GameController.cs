@@ -1726,7 +1726,7 @@ public class GameController : MonoBehaviour
 
     public void DebugAddCash()
     {
-        CurrentCash += 100000;
+        AddCash(100000);
     }
 
     public void DebugToggleShadows()

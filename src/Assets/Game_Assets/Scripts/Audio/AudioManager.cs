@@ -204,6 +204,7 @@ public class AudioManager : MonoBehaviour
                 {
                     if (ChookPerformers[i].InUse) continue;
                     ChookPerformers[i].Perform(sound, audioTransform, PerformerMinDistance, SpacialSoundVolume);
+                    break;
                 }
                 break;
             case AudioPerformerType.Speech:
@@ -211,6 +212,7 @@ public class AudioManager : MonoBehaviour
                 {
                     if (SpeechPerformers[i].InUse) continue;
                     SpeechPerformers[i].Perform(sound, audioTransform, PerformerMinDistance, SpacialSoundVolume);
+                    break;
                 }
                 break;
             case AudioPerformerType.Building:
@@ -218,6 +220,7 @@ public class AudioManager : MonoBehaviour
                 {
                     if (BuildingPerformers[i].InUse) continue;
                     BuildingPerformers[i].Perform(sound, audioTransform, PerformerMinDistance, SpacialSoundVolume);
+                    break;
                 }
                 break;
             default:

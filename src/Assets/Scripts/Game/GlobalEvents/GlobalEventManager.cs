@@ -134,7 +134,9 @@ public class GlobalEventManager : MonoBehaviour
 
     EventData DataFor(ChickenEventBase theEvent)
     {
-        return InfoFor(theEvent).Data;
+        EventInfo info = InfoFor(theEvent);
+
+        return info != null ? info.Data : null;
     }
 
     #endregion events

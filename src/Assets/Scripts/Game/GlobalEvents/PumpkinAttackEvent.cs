@@ -42,6 +42,10 @@ public class PumpkinAttackEvent : ChickenEventBase {
         {
             n.walkable = false;
         }
+        else
+        {
+            return;
+        }
 
         GameObject go = GlobalEventManager.instance.SpawnPumpkin(new Vector3(n.PosX, 0, n.PosZ),Quaternion.identity);
         go.transform.localScale = Vector3.zero;
