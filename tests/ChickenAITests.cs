@@ -203,6 +203,16 @@ namespace Tests
                     : b.currentState == s && (s == "TalkToChicken" ? a.IsTalking() && b.IsTalking() : b.nipped))), () => Force(ais, s));
                 Force(ais, s, false);
                 Assert.True(seen, s + " never happened");
+                if (s == "BiteChicken")
+                {
+                    // The biter is at its target (any spot counts) as its wait runs out: it lets go of its buddy unharmed
+                    ChickenAI biter = ais.First(a => a.currentState == s && a.buddyChicken?.nipped == true);
+                    float near = biter.Movement.Stats.maxDstToBeAtLocation;
+                    biter.Movement.Stats.maxDstToBeAtLocation = 100;
+                    Assert.True(RunUntil(10, () => biter.currentState != s));
+                    biter.Movement.Stats.maxDstToBeAtLocation = near;
+                    Assert.Empty(Engine.Exceptions);
+                }
                 Assert.True(RunUntil(40, () => ais.All(x => x.currentState != s)), s + " never ended");
             }
 
@@ -225,6 +235,14 @@ namespace Tests
             Assert.True(dancers.Count >= 3, "dance of " + dancers.Count);
             Assert.Single(dancers, a => a.MyGroup.isLeader);
             Assert.True(RunUntil(20, () => !ChickenDance.instance.IsActive() && ais.All(a => a.currentState != "DanceState")));
+
+            // A bite with every buddy busy (held as the chicken menu holds one): it just wanders, with Wander's wait
+            ChickenAI lone = null;
+            Assert.True(RunUntil(30, () => (lone = ais.FirstOrDefault(a => a.currentState == "Wander")) != null));
+            ais.Where(a => a != lone).ToList().ForEach(a => a.ChickieSelectedInMenu());
+            lone.ChangeState("BiteChicken");
+            Assert.True(!lone.IsBusy() && lone._timeToWait < 3f, "wait " + lone._timeToWait);
+            ais.Where(a => a != lone).ToList().ForEach(a => a.ChickieDeSelectedInMenu());
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -248,8 +266,12 @@ namespace Tests
             // Off the farm (pushed out, say): it flies back to the nearest open ground on it
             ChickenAI stray = ais[0];
             stray.transform.position = new Vector3(FarmBounds.farmBoudns.max.x + 2, 0, 0);
-            Engine.Run(0.1f);
+            Engine.Frame();
+            float sent = stray.lastStateChangeTime;
+            Engine.Frame();
             Assert.True(stray.currentState == "OutOfBounds" && stray.gameObject.layer == 15, stray.currentState);
+            // still out the next frame: the state is kept, not begun again
+            Assert.Equal(sent, stray.lastStateChangeTime);
             Assert.True(RunUntil(20, () => stray.currentState == "Wander"));
             Assert.True(FarmBounds.farmBoudns.Contains(stray.transform.position) && stray.gameObject.layer == 10);
 
@@ -261,9 +283,12 @@ namespace Tests
                 {
                     Vector3 way = a.Movement.PathTarget().position - a.transform.position;
                     way.y = 0;
-                    if (way.magnitude < 5.5f)
+                    // Along an axis with no turn soon, so it meets the coop's side head on
+                    Vector3 going = Level(a.Movement.myRigidbody.velocity);
+                    if (way.magnitude < 5.5f || Mathf.Max(Mathf.Abs(going.x), Mathf.Abs(going.z)) < 0.99f
+                        || a.Movement.aStar.CurrentPath.lookPoints.Any(p => Flat(p, a.transform.position) < 4f && Vector3.Dot(p - a.transform.position, going) > 0))
                         continue;
-                    Vector3 spot = a.transform.position + way.normalized * 2.6f;
+                    Vector3 spot = a.transform.position + going * 2.6f;
                     if (Place("Coop", spot.x, spot.z) != null)
                         stuck = a;
                     return;
@@ -370,6 +395,12 @@ namespace Tests
                 Assert.True(ai.toGoTo.thisBuilding.aiHelperTyper == AIInteractionEnum.Eat || ai.toGoTo.perchable);
                 ai.ChangeState(Wander.instance);
             }
+            // A perch spot with a second seat: either seat is given
+            PerchInteractionHelper coop = (PerchInteractionHelper)Placed("Coop").myHelpers[0];
+            Transform perch = coop.availableParents.First(p => !p.beingUsed).transform.parent;
+            AIInteractionPoint second = Play.BuildingPrefabs.Point("ParentB", perch, new Vector3(0.5f, 0, 0));
+            coop.availableParents.Add(second);
+            Assert.Contains(second, Enumerable.Range(0, 100).Select(i => AIInteractionManager.GetPoint(coop, ai)));
 
             // Its favourite activity (ChickenBio, any but none) gets +15 on the prefab's chance, the others keep theirs
             ChickenAction[] prefab = ChickenHandler.instance.ChickenPrefab.GetComponent<Actions>().myActions;

@@ -87,7 +87,8 @@ public class PathRequestManager : MonoBehaviour
 
                 lock (currentRequests)
                 {
-                    for (var i = 0; i < currentRequests.Count; i++)
+                    int itemsInQueue = currentRequests.Count;
+                    for (var i = 0; i < itemsInQueue; i++)
                     {
                         PathRequest data = currentRequests.Dequeue();
                         instance.pathfinding.FindPath(data, FinishProcessingPath);

@@ -143,7 +143,7 @@ public class ChickenAI : MonoBehaviour, IAI
     public float distanceToPoint = 0;
 
     public bool HasAgreedToTalk { get; set; }
-    public GroupManager MyGroup { get { return Movement.Group; } set { MyGroup = value; }}
+    public GroupManager MyGroup { get { return Movement.Group; } set { Movement.Group = value; }}
 
     public AIInteractionPoint CurrentInteractionPoint { get => currentPoint;  set => currentPoint = value;}
 
@@ -1046,7 +1046,7 @@ public class ChickenAI : MonoBehaviour, IAI
     /// <param name="state"></param>
     public void ForceState(IState state)
     {
-        if (_myStateMachiene == null || _myStateMachiene.CurrentState.NameID == this.name)
+        if (_myStateMachiene == null || _myStateMachiene.CurrentState.NameID == state.NameID)
         {
             return;
         }
@@ -1062,7 +1062,7 @@ public class ChickenAI : MonoBehaviour, IAI
     /// <param name="state"></param>
     public void ChangeState(IState state)
     {
-        if (_myStateMachiene == null || _myStateMachiene.CurrentState.NameID == this.name || !canChangeState)
+        if (_myStateMachiene == null || _myStateMachiene.CurrentState.NameID == state.NameID || !canChangeState)
         {
             return;
         }
@@ -1247,7 +1247,7 @@ public class ChickenAI : MonoBehaviour, IAI
         Movement.StopMovement();
         if (TimeOfDay.TotalTimeInSeconds - lastIdleCheck > minTimeToChangeIdle || lastIdleCheck == 0)
         {
-            MyAnim.SetAnimatorFloat("IdleNum", UnityEngine.Random.Range(0, 1));
+            MyAnim.SetAnimatorFloat("IdleNum", UnityEngine.Random.Range(0, 2));
             lastIdleCheck = TimeOfDay.TotalTimeInSeconds;
         }
     }

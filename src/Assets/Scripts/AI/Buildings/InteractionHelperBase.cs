@@ -159,7 +159,7 @@ public abstract class InteractionHelperBase : MonoBehaviour, IInteractionHelper
     /// </summary>
     protected virtual void UnregisterAIToHelper(ChickenAI ai)
     {
-        if (!usingThisObject.Remove(ai) || ai == null)
+        if (!usingThisObject.Remove(ai) || ReferenceEquals(ai, null))
         {
             return;
         }

@@ -17,7 +17,7 @@ public class AIMovementBase : IMovementManager
 
     public AIStats Stats { get; protected set; }
 
-    public GroupManager Group { get; protected set; }
+    public GroupManager Group { get; set; }
 
     protected IAI thisAI;
 

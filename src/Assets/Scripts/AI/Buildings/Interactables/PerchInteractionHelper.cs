@@ -123,7 +123,7 @@ public class PerchInteractionHelper : InteractionHelperBase
             return null;
         }
         
-        int rand = Random.Range(0, p.transform.childCount - 1);
+        int rand = Random.Range(0, p.transform.childCount);
         AIInteractionPoint theP = p.transform.GetChild(rand).GetComponent<AIInteractionPoint>();
 
         if (availableParents.Contains(theP))

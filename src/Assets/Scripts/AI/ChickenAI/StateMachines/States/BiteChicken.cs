@@ -45,6 +45,7 @@ public class BiteChicken : IState
             else
             {
                 ai.ChangeState(Wander.instance);
+                return;
             }
         }
         
@@ -74,6 +75,7 @@ public class BiteChicken : IState
             if(ai.MyGroup.ThisAIsGroup() == null || ai.MyGroup.ThisAIsGroup().info.inGroup.Count <= 1)
             {
                 ai.ChangeState(Wander.instance);
+                return;
             }
 
             if(ai.nipped)
@@ -105,6 +107,7 @@ public class BiteChicken : IState
             {
                 ai.buddyChicken.ChangeState(Wander.instance);
                 ai.ChangeState(Wander.instance);
+                return;
             }
            
             if(ai.AtWantedLocation())

@@ -106,7 +106,7 @@ public class DanceState : IState
             {
                 if (ai.MyGroup.isLeader && !ChickenDance.instance.useBox)
                 {
-                    GroupManagement.ChangeLeader(ai.MyGroup.ThisAIsGroup(), ai.MyGroup.ThisAIsGroup().info.inGroup[Random.Range(0, ai.MyGroup.ThisAIsGroup().info.inGroup.Count - 1)]);
+                    GroupManagement.ChangeLeader(ai.MyGroup.ThisAIsGroup(), ai.MyGroup.ThisAIsGroup().info.inGroup[Random.Range(0, ai.MyGroup.ThisAIsGroup().info.inGroup.Count)]);
                     ai.Movement.MoveWanderTargetToLocation(ChickenDance.instance.GetDancePosition(ai), false);
                     ai.DisableAnimation("Dance");
                 }

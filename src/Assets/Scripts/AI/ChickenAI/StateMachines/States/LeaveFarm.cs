@@ -47,7 +47,8 @@ public class LeaveFarm : IState
 
         ai.Movement.MoveWanderTargetToLocation(ai.GetPointPosition(), false);
 
-        if (ai.AtWantedLocation())
+        // (Worked out here: we may have been sent here since the movement last updated)
+        if (Vector3.Distance(ai.myTransform.position, ai.GetPointPosition()) < ai.Movement.Stats.maxDstToBeAtLocation)
         {
             ai.LeftFarm();
             return;
