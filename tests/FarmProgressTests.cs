@@ -248,6 +248,12 @@ namespace Tests
             Assert.Equal("You Unlocked the Chess Table! Find it in the Fun Section of the Cheeky Shop!", Text("MissionsHandler.RewardRewardText"));
             TestGame.Run("click RewardOkButton", "click MissionsCloseButton", "click ShopButton", "click FunSectionButton", "click Chess Table Buy Button");
             Assert.Equal("Chess Table", Text("UIHandler.ShopPanelVariables.ItemNameUI"));
+
+            // "Sell 500 eggs" (tier 1) opens with "Sell 50 eggs" and is under way once the farm reaches level 1
+            Farm.TotalEggsSold = 50;   // as sold eggs would count
+            TestGame.Run("click ShopCloseButton", "wait 2", "click MissionsButton", "click Mission 2: Sell 50 eggs/CompleteButton",
+                "click RewardOkButton", "click MissionsCloseButton", "click FarmInfoButton", "click UpgradeFarmButton");
+            Assert.Equal(new[] { 6, 7, 8, 9, 10 }, Missions.Tiers[1].InProgressMissionIDs);
             Assert.Empty(Engine.Exceptions);
         }
 

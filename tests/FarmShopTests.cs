@@ -38,6 +38,10 @@ namespace Tests
             Assert.True(shop.ItemGiveHappyHolderUI.gameObject.activeSelf);
             Assert.Equal("3", shop.ItemGiveHappyAmountUI.text);
             Assert.False(shop.ItemGiveFoodHolderUI.gameObject.activeSelf);
+            // the title and close button, still growing in as the page opened, are shown in full
+            TestGame.Run("wait 1");
+            Assert.Equal(Vector3.one, shop.ShopCloseButtonTransform.localScale);
+            Assert.Equal(Vector3.one, shop.ShopTitleTransform.localScale);
 
             TestGame.Run("click ShopCloseButton");
             Assert.False(Farm.uiHandler.ShopPanelOpen);
@@ -95,6 +99,9 @@ namespace Tests
             DragTo(second, coop.transform.position);
             TestGame.Run("click PlaceButton");
             Assert.True(Construction.IsConstructing);
+            // nor by the clone button
+            TestGame.Run("call ConstructionHandler.CloneBuilding");
+            Assert.DoesNotContain(second, Farm.inScene);
             TestGame.Run("click CancelBuildButton");
             Assert.False(Construction.IsConstructing);
             Assert.True(second == null);

@@ -250,7 +250,7 @@ public class TutorialHandler : MonoBehaviour
         ShopPanelTitleButton.enabled = false;
         ShopPanelExitButton.enabled = false;
         SectionsStorage[CurrentSection.SectionID].completedSection = false;
-        SectionsStorage[CurrentSection.SectionID].reachedStep = 0;
+        SectionsStorage[CurrentSection.SectionID].reachedStep = fromStep;
 
         // Run the start method for the section
         CurrentSection.StartEventMethod(fromStep);
@@ -303,7 +303,7 @@ public class TutorialHandler : MonoBehaviour
         if (CurrentSection.HasConnectedSection)
         {
             CurrentSection = CurrentSection.NextConnectedSection;
-            StartSection(CurrentSection.SectionID);
+            StartSection(0);
         }
         else
         {
@@ -475,6 +475,8 @@ public class TutorialHandler : MonoBehaviour
     public void AssignAllSections()
     {
         SectionsStorage = new SectionStorage[Sections.Length];
+        for (int i = 0; i < SectionsStorage.Length; i++)
+            SectionsStorage[i] = new SectionStorage();
 
         // just avoiding exception when trying to reweite reference during play mode
         foreach (TutorialSection sec in Sections)

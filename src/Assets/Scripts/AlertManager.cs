@@ -826,7 +826,7 @@ public class AlertManager : MonoBehaviour {
         switch (AllPotentialAlerts[PopupAlertID].AlertType)
         {
             case Alert.alertType.Important:
-                if(PopupAlertSectionID + 1 > ImportantAlerts.Count)
+                if(PopupAlertSectionID + 1 >= ImportantAlerts.Count)
                 {
                     DismissAlert();
                 }
@@ -836,7 +836,7 @@ public class AlertManager : MonoBehaviour {
                 }
                 break;
             case Alert.alertType.Tip:
-                if (PopupAlertSectionID + 1 > TipsAlerts.Count)
+                if (PopupAlertSectionID + 1 >= TipsAlerts.Count)
                 {
                     DismissAlert();
                 }
@@ -846,7 +846,7 @@ public class AlertManager : MonoBehaviour {
                 }
                 break;
             case Alert.alertType.Info:
-                if (PopupAlertSectionID + 1 > InfoAlerts.Count)
+                if (PopupAlertSectionID + 1 >= InfoAlerts.Count)
                 {
                     DismissAlert();
                 }

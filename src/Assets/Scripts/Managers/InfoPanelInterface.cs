@@ -243,7 +243,7 @@ public class InfoPanelInterface : MonoBehaviour
                     else
                     {
                         levelEggQualityHolder.SetActive(true);
-                        eggQualityToText.text = buildingToUpgrade.MaxLevelBonus.FloatGiveAmount.ToString();
+                        eggQualityToText.text = (buildingToUpgrade.MaxLevelBonus.FloatGiveAmount + buildingToUpgrade.GiveAmountOfFloat(Building.GiveType.EggQuality)).ToString();
                     }
 
                     break;

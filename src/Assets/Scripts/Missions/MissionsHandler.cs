@@ -586,7 +586,7 @@ public class MissionsHandler : MonoBehaviour
                     AllMissions[AllMissionUIs[i].AssignedMissionID].Unlocked = true;
                     MissionSaves[AllMissionUIs[i].AssignedMissionID].Unlocked = true;
 
-                    Tiers[AllMissions[AllMissionUIs[i].AssignedMissionID].Tier].InProgressMissionIDs.Add(AllMissions[AllMissionUIs[i].AssignedMissionID].ID);
+                    ActivateMission(AllMissions[AllMissionUIs[i].AssignedMissionID]);
 
                     if(AllMissions[AllMissionUIs[i].AssignedMissionID].Tier == SelectedTier)
                     {
@@ -961,6 +961,8 @@ public class MissionsHandler : MonoBehaviour
                         AllMissions[i].Requirements.CurrentProgress = AllMissions[i].Requirements.NeededAmount;
 
                         AllMissionUIs[i].completeButton.SetActive(true);
+
+                        AllMissionUIs[i].progressBarHolder.SetActive(false);
 
                         ReadyMissionAmount += 1;
                     }

@@ -182,15 +182,15 @@ public class TransitionManager : MonoBehaviour
     public void BeginTransition(List<Transform> transformLerps, TransType transitionType, 
         InOut inOrOut, bool hidePrevious, bool useTransformLerpsAsPrev)
     {
-        //setting the current transforms
-        LerpTransforms = new Transform[transformLerps.Count];
-        for (int i = 0; i < LerpTransforms.Length; i++)
+        //setting the new transforms (the array one finishes the running transition first)
+        Transform[] newLerpTransforms = new Transform[transformLerps.Count];
+        for (int i = 0; i < newLerpTransforms.Length; i++)
         {
-            LerpTransforms[i] = transformLerps[i];
+            newLerpTransforms[i] = transformLerps[i];
         }
 
         //call the array one
-        BeginTransition(LerpTransforms, transitionType, inOrOut, hidePrevious, useTransformLerpsAsPrev);
+        BeginTransition(newLerpTransforms, transitionType, inOrOut, hidePrevious, useTransformLerpsAsPrev);
     }
 
     #region With Speed
@@ -219,15 +219,15 @@ public class TransitionManager : MonoBehaviour
     public void BeginTransition(List<Transform> transformLerps, TransType transitionType, 
         InOut inOrOut, bool hidePrevious, bool useTransformLerpsAsPrev, float speed)
     {
-        //setting the current transforms
-        LerpTransforms = new Transform[transformLerps.Count];
-        for (int i = 0; i < LerpTransforms.Length; i++)
+        //setting the new transforms (the array one finishes the running transition first)
+        Transform[] newLerpTransforms = new Transform[transformLerps.Count];
+        for (int i = 0; i < newLerpTransforms.Length; i++)
         {
-            LerpTransforms[i] = transformLerps[i];
+            newLerpTransforms[i] = transformLerps[i];
         }
 
         //call the array one
-        BeginTransition(LerpTransforms, transitionType, inOrOut, hidePrevious, useTransformLerpsAsPrev);
+        BeginTransition(newLerpTransforms, transitionType, inOrOut, hidePrevious, useTransformLerpsAsPrev);
 
         LerpSpeed = speed;
     }
@@ -239,26 +239,26 @@ public class TransitionManager : MonoBehaviour
     public void BeginTransition(Transform[] transformLerps, TransType transitionType, 
         InOut inOrOut, bool hidePrevious, bool useTransformLerpsAsPrev, Transform extraItem)
     {
-        //setting the current transforms
-        ExtraLerpItem = extraItem;
-
         //call the array one
         BeginTransition(transformLerps, transitionType, inOrOut, hidePrevious, useTransformLerpsAsPrev);
+
+        //setting the extra item, once the running transition is finished
+        ExtraLerpItem = extraItem;
     }
 
     public void BeginTransition(List<Transform> transformLerps, TransType transitionType, 
         InOut inOrOut, bool hidePrevious, bool useTransformLerpsAsPrev, Transform extraItem)
     {
-        //setting the current transforms
-        LerpTransforms = new Transform[transformLerps.Count];
-        for (int i = 0; i < LerpTransforms.Length; i++)
+        //setting the new transforms (the array one finishes the running transition first)
+        Transform[] newLerpTransforms = new Transform[transformLerps.Count];
+        for (int i = 0; i < newLerpTransforms.Length; i++)
         {
-            LerpTransforms[i] = transformLerps[i];
+            newLerpTransforms[i] = transformLerps[i];
         }
-        ExtraLerpItem = extraItem;
 
         //call the array one
-        BeginTransition(LerpTransforms, transitionType, inOrOut, hidePrevious, useTransformLerpsAsPrev);
+        BeginTransition(newLerpTransforms, transitionType, inOrOut, hidePrevious, useTransformLerpsAsPrev);
+        ExtraLerpItem = extraItem;
     }
 
     public void BeginTransition(Transform[] transformLerps, TransType transitionType, InOut inOrOut, bool hidePrevious, 

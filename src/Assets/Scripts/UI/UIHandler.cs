@@ -324,11 +324,11 @@ public class UIHandler : MonoBehaviour {
 	}
 
 	public string FromTimeSpanCachedString(TimeSpan span, string cachedString) {
-		if(span.Minutes < 1) {
+		if(span.TotalMinutes < 1) {
 			cachedString = (String.Format("{0}s", span.Seconds));
-		} else if (span.Minutes >= 1){
-			if (span.Hours >= 1) {
-				cachedString = (String.Format("{0}h {1}m {2}s", span.Hours, span.Minutes, span.Seconds));
+		} else if (span.TotalMinutes >= 1){
+			if (span.TotalHours >= 1) {
+				cachedString = (String.Format("{0}h {1}m {2}s", (int)span.TotalHours, span.Minutes, span.Seconds));
 			} else {
 				cachedString = (String.Format("{0}m {1}s", span.Minutes, span.Seconds));
 			}
@@ -1205,7 +1205,7 @@ public class UIHandler : MonoBehaviour {
 		MissionsMenuOpen = open;
 		AnyPanelOpen = open;
 		if (!MissionsMenuOpen) {
-			if (!ShopPanelOpen && !EggShopOpen && !FarmInfoPanelOpen && !ChickenMenuOpen) {
+			if (!ShopPanelOpen && !EggShopOpen && !FarmInfoPanelOpen && !OptionsPanelOpen && !ChickenMenuOpen) {
 				transitionManager.BeginTransition(MissionsMenuObject.transform, TransitionManager.TransType.Parallel, TransitionManager.InOut.Out, false, false, transitionManager.LerpSpeed);
 			} else {
 				transitionManager.AddItemToPrevLerps(MissionsMenuObject.transform);

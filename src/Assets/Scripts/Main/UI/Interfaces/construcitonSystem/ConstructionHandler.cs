@@ -633,6 +633,9 @@ public class ConstructionHandler : MonoBehaviour
 
     public void CloneBuilding()
     { 
+        if (!CanPlace)
+            return;
+
         StopBuilding(false);
 
         if(gameController.CurrentCash >= gameController.BaseBuildings[CurrentBuildingID].CurrCost)
