@@ -350,6 +350,8 @@ namespace Tests
             Assert.Equal(unhappiness + 10, Farm.CurrentUnhappiness);
             Assert.True(feeder.ResourceAlert.activeSelf);
 
+            // night: the fox prowls the farm, so it is sent off first, as it may stand before the feeder
+            TestGame.Run(Tap(GlobalEventManager.instance.foxInScene.transform.position + Vector3.up * 0.5f), "wait 8");
             TestGame.Run(Tap(feeder));
             Assert.Equal("0/4", Ring.RefillStatsText.text);
             Assert.Equal("$4", Ring.RefillCostText.text);
