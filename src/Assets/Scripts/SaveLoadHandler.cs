@@ -284,14 +284,20 @@ public class SaveLoadHandler : MonoBehaviour {
 	{
 		StreamReader r = null;
 
-        if (LastSuccessfulSave == 1)
+        if (LastSuccessfulSave == 1 && File.Exists(Path.Combine(_FileLocation, _FileName)))
         {
             r = File.OpenText(Path.Combine(_FileLocation, _FileName));
-        }else if(LastSuccessfulSave == 2)
+        }else if(LastSuccessfulSave == 2 && File.Exists(Path.Combine(_FileLocation, _SecondFileName)))
         {
             r = File.OpenText(Path.Combine(_FileLocation, _SecondFileName));
         }
         
+		//A save file never written reads as an empty one
+		if (r == null)
+		{
+			_data = string.Empty;
+			return;
+		}
 		string _info = r.ReadToEnd();
 		r.Close();
 		_data = _info;
