@@ -1730,8 +1730,7 @@ public class ChickenAI : MonoBehaviour, IAI
             StopMovement();
             TargetObject(Camera.main.gameObject);
             lockMovement = true;
-            int anim = UnityEngine.Random.Range(0, 2);
-            MyAnim.SetAnimatorFloat("InteractionNum", anim);
+            MyAnim.SetAnimatorFloat("InteractionNum", UnityEngine.Random.Range(0, 2));
             MyAnim.EnableAnimation("Interaction");
         }
     }
@@ -1769,8 +1768,7 @@ public class ChickenAI : MonoBehaviour, IAI
         }
         else
         {
-            int anim = UnityEngine.Random.Range(0, 2);
-            MyAnim.SetAnimatorFloat("DanceNum", anim);
+            MyAnim.SetAnimatorFloat("DanceNum", UnityEngine.Random.Range(0, 2));
             MyAnim.EnableAnimation("Dance");
         }
     }

@@ -117,9 +117,7 @@ public class AIManager : MonoBehaviour
 
         _currentChickens.Remove(requesting);
 
-        int rando = UnityEngine.Random.Range(0, _currentChickens.Count);
-
-        return _currentChickens[rando];
+        return _currentChickens[UnityEngine.Random.Range(0, _currentChickens.Count)];
     }
 
     public static Transform AIManagerTransform()

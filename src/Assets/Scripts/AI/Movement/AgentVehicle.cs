@@ -99,20 +99,17 @@ public class AgentVehicle<T> : IVehicle<T> where T : class, IMovementManager
 
     public Vector3 GenerateFleeVector(Transform target)
     {
-        Vector3 dir = ((myManager.myRigidbody.position - target.position).normalized * myManager.Stats.maxForce) - myManager.myRigidbody.velocity;
-        return dir;
+        return ((myManager.myRigidbody.position - target.position).normalized * myManager.Stats.maxForce) - myManager.myRigidbody.velocity;
     }
 
     public Vector3 GenerateSeekVector(Transform seekTarget)
     {
-        Vector3 dir = ((seekTarget.position - myManager.myRigidbody.position).normalized * myManager.Stats.maxForce) - myManager.myRigidbody.velocity;
-        return dir;
+        return ((seekTarget.position - myManager.myRigidbody.position).normalized * myManager.Stats.maxForce) - myManager.myRigidbody.velocity;
     }
 
     public Vector3 GenerateSeekVector(Vector3 point)
     {
-        Vector3 dir = ((point - myManager.myRigidbody.position).normalized * myManager.Stats.maxForce) - myManager.myRigidbody.velocity;
-        return dir;
+        return ((point - myManager.myRigidbody.position).normalized * myManager.Stats.maxForce) - myManager.myRigidbody.velocity;
     }
 
     public void ToggleSteeringBehaviour(string name, bool on)

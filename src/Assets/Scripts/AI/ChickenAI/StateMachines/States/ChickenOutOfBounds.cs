@@ -45,9 +45,7 @@ public class ChickenOutOfBounds : IState
     {
         ai.Movement.MoveWanderTargetToRandomLocation();
         Node wanderNode = Grid.instance.NodeFromWorldPoint(ai.myTransform.position);
-        Node newTempNode = Grid.instance.GetClosestWalkableNode(wanderNode);
-
-        return newTempNode;
+        return Grid.instance.GetClosestWalkableNode(wanderNode);
     }
 
     public void TickState(ChickenAI ai)

@@ -87,8 +87,7 @@ public class DanceState : IState
                     {
                         ChickenDance.instance.BeginDance();
                     }
-                    int r = Random.Range(0, 2);
-                    ai.MyAnim.SetAnimatorFloat("DanceNum", r);
+                    ai.MyAnim.SetAnimatorFloat("DanceNum", Random.Range(0, 2));
                 }
                 
                 if (ChickenDance.instance.CheckDanceSync(ai))
