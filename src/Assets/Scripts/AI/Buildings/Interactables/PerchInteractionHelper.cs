@@ -124,11 +124,11 @@ public class PerchInteractionHelper : InteractionHelperBase
         }
         
         int rand = Random.Range(0, p.transform.childCount);
-        AIInteractionPoint theP = p.transform.GetChild(rand).GetComponent<AIInteractionPoint>();
+        AIInteractionPoint parent = p.transform.GetChild(rand).GetComponent<AIInteractionPoint>();
 
-        if (availableParents.Contains(theP))
+        if (availableParents.Contains(parent))
         {
-            return theP;
+            return parent;
         }
 
         return null;
