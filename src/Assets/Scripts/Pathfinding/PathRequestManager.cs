@@ -58,15 +58,15 @@ public class PathRequestManager : MonoBehaviour
 
     IEnumerator CreateThreads()
     {
-        int toDo = 0;
+        int threadCount = 0;
 
         if (Environment.ProcessorCount >= 2)
-            toDo = 2;
+            threadCount = 2;
 
-        if (toDo == 0)
+        if (threadCount == 0)
             usingThreading = false;
 
-        for (int i = 0; i < toDo; i++)
+        for (int i = 0; i < threadCount; i++)
         {
             Thread t = new Thread(new ThreadStart(delegate { ThreadLoop(); }));
             t.Start();
