@@ -429,8 +429,7 @@ public class UIHandler : MonoBehaviour {
 			}
 			if (gives[i].Type == Building.GiveType.EggStorage) {
 				ShopPanelVariables.ItemGiveEggStorageHolderUI.gameObject.SetActive(true);
-				var gaa = GameController.FormatNumberNoCash(gives[i].GiveAmount);
-				ShopPanelVariables.ItemGiveEggStorageAmountUI.text = gaa;
+				ShopPanelVariables.ItemGiveEggStorageAmountUI.text = GameController.FormatNumberNoCash(gives[i].GiveAmount);
 			}
 		}
 	}
