@@ -152,12 +152,12 @@ public class PumpkinAttackEvent : ChickenEventBase {
     RaycastHit RaycastFromScreen(Vector3 position)
     {
         Ray ray = Camera.main.ScreenPointToRay(position);
-        RaycastHit stuff;
+        RaycastHit hit;
 
-        if(Physics.SphereCast(ray,.2f,out stuff, 100, pumkinLayer))
-            return stuff;
+        if(Physics.SphereCast(ray,.2f,out hit, 100, pumkinLayer))
+            return hit;
 
-        return stuff;
+        return hit;
     }
 
     public void RemovePumpkin(GameObject pumpkin)
