@@ -647,12 +647,10 @@ public class MissionsHandler : MonoBehaviour
         if (ChildAmountAboveSix > 0)
         {
 
-           float temp = ChildAmountAboveSix;
+            float height = ChildAmountAboveSix * 63f;
+            SizeDelta.y = height;
 
-            float temp2 = temp * 63;
-            SizeDelta.y = temp2;
-
-            AnchorPos.y = -(temp2 / 2);
+            AnchorPos.y = -(height / 2);
           
         }
         else
