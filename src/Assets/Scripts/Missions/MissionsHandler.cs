@@ -1091,15 +1091,15 @@ public class MissionsHandler : MonoBehaviour
 
         for (int i = 0; i < AllMissions.Count; i++)
         {
-            MissionUI temp = Instantiate(MissionUIPrefab.gameObject, Vector3.zero, Quaternion.identity, OffScreenInactiveHolder).GetComponent<MissionUI>();
+            MissionUI missionUI = Instantiate(MissionUIPrefab.gameObject, Vector3.zero, Quaternion.identity, OffScreenInactiveHolder).GetComponent<MissionUI>();
 
-            temp.AssignedMissionID = i;
-            temp.AssignUIText(AllMissions[i]);
-            temp.gameObject.name = string.Format("Mission {0}: {1}", i, AllMissions[i].Name);
-            temp.missionsHandler = this;
+            missionUI.AssignedMissionID = i;
+            missionUI.AssignUIText(AllMissions[i]);
+            missionUI.gameObject.name = string.Format("Mission {0}: {1}", i, AllMissions[i].Name);
+            missionUI.missionsHandler = this;
 
 
-            AllMissionUIs.Add(temp);
+            AllMissionUIs.Add(missionUI);
         }
 
         OverallProgressText.text = string.Format("{0}/{1}", 0, AllMissions.Count);
@@ -1126,59 +1126,59 @@ public class MissionsHandler : MonoBehaviour
     [Button]
     public void CheckAmountInTiers()
     {
-        int temp = 0;
+        int amountInTier = 0;
 
         for(int i =0; i < AllMissions.Count; i++)
         {
 
             if(AllMissions[i].Tier == 0)
             {
-                temp += 1;
+                amountInTier += 1;
             }
         }
 
-        Debug.Log("Amount in Tier 0: " + temp);
+        Debug.Log("Amount in Tier 0: " + amountInTier);
 
-        temp = 0;
+        amountInTier = 0;
 
         for (int i = 0; i < AllMissions.Count; i++)
         {
 
             if (AllMissions[i].Tier == 1)
             {
-                temp += 1;
+                amountInTier += 1;
             }
         }
 
-        Debug.Log("Amount in Tier 1: " + temp);
+        Debug.Log("Amount in Tier 1: " + amountInTier);
 
-        temp = 0;
+        amountInTier = 0;
 
         for (int i = 0; i < AllMissions.Count; i++)
         {
 
             if (AllMissions[i].Tier == 2)
             {
-                temp += 1;
+                amountInTier += 1;
             }
         }
 
-        Debug.Log("Amount in Tier 2: " + temp);
+        Debug.Log("Amount in Tier 2: " + amountInTier);
 
-        temp = 0;
+        amountInTier = 0;
 
         for (int i = 0; i < AllMissions.Count; i++)
         {
 
             if (AllMissions[i].Tier == 3)
             {
-                temp += 1;
+                amountInTier += 1;
             }
         }
 
-        Debug.Log("Amount in Tier 3: " + temp);
+        Debug.Log("Amount in Tier 3: " + amountInTier);
 
-        temp = 0;
+        amountInTier = 0;
     }
 
 }
