@@ -145,8 +145,7 @@ public class PumpkinAttackEvent : ChickenEventBase {
     Vector3 GetPos()
     {
         Vector2 rand = Random.insideUnitCircle * FarmBounds.farmBoudns.extents.magnitude / 2;
-        Vector3 worldPos = FarmBounds.farmBoudns.center + new Vector3(rand.x, 0, rand.y);
-        return worldPos;
+        return FarmBounds.farmBoudns.center + new Vector3(rand.x, 0, rand.y);
     }
 
     RaycastHit RaycastFromScreen(Vector3 position)
