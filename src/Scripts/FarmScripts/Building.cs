@@ -343,9 +343,7 @@ public class Building : IBuilding
             }
         }
 
-        int tempTotalRet;
-        tempTotalRet = tempReturn - tempUsedReturn;
-        return tempTotalRet;
+        return tempReturn - tempUsedReturn;
     }
 
     public int LevelAmountOf(GiveType type) //This asks if our building specifically gives the type given and if it does, tell us the level amount for it

@@ -812,10 +812,8 @@ public class GameController : MonoBehaviour
         int GiveAmount;
 
         float UsedSpaceFloat = UsedSpace;
-        float PlusThing = (UsedSpaceFloat * (1 + (0.45f / (farmBoundsHandler.CurrentFarmLevel + 1))));
-        int CalcThing = Mathf.FloorToInt(PlusThing);
 
-        CurrentUnhappiness = CalcThing;
+        CurrentUnhappiness = Mathf.FloorToInt(UsedSpaceFloat * (1 + (0.45f / (farmBoundsHandler.CurrentFarmLevel + 1))));
         
         CurrentUnhappiness += EmptyResourceBuildings * 5;
 
