@@ -899,13 +899,13 @@ public class GameController : MonoBehaviour
 
     public void CalcEggWorth()
     {
-        float addThing = 1f;
+        float worth = 1f;
 
         for (int i = 0; i < chickenHandler.Chickens.Length; i++)
         {
             if (chickenHandler.Chickens[i].isAssigned)
             {
-                addThing += chickenHandler.Chickens[i].EggQuality;
+                worth += chickenHandler.Chickens[i].EggQuality;
             }
         }
 
@@ -918,12 +918,12 @@ public class GameController : MonoBehaviour
             {
                 if(Buildings[i].MaxLevelBonus.Type == Building.GiveType.EggQuality)
                 {
-                    addThing += Buildings[i].MaxLevelBonus.FloatGiveAmount;
+                    worth += Buildings[i].MaxLevelBonus.FloatGiveAmount;
                 }
             }
         }
 
-        EggWorth = addThing;
+        EggWorth = worth;
     }
 
     public void CalcFood()
@@ -1017,20 +1017,20 @@ public class GameController : MonoBehaviour
         if (panningUnlocked == false)
             return;
 
-        Vector3 temp = MainCamera.ScreenToViewportPoint(dragStartPos - newPanPos);
+        Vector3 dragDelta = MainCamera.ScreenToViewportPoint(dragStartPos - newPanPos);
 
-        camMovePos.x = temp.x;
+        camMovePos.x = dragDelta.x;
         camMovePos.y = 0;
-        camMovePos.z = temp.y;
+        camMovePos.z = dragDelta.y;
 
 
-        Vector3 temp1 = new Vector3();
-        TriToolHub.CreateVector3(camMovePos.x, camMovePos.z, 1, TriToolHub.AxisPlane.XZ, MainVirtualCamera.gameObject, out temp1);
+        Vector3 groundMove = new Vector3();
+        TriToolHub.CreateVector3(camMovePos.x, camMovePos.z, 1, TriToolHub.AxisPlane.XZ, MainVirtualCamera.gameObject, out groundMove);
 
         camTransformPos = CameraHolder.transform.localPosition;
 
-        camTransformPos.x += (temp1.x * panSpeed) * (MainVirtualCamera.m_Lens.OrthographicSize / 2f);
-        camTransformPos.z += (temp1.z * panSpeed) * (MainVirtualCamera.m_Lens.OrthographicSize / 2f);
+        camTransformPos.x += (groundMove.x * panSpeed) * (MainVirtualCamera.m_Lens.OrthographicSize / 2f);
+        camTransformPos.z += (groundMove.z * panSpeed) * (MainVirtualCamera.m_Lens.OrthographicSize / 2f);
 
         camTransformPos.x = Mathf.Clamp(camTransformPos.x, PanBoundsX.x, PanBoundsX.y);
         camTransformPos.z = Mathf.Clamp(camTransformPos.z, PanBoundsZ.x, PanBoundsZ.y);
@@ -1073,10 +1073,10 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            float newSize1 = Mathf.Lerp(MainVirtualCamera.m_Lens.OrthographicSize, newSize, Time.deltaTime * mouseZoomLerpSpeed);
+            float lerpedSize = Mathf.Lerp(MainVirtualCamera.m_Lens.OrthographicSize, newSize, Time.deltaTime * mouseZoomLerpSpeed);
 
-            MainVirtualCamera.m_Lens.OrthographicSize = newSize1;
-            ConstructionVirtualCamera.m_Lens.OrthographicSize = newSize1;
+            MainVirtualCamera.m_Lens.OrthographicSize = lerpedSize;
+            ConstructionVirtualCamera.m_Lens.OrthographicSize = lerpedSize;
         }
     }
 
@@ -2142,14 +2142,14 @@ public class GameController : MonoBehaviour
 
         //When GiveClass.MaxLevel is 0, use building.Max Level (not all farm buildings, only the ones that drain would use this)
         //This is a gamedesign thing, dont have to input multiple MaxLevel's each time, just set the gives maxlevel or use the building maxlevel
-        float lvl;
+        float maxLevelAmount;
         if (gives.MaxLevel == 0)
         {
-            lvl = baseAmount + (added * (building.MaxLevel - 1));
+            maxLevelAmount = baseAmount + (added * (building.MaxLevel - 1));
         }
         else
         {
-            lvl = baseAmount + (added * (gives.MaxLevel - 1));
+            maxLevelAmount = baseAmount + (added * (gives.MaxLevel - 1));
         }
 
         float buildingBaseCost = building.BaseCost;
@@ -2158,7 +2158,7 @@ public class GameController : MonoBehaviour
         float buildingLevelCost = buildingLevelBaseCost * (building.LevelCostIncreaser * (building.MaxLevel - 1));
         float MaxBuildingCost = buildingBaseCost + buildingLevelCost;
 
-        return MaxBuildingCost / lvl;
+        return MaxBuildingCost / maxLevelAmount;
     }
 
     #region debug Draws
