@@ -13,8 +13,7 @@ namespace Play
         public static void Build()
         {
             // Chickens live under the AIManager (AIManagerTransform: where they go back after perching, pools)
-            AIManager manager = Play.Build.Add<AIManager>("AIManager");
-            manager.isMainMenu = false;
+            Play.Build.Add<AIManager>("AIManager").isMainMenu = false;
 
             AddGrid(Object.FindObjectOfType<GameController>(), Object.FindObjectOfType<FarmBoundsHandler>());
 
