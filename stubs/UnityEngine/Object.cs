@@ -19,9 +19,9 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool an = IsNull(a), bn = IsNull(b);
-            if (an || bn)
-                return an && bn;
+            bool aNull = IsNull(a), bNull = IsNull(b);
+            if (aNull || bNull)
+                return aNull && bNull;
             return ReferenceEquals(a, b);
         }
 
