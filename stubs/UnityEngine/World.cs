@@ -78,16 +78,16 @@ namespace UnityEngine
         #region Messages
 
         // The method of that name on the type or its bases (any visibility), with that many parameters.
-        internal static MethodInfo FindMethod(Type type, string name, int parameters)
+        internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
-            var key = (type, name, parameters);
+            var key = (type, name, parameterCount);
             if (methods.TryGetValue(key, out MethodInfo found))
                 return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (m.Name == name && m.GetParameters().Length == parameters && !m.IsGenericMethodDefinition)
+                    if (m.Name == name && m.GetParameters().Length == parameterCount && !m.IsGenericMethodDefinition)
                     {
                         found = m;
                         break;
