@@ -43,7 +43,7 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = new Vector3(1f, 1f, 1f);
+        public Vector3 size { get; set; } = Vector3.one;
 
         internal override Shape WorldShape()
         {
@@ -52,9 +52,9 @@ namespace UnityEngine
             Vector3 scale = t.lossyScale;
             Shape s = new Shape();
             s.Center = t.position + r * Vector3.Scale(scale, center);
-            s.AxisX = r * new Vector3(1f, 0f, 0f);
-            s.AxisY = r * new Vector3(0f, 1f, 0f);
-            s.AxisZ = r * new Vector3(0f, 0f, 1f);
+            s.AxisX = r * Vector3.right;
+            s.AxisY = r * Vector3.up;
+            s.AxisZ = r * Vector3.forward;
             s.Half = Shape.Abs(Vector3.Scale(scale, size)) * 0.5f;
             s.SetBounds();
             return s;

@@ -392,7 +392,7 @@ namespace UnityEngine
                 Vector3 d = a.Center - b.Center;
                 float dist = d.magnitude;
                 depth = a.Radius + b.Radius - dist;
-                normal = dist > 1e-6f ? d / dist : new Vector3(0f, 1f, 0f);
+                normal = dist > 1e-6f ? d / dist : Vector3.up;
                 return depth > 0f;
             }
             if (a.IsSphere)
@@ -421,7 +421,7 @@ namespace UnityEngine
             }
             // centre inside the box: out through the nearest face
             Vector3 rel = s.Center - box.Center;
-            normal = new Vector3(0f, 1f, 0f);
+            normal = Vector3.up;
             depth = float.MaxValue;
             for (int i = 0; i < 3; i++)
             {
@@ -440,7 +440,7 @@ namespace UnityEngine
         // Separating axes of two boxes: their face normals and the crossings of their edges
         static bool BoxInBox(ref Shape a, ref Shape b, out Vector3 normal, out float depth)
         {
-            normal = new Vector3(0f, 1f, 0f);
+            normal = Vector3.up;
             depth = float.MaxValue;
             for (int i = 0; i < 3; i++)
             {

@@ -17,7 +17,7 @@ namespace TriTools
         public static void CreateVector3(float a, float b, float c, AxisPlane plane, GameObject relativeTo, out Vector3 result)
         {
             Transform t = relativeTo.transform;
-            Vector3 right = Flat(t.rotation * new Vector3(1f, 0f, 0f));
+            Vector3 right = Flat(t.rotation * Vector3.right);
             Vector3 heading = Flat(t.forward) + Flat(t.up);
             result = (right.normalized * a + heading.normalized * b) * c;
         }
