@@ -1,7 +1,7 @@
 // Plain stand-in for the Unity engine's physics (raycasts, sphere casts, ignored pairs, the fixed step with
 // its trigger and collision messages), so the game's scripts can run without Unity.
 // Shapes are the box and sphere colliders; layers are GameObject.layer tested against a mask `1 << layer`.
-// There is no layer collision matrix: every solid collider meets every other.
+// Layer pairs set apart by IgnoreLayerCollision never meet; every other solid collider meets every other.
 using System.Collections.Generic;
 
 namespace UnityEngine
