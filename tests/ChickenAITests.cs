@@ -102,10 +102,10 @@ namespace Tests
 
         static float Flat(Vector3 a, Vector3 b) => Vector2.Distance(new Vector2(a.x, a.z), new Vector2(b.x, b.z));
 
-        #region jobs
+        #region what the chickens do
 
         [Fact]
-        public void Job1_ChickensWanderAlongAStarPathsAndStayOnTheFarm()
+        public void ChickensWanderAlongAStarPathsAndStayOnTheFarm()
         {
             List<ChickenAI> ais = NewFarm();
             Bounds farm = FarmBounds.farmBoudns;
@@ -131,7 +131,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job2_ChickensGoToEachActivitysBuildingDoItAndWanderAgain()
+        public void ChickensGoToEachActivitysBuildingDoItAndWanderAgain()
         {
             List<ChickenAI> ais = NewFarm();
             var doing = new Dictionary<ChickenAI, (string state, bool inIt)>();
@@ -191,7 +191,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job3_ChickensFollowTalkBiteAndDoTheCongaAndTheDance()
+        public void ChickensFollowTalkBiteAndDoTheCongaAndTheDance()
         {
             List<ChickenAI> ais = NewFarm();
             foreach (string s in new[] { "FollowChicken", "TalkToChicken", "BiteChicken" })
@@ -247,7 +247,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job4_NightSendsChickensToSleepDayLetsThemOutStuckOnesFlyStrayOnesComeBack()
+        public void NightSendsChickensToSleepDayLetsThemOutStuckOnesFlyStrayOnesComeBack()
         {
             List<ChickenAI> ais = NewFarm();
             // Evening, as the weather's clock gets there (its own way to set the phase)
@@ -301,7 +301,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job5_AChickenOfAnUnhappyFarmWarnsThenLeavesThroughTheGate()
+        public void AChickenOfAnUnhappyFarmWarnsThenLeavesThroughTheGate()
         {
             TestGame.NewGame();
             ChickenHandler handler = ChickenHandler.instance;
@@ -336,7 +336,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job6_TappingAChickenShowsItsPopupAndTheMenuHoldsTheOnePicked()
+        public void TappingAChickenShowsItsPopupAndTheMenuHoldsTheOnePicked()
         {
             TestGame.NewGame();
             ChickenAI ai = AIManager.activeOnFarm.Single();
