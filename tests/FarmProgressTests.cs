@@ -7,8 +7,8 @@ using static Tests.TestGame;
 
 namespace Tests
 {
-    // The farm's jobs 9, 10, 11, 13, 14, 15 and 16 (eggs and chickens, farm level, missions, alerts, camera, options,
-    // the info panels) played from a new game after the tutorial, and the rules they rest on.
+    // The farm's eggs and chickens, farm level, missions, alerts, camera, options,
+    // and the info panels, played from a new game after the tutorial, and the rules they rest on.
     public class FarmProgressTests
     {
         static string TapIncubator => Tap(Placed("Incubator"));
@@ -16,7 +16,7 @@ namespace Tests
         static ChickenHandler Chickens => ChickenHandler.instance;
         static MissionsHandler Missions => Object.FindObjectOfType<MissionsHandler>();
 
-        // Cash straight into the game's state, only to afford what a job needs
+        // Cash straight into the game's state, only to afford what a test needs
         static void Afford(long cash) => Farm.CurrentCash = cash;
 
         static string Text(string path) => TestGame.Get<string>(path + ".text");
@@ -44,7 +44,7 @@ namespace Tests
             return shown;
         }
 
-        #region Eggs and chickens (job 9)
+        #region Eggs and chickens
 
         [Fact]
         public void AnEggBoughtIntoTheIncubatorHatchesANamedChickenOntoTheFarm()
@@ -141,7 +141,7 @@ namespace Tests
 
         #endregion
 
-        #region Farm level (job 10)
+        #region Farm level
 
         [Fact]
         public void RaisingTheFarmLevelPaysItsCostGrowsTheFarmAndOpensWhatWaitsOnIt()
@@ -196,7 +196,7 @@ namespace Tests
 
         #endregion
 
-        #region Missions (job 11)
+        #region Missions
 
         [Fact]
         public void AReadyMissionIsTurnedInForItsRewardAndOpensTheNextOne()
@@ -259,7 +259,7 @@ namespace Tests
 
         #endregion
 
-        #region Alerts (job 13)
+        #region Alerts
 
         [Fact]
         public void RunningOutOfFoodRaisesItsAlertAndTheAlertsCanBePagedAndDismissed()
@@ -323,7 +323,7 @@ namespace Tests
 
         #endregion
 
-        #region Camera (job 14)
+        #region Camera
 
         static Transform Holder => Farm.CameraHolder;
         static float Zoom => Farm.MainVirtualCamera.m_Lens.OrthographicSize;
@@ -380,7 +380,7 @@ namespace Tests
 
         #endregion
 
-        #region Options (job 15)
+        #region Options
 
         static Slider SliderNamed(string name) => Commands.Find(name).GetComponent<Slider>();
 
@@ -451,7 +451,7 @@ namespace Tests
 
         #endregion
 
-        #region Info panels (job 16)
+        #region Info panels
 
         [Fact]
         public void TheFarmInfoChickenMenuAndMissionsPanelsShowTheFarmAsItIs()
