@@ -11,7 +11,7 @@ using static Tests.TestGame;
 
 namespace Tests
 {
-    // Events and saves, jobs 1-6: day, night and rain; the pumpkin attack; the fox at night; saving; Continue (offline
+    // Events and saves: day, night and rain; the pumpkin attack; the fox at night; saving; Continue (offline
     // time, a broken save); the main menu. Played through play's scenes and commands, with the rules they rest on.
     public class EventsSaveTests
     {
@@ -29,7 +29,7 @@ namespace Tests
 
         static void Continue() => TestGame.Run("click ContinueButton", "wait 2");
 
-        #region Job 1: day, night and rain
+        #region day, night and rain
 
         [Fact]
         public void DayNightAndRainComeRoundWithTheirAlertsAndHappiness()
@@ -63,7 +63,7 @@ namespace Tests
 
         #endregion
 
-        #region Job 2: the pumpkin attack
+        #region the pumpkin attack
 
         [Fact]
         public void PumpkinAttackOfferedByItsAlertIsPlayedAndEndsWithTheReward()
@@ -147,7 +147,7 @@ namespace Tests
 
         #endregion
 
-        #region Job 3: the fox at night
+        #region the fox at night
 
         [Fact]
         public void FoxWalksInAtNightChickensRunToTheCoopAndATapSendsItAway()
@@ -199,7 +199,7 @@ namespace Tests
 
         #endregion
 
-        #region Job 4: saving
+        #region saving
 
         [Fact]
         public void TheTutorialsEndAutosaveAndExitSaveInTurnToTheTwoSlots()
@@ -225,7 +225,7 @@ namespace Tests
 
         #endregion
 
-        #region Job 5: Continue
+        #region Continue
 
         [Fact]
         public void ContinueLoadsTheFarmBackAsItWasLeft()
@@ -358,7 +358,7 @@ namespace Tests
 
         #endregion
 
-        #region Job 6: the main menu
+        #region the main menu
 
         [Fact]
         public void MainMenuKeepsOptionsAsksBeforeExitAndWarnsBeforeANewGameOverASave()
