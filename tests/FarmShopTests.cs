@@ -5,7 +5,7 @@ using static Tests.TestGame;
 
 namespace Tests
 {
-    // The farm's jobs 1-8: the shop, buying and placing, moving and rotating, deleting, selecting, upgrading,
+    // The farm's shop, buying and placing, moving and rotating, deleting, selecting, upgrading,
     // draining and refilling, laying and selling eggs. Each starts from a new game with the tutorial played
     // (coop, feeder, water trough, incubator, 1 chicken, $25) and is driven by play's commands.
     public class FarmShopTests
@@ -17,7 +17,7 @@ namespace Tests
         // Drags a building being placed or edited by its top so that it stands on that ground point
         static void DragTo(BuildingInScene b, Vector3 ground) => TestGame.Run("drag " + At(Top(b)) + " " + At(ground), "wait 0.5");
 
-        #region 1-2 shop, buying and placing
+        #region shop, buying and placing
 
         [Fact]
         public void ShopOpensBrowsesACategoryAndABuildingPageThenCloses()
@@ -125,7 +125,7 @@ namespace Tests
 
         #endregion
 
-        #region 3 moving and rotating
+        #region moving and rotating
 
         [Fact]
         public void ConstructionModeMovesAndRotatesABuilding()
@@ -181,7 +181,7 @@ namespace Tests
 
         #endregion
 
-        #region 4 deleting
+        #region deleting
 
         [Fact]
         public void DeletingABuildingGivesHalfItsCostBack()
@@ -226,7 +226,7 @@ namespace Tests
 
         #endregion
 
-        #region 5 selecting
+        #region selecting
 
         [Fact]
         public void TappingABuildingShowsItsStatsOnTheRing()
@@ -254,7 +254,7 @@ namespace Tests
 
         #endregion
 
-        #region 6 upgrading
+        #region upgrading
 
         [Fact]
         public void UpgradingACoopToItsMaxLevel()
@@ -333,7 +333,7 @@ namespace Tests
 
         #endregion
 
-        #region 7-8 draining, eggs
+        #region draining, eggs
 
         [Fact]
         public void AFeederEmptiesMakesTheFarmUnhappyAndRefillsForItsCost()
