@@ -269,11 +269,11 @@ namespace Tests
             Engine.Frame();
             float sent = stray.lastStateChangeTime;
             Engine.Frame();
-            Assert.True(stray.currentState == "OutOfBounds" && stray.gameObject.layer == 15, stray.currentState);
+            Assert.True(stray.currentState == "OutOfBounds" && stray.gameObject.layer == Play.FarmWorld.FlyingChickensLayer, stray.currentState);
             // still out the next frame: the state is kept, not begun again
             Assert.Equal(sent, stray.lastStateChangeTime);
             Assert.True(RunUntil(20, () => stray.currentState == "Wander"));
-            Assert.True(FarmBounds.farmBoudns.Contains(stray.transform.position) && stray.gameObject.layer == 10);
+            Assert.True(FarmBounds.farmBoudns.Contains(stray.transform.position) && stray.gameObject.layer == Play.FarmWorld.ChickensLayer);
 
             // A coop built across a walking chicken's way: it runs into it, is stuck, and flies on (over buildings)
             ChickenAI stuck = null;
@@ -294,9 +294,9 @@ namespace Tests
                     return;
                 }
             }), "no chicken walked far enough to build across its way");
-            Assert.True(RunUntil(10, () => stuck.gameObject.layer == 15), stuck.name + " never took off");
+            Assert.True(RunUntil(10, () => stuck.gameObject.layer == Play.FarmWorld.FlyingChickensLayer), stuck.name + " never took off");
             Assert.True(stuck.isStuck && !stuck.Movement.myRigidbody.useGravity);
-            Assert.True(RunUntil(15, () => stuck.gameObject.layer == 10 && stuck.Movement.myRigidbody.useGravity), stuck.name + " never landed");
+            Assert.True(RunUntil(15, () => stuck.gameObject.layer == Play.FarmWorld.ChickensLayer && stuck.Movement.myRigidbody.useGravity), stuck.name + " never landed");
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -360,7 +360,7 @@ namespace Tests
             Vector3 held = ai.transform.position;
             Engine.Run(45);
             Assert.Equal("SelectedInMenu", ai.currentState);
-            Assert.True(Flat(held, ai.transform.position) < 0.05f && ai.gameObject.layer == 10);
+            Assert.True(Flat(held, ai.transform.position) < 0.05f && ai.gameObject.layer == Play.FarmWorld.ChickensLayer);
             // in the menu, a tap on its body shows its love, one on its feet starts its dance
             TestGame.Run(Tap(Body(ai)), "wait 0.2");
             Assert.True(ai.GetComponent<ChickenEmoteHandler>().emotes[(int)EmoteType.Love].activeSelf);
