@@ -294,8 +294,7 @@ namespace Tests
             Continue();
 
             // one chicken lays 720 eggs in 2 h (one each 10 s): the coop holds 20; food and water drain to their last unit
-            Building coop = Placed("Coop").thisBuilding;
-            Assert.Equal(20, coop.GrabGiveClass(Building.GiveType.EggStorage).UsedAmount);
+            Assert.Equal(20, Placed("Coop").thisBuilding.GrabGiveClass(Building.GiveType.EggStorage).UsedAmount);
             Assert.Equal(1, Placed("Feeder").thisBuilding.DrainingClass().UsedAmount);
             Assert.Equal(1, Placed("Water Trough").thisBuilding.DrainingClass().UsedAmount);
             Assert.Equal("Offline Earnings!", Alerts.AlertNameUI.text);

@@ -38,8 +38,7 @@ namespace Tests
             Assert.Equal("0", hud["Food"]);
             Assert.Equal("0", hud["Water"]);
             Assert.False(hud.ContainsKey("Income"));   // deprecated: the HUD shows no income figure
-            int happiness = TestGame.Get<int>("GameController.CurrentOverallHappiness");
-            Assert.Equal(happiness, int.Parse(hud["Happiness"]));
+            Assert.Equal(TestGame.Get<int>("GameController.CurrentOverallHappiness"), int.Parse(hud["Happiness"]));
             // Ten minutes in, night has fallen (Weather.xml: morning 180 s, afternoon 240 s, evening 120 s)
             Assert.Equal(3, TestGame.Get<int>("WeatherHandler.CurrentWeather"));
         }
